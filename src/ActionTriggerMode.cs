@@ -1,0 +1,5 @@
+public enum ActionTriggerMode
+{
+    Auto,
+    Click
+}

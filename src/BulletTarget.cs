@@ -1,0 +1,6 @@
+public enum BulletTarget
+{
+    Self,
+    Team,
+    Enemy,
+}

@@ -1,0 +1,6 @@
+public enum CameraAnimationType
+{
+    CAT_ROAM,
+    CAT_CLOSE,
+    CAT_BASE
+}

@@ -1,0 +1,7 @@
+public enum CollisionShape
+{
+    Sphere,
+    Square,
+    Circular,
+    Fan
+}

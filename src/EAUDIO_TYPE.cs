@@ -1,0 +1,6 @@
+public enum EAUDIO_TYPE : int
+{
+    EAUDIO_SOUND,
+    EAUDIO_MUSIC,
+    EAUDIO_VOICE
+}

@@ -1,0 +1,6 @@
+public enum EAssetType : int
+{
+    ECommon,
+    EPersonal,
+    ENormal
+}

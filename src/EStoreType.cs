@@ -1,0 +1,7 @@
+public enum EStoreType : int
+{
+    EGift,
+    EIngot,
+    ECoins,
+    EDebris
+}

@@ -1,0 +1,5 @@
+public enum EmitMode
+{
+    Random,
+    Spread
+}

@@ -1,0 +1,5 @@
+public enum EmitShape
+{
+    Square,
+    Circular
+}

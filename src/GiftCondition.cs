@@ -1,0 +1,7 @@
+using System;
+
+public struct GiftCondition
+{
+    public GiftTip.ECondition Type;
+    public string[] parms;
+}

@@ -1,0 +1,7 @@
+public interface IGUIEvent
+{
+    void ProcessOK();
+
+    void ProcessCancel();
+
+}

@@ -1,0 +1,4 @@
+public interface IPropModify
+{
+    void PropModifyEvent();
+}

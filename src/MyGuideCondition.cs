@@ -1,0 +1,8 @@
+using System;
+
+public struct MyGuideCondition
+{
+    public MyGuide.ECondition Type;
+
+    public string[] parms;
+}

@@ -1,0 +1,11 @@
+public enum MyGuideType : byte
+{
+    ETalk,
+    EEvent,
+    EOpenUI,
+    EClickUIArea,
+    EMoveUIArea,
+    EGetSkill,
+    ETryUseSkill,
+    EUseSkill
+}

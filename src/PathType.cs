@@ -1,0 +1,8 @@
+public enum PathType : int
+{
+    MasterBased,
+    Static,
+    Line,
+    AutoTrack,
+    Spline
+}

@@ -1,0 +1,5 @@
+public enum SceneLoadMode
+{
+    Once,
+    BaseArea
+}

@@ -1,0 +1,5 @@
+public enum SlideType : int
+{
+    LeftRight,
+    UpDown
+}

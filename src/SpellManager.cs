@@ -1,0 +1,21 @@
+using UnityEngine;
+using LogicData;
+
+/// <summary>
+/// A MonoBehaviour with empty Start and Update.
+/// </summary>
+public class SpellManager : MonoBehaviour
+{
+
+	// Use this for initialization
+	void Start ()
+	{
+	
+	}
+	
+	// Update is called once per frame
+	void Update ()
+	{
+	
+	}
+}

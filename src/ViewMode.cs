@@ -1,0 +1,5 @@
+public enum ViewMode
+{
+    ViewPortMode,
+    RenderBufferMode
+}

@@ -1,0 +1,8 @@
+public enum VisualType : int
+{
+    EOther,
+    EAction,
+    EEmiter,
+    EHit,
+    EBullet
+}
