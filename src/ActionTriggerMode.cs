@@ -1,5 +1,8 @@
 public enum ActionTriggerMode
 {
     Auto,
-    Click
+    Click,
+    Branch,
+    Direct,
+    None
 }

@@ -67,7 +67,7 @@ public class DigManager
 		{
 			DigManager.InitOneDigPropList();
 		}
-		OneDigAwardGUI oneDigAwardGUI = (OneDigAwardGUI)Control.guiManager.FindGUI(GUIID.ONEDIGAWARDGET);
+		OneDigAwardGUI oneDigAwardGUI = (OneDigAwardGUI)Control.guiManager.FindGUI(GUIDef.GUI_OneDigAwardGUI);
 		if (oneDigAwardGUI != null)
 		{
 			oneDigAwardGUI.ResetGoods(goods);
@@ -88,7 +88,7 @@ public class DigManager
 		// The gift is looked up before iTenDigTime is raised, so it matches the dig number being
 		// performed now.
 		Goods tenDigPresent = DigManager.GetTenDigPresent();
-		DigGUI digGUI = (DigGUI)Control.guiManager.FindGUI(GUIID.DIG);
+		DigGUI digGUI = (DigGUI)Control.guiManager.FindGUI(GUIDef.GUI_DigGUI);
 		if (DigManager.iFreeTenDigTime != 0 && DigManager.iTenDigTime + 1 <= DigManager.iFreeTenDigTime)
 		{
 			DigManager.iTenDigTime++;
@@ -171,7 +171,7 @@ public class DigManager
 			}
 		}
 		RewardManager.CheckAchieveMiisionCondition(AchievementType.ETenDigTime, 1f, 0);
-		TenDigAwardGUI tenDigAwardGUI = (TenDigAwardGUI)Control.guiManager.FindGUI(GUIID.TENDIGAWARDGET);
+		TenDigAwardGUI tenDigAwardGUI = (TenDigAwardGUI)Control.guiManager.FindGUI(GUIDef.GUI_TenDigAwardGUI);
 		if (tenDigAwardGUI != null)
 		{
 			tenDigAwardGUI.ResetGoods(list.ToArray(), tenDigPresent);

@@ -64,7 +64,7 @@ public class FocusTipsInfoGUI : IGUI
     {
         gdata = new GuiData();
         gdata.isShow = false;
-        gdata.id = GUIDef.FocusTipsInfoGUI;
+        gdata.id = GUIDef.GUI_FocusTipsInfoGUI;
         strMiddleStyle = new GUIStyle();
         strMiddleStyle.font = CommonFont.commonFont;
         strMiddleStyle.fontSize = CommonFont.Size22;
@@ -189,7 +189,7 @@ public class FocusTipsInfoGUI : IGUI
         switch (eventType)
         {
             case (int)GUIEventType.guiClose:
-                Control.guiManager.CloseGUI(GUIDef.FocusTipsInfoGUI);
+                Control.guiManager.CloseGUI(GUIDef.GUI_FocusTipsInfoGUI);
                 if (this.endEvent!=null)
                 {
                     this.endEvent();

@@ -38,7 +38,7 @@ public class FubenInfoGUI : IGUI
     {
         gdata = new GuiData();
         gdata.isShow = false;
-        gdata.id = GUIDef.FubenInfoGUI;
+        gdata.id = GUIDef.GUI_FubenInfoGUI;
         gdata.isDrawEconomic = true;
         //创建界面图片资源
         guiRes = new GUIResource("FubenInfoGUI", true, 0, 0);

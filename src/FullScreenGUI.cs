@@ -42,7 +42,7 @@ public class FullScreenGUI : IGUI
     {
         gdata = new GuiData();
         gdata.isShow = false;
-        gdata.id = GUIDef.FullScreenGUI;
+        gdata.id = GUIDef.GUI_FullScreenGUI;
         guiRes = new GUIResource("FullScreenGUI", true, -1, -1);
         gdata.x = (int)guiRes.ox;
         gdata.y = (int)guiRes.oy;
@@ -172,7 +172,7 @@ public class FullScreenGUI : IGUI
                 }
                 else
                 {
-                    Control.guiManager.CloseGUI(GUIDef.FullScreenGUI);
+                    Control.guiManager.CloseGUI(GUIDef.GUI_FullScreenGUI);
                 }
                 break;
         }

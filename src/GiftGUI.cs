@@ -344,7 +344,7 @@ public class GiftGUI:IGUI,IPropModify
             else
             {
                 //购买类型，按订单购买
-                if (currStoreData.ConsumeType == StoreConsumeType.CommonRMB)
+                if (currStoreData.ConsumeType == EComsumeType.ERmb)
                 {
                     // CommonRMB is an empty button with the price label and the rects[9] image
                     // drawn over it.

@@ -36,6 +36,11 @@ public class Graphics
 
 	static List<FlyIcon> lFlyIcons;
 	
+	public static void DrawTexture(Rect screenRect, Texture texture, Material mat)
+	{
+		UnityEngine.Graphics.DrawTexture(screenRect, texture, mat);
+	}
+
 	public static void DrawBGImage()
 	{
 		if (Resource.loginRes == null)

@@ -1,8 +1,6 @@
 using System.CodeDom;
 using UnityEngine;
 using System;
-using BRAROZO.Scripts.Logic.BasicScripts.CLevel;
-using GARDEREN.Scripts.Logic.BasicScripts;
 
 /// <summary>
 /// Reads touches and mouse clicks each frame and publishes static flags for the joystick, skill

@@ -216,7 +216,7 @@ public class LimitGiftGUI:IGUI,IPropModify
             GUIUtility.ScaleAroundPivot(new Vector2(fClickBgScale, fClickBgScale), clickBgPivot);
 
             //购买类型，按订单购买
-            if (currStoreData.ConsumeType == StoreConsumeType.CommonRMB)
+            if (currStoreData.ConsumeType == EComsumeType.ERmb)
             {
                 if (GUI.Button(guiRes.rects[8], string.Empty, CommonStyle.bigGreenSquareBtnStyle))             
                 {

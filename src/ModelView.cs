@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.IO;
-using GARDEREN.Scripts.Logic.BasicScripts;
 /// <summary>
 /// 显示模型类
 /// </summary>

@@ -26,11 +26,11 @@ public class ModelViewSync : BornSync
             Texture2D skinTex = Resource.GetIcon(strSkinTex, 60, 60, false);
             Utils.ChangeSkinTexture(character, skinTex);
         }
-        // The case values are GUIType numbers; 61 to 63 are cast straight to GUIType.
+        // The case values are GUIDef ids; 61 to 63 are looked up by iInGUI itself.
         switch (iInGUI)
         {
             case 0:  //主界面
-                MainGUI main = (MainGUI)Control.guiManager.FindGUI(GUIType.MAIN);
+                MainGUI main = (MainGUI)Control.guiManager.FindGUI(GUIDef.GUI_MainGUI);
                 if (main != null)
                 {
                     IdleSwitch idle = character.AddComponent<IdleSwitch>();
@@ -42,7 +42,7 @@ public class ModelViewSync : BornSync
             case 61:
             case 62:
             case 63:
-                FashionGUI fashionGUI = (FashionGUI)Control.guiManager.FindGUI((GUIType)iInGUI);
+                FashionGUI fashionGUI = (FashionGUI)Control.guiManager.FindGUI(iInGUI);
                 if (fashionGUI != null)
                 {
                     IdleSwitch idle = character.AddComponent<IdleSwitch>();
@@ -52,7 +52,7 @@ public class ModelViewSync : BornSync
                 }
                 break;
             case 54:
-                ActivityMainGUI activityMain = (ActivityMainGUI)Control.guiManager.FindGUI(GUIType.ACTIVTIY);
+                ActivityMainGUI activityMain = (ActivityMainGUI)Control.guiManager.FindGUI(GUIDef.GUI_ActivityMainGUI);
                 if (activityMain != null)
                 {
                     IdleSwitch idle = character.AddComponent<IdleSwitch>();
@@ -62,7 +62,7 @@ public class ModelViewSync : BornSync
                 }
                 break;
             case 111:  //宠物主界面
-                PetGUI petGUI = (PetGUI)Control.guiManager.FindGUI(GUIType.PET);
+                PetGUI petGUI = (PetGUI)Control.guiManager.FindGUI(GUIDef.GUI_PetGUI);
                 if (petGUI != null)
                 {
                     petGUI.SetModel(iModelId, character);
@@ -70,7 +70,7 @@ public class ModelViewSync : BornSync
                 }
                 // If the pet window is closed, the pet panel inside the activity window is tried
                 // next.
-                ActivityMainGUI activity = (ActivityMainGUI)Control.guiManager.FindGUI(GUIType.ACTIVTIY);
+                ActivityMainGUI activity = (ActivityMainGUI)Control.guiManager.FindGUI(GUIDef.GUI_ActivityMainGUI);
                 if (activity != null && activity.petGUI != null)
                 {
                     activity.petGUI.SetModel(iModelId, character);
@@ -78,7 +78,7 @@ public class ModelViewSync : BornSync
                 }
                 break;
             case 112: //宠物副界面
-                PetViewGUI petViewGUI = (PetViewGUI)Control.guiManager.FindGUI(GUIType.PET_VIEW);
+                PetViewGUI petViewGUI = (PetViewGUI)Control.guiManager.FindGUI(GUIDef.GUI_PetViewGUI);
                 if (petViewGUI != null)
                 {
                     petViewGUI.SetModel(character);
@@ -86,7 +86,7 @@ public class ModelViewSync : BornSync
                 }
                 break;
             case 55:  //技能主界面
-                SkillGUI skillGUI = (SkillGUI)Control.guiManager.FindGUI(GUIType.SKILL);
+                SkillGUI skillGUI = (SkillGUI)Control.guiManager.FindGUI(GUIDef.GUI_SkillGUI);
                 if (skillGUI != null)
                 {
                     skillGUI.SetModel(character);

@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
 using LitJson;
-using ICSharpCode.SharpZipLib.Zip;
-using Common.Geom;
-using Common.ResCtrl;
 
 
 /// <summary>

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
-using Free;
-using Common.ResCtrl;
 
 /// <summary>
 /// Gift offer popups, matched by trigger type and first parameter; each tip counts its shows

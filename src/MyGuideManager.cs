@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
-using Free;
 using LitJson;
-using Common.ResCtrl;
 
 
 /// <summary>

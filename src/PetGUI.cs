@@ -70,7 +70,7 @@ public class PetGUI : IGUI, IPropModify
     {
         gdata = new GuiData();
         gdata.isShow = false;
-        gdata.id = (int)GUIIndex.Pet;
+        gdata.id = GUIDef.GUI_PetGUI;
         guiRes = new GUIResource("PetGUI");
         gdata.width = guiRes.width;
         gdata.height = guiRes.height;

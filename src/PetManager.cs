@@ -891,7 +891,7 @@ public class PetManager {
 					}
 				}
 				ModifyLevelUpData(ref pet);
-				if(Control.guiManager.FindGUI(GUIType.PET) != null)
+				if(Control.guiManager.FindGUI(GUIDef.GUI_PetGUI) != null)
 				{
 					if(pet.hadSkillItems != null)
 					{
@@ -959,7 +959,7 @@ public class PetManager {
 				}
 			}
 		}
-		MainGUI.ModifySystemState(GUIType.PET,i>0);
+		MainGUI.ModifySystemState(GUIDef.GUI_PetGUI,i>0);
 	}
 
 	//物品、宠物增加时会有异步问题 so we must have two method to load icon
@@ -1019,7 +1019,7 @@ public class PetManager {
 		foreach(PetData pet in AllPets)
 		{
 			ModelViewSync value = new ModelViewSync();
-			value.iInGUI = GUIType.PET;
+			value.iInGUI = GUIDef.GUI_PetGUI;
 			value.iModelId = pet.iGuid;
 			value.strName = pet.strName;
 			value.strModelName = pet.strModel;

@@ -47,7 +47,7 @@ public class PetViewGUI : IGUI
     {
         gdata = new GuiData();
         gdata.isShow = false;
-        gdata.id = (int)GUIIndex.PetView;
+        gdata.id = GUIDef.GUI_PetViewGUI;
         guiRes = new GUIResource("PetViewGUI");
         gdata.width = guiRes.width;
         gdata.height = guiRes.height;
@@ -97,7 +97,7 @@ public class PetViewGUI : IGUI
         if(selectedPet.model == null)
         {
             ModelViewSync syncActor = new ModelViewSync();
-            syncActor.iInGUI = (int)GUIIndex.PetView;
+            syncActor.iInGUI = GUIDef.GUI_PetViewGUI;
             syncActor.iModelId = selectedPet.iGuid;
             syncActor.strName = selectedPet.strName;
             syncActor.strModelName = selectedPet.strModel;

@@ -1033,7 +1033,7 @@ public class PlayerManager
             Control.guiManager.OpenGUI(new TipsInfoGUI(2, str, false, null));
         }
 
-        PlayerAttrGUI win = (PlayerAttrGUI)Control.guiManager.FindGUI((int)GUIType.PLAYER_ATTR);
+        PlayerAttrGUI win = (PlayerAttrGUI)Control.guiManager.FindGUI(GUIDef.GUI_PlayerAttrGUI);
         if (win != null)
         {
             win.ResetExpShow();
@@ -1048,7 +1048,7 @@ public class PlayerManager
         if (playerState != null)
         {
             playerState.Relive();
-            Control.guiManager.CloseGUI((int)GUIType.INTENSIFY);
+            Control.guiManager.CloseGUI(GUIDef.GUI_ReliveGUI);
             VisualManager.Instance.PlaySpecialEffectBundle(playerState.Transform, "ztx_fuhuo", string.Empty, playerGameObject.name, 3);
         }
 

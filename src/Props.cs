@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using BRAROZO.Scripts.Logic.BasicScripts.CLevel;
-using GARDEREN.Scripts.Logic.BasicScripts;
 
 public class Props
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Debuger;
 
 /// <summary>
 /// Two-button confirm dialog. OK calls guievent.ProcessOK, and Cancel or close calls ProcessCancel.

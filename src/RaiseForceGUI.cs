@@ -1,5 +1,4 @@
 using UnityEngine;
-using Debuger;
 
 /// <summary>
 /// Panel listing ways to raise combat power: weapon, clothing and head fashion, skills, pets, plus

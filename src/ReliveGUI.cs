@@ -1,5 +1,4 @@
 using UnityEngine;
-using Debuger;
 
 /// <summary>
 /// Revive dialog shown when the player is knocked down. Reviving costs iConsume ingots, or nothing

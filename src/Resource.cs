@@ -72,7 +72,7 @@ public class Resource : MonoBehaviour {
 		GUIDE_DIR = S_DIR+"st/";
 	}
 
-	public static void LoadLoginRes(bool load)
+	public static void LoadLoginRes(bool load = true)
 	{
 		if(load)
 		{
@@ -145,7 +145,7 @@ public class Resource : MonoBehaviour {
 	/// that returns true. The w and h values only size the texture before LoadImage replaces its
 	/// contents.
 	/// </summary>
-	public static Texture2D GetIcon(string id,int w,int h,bool minmip=false,bool istexture=false)
+	public static Texture2D GetIcon(string id,int w = 1,int h = 1,bool minmip=false,bool istexture=false)
 	{
 		if(id==null || id==string.Empty){return null;}
 

@@ -1,11 +1,7 @@
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using System.Collections.Generic;
 using System;
-using ICSharpCode.SharpZipLib.GZip;
-using UnityEngine.AI;
 
-public delegate void SceneLoadDoneCallFunc();
 public class SceneInfo : MonoBehaviour
 {
     public static SceneLoadDoneCallFunc OnSceneLoadDone = null;

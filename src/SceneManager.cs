@@ -798,7 +798,7 @@ public class SceneManager : MonoBehaviour
         }
 
         // An icon is loaded only while the result window is open.
-        if (Control.guiManager.FindGUI(EGUIName.FubenResult) != null)
+        if (Control.guiManager.FindGUI(GUIDef.GUI_CompleteFubenGUI) != null)
         {
             prop.LoadIcon(false);
         }

@@ -1,7 +1,4 @@
 using UnityEngine;
-using ICSharpCode.SharpZipLib.Zip;
-using ICSharpCode.SharpZipLib.Core;
-using ICSharpCode.SharpZipLib.GZip;
 
 /// <summary>
 /// One tower placed in a scene, tied to its template by iTemplateId.

@@ -1,8 +1,5 @@
 using System;
 using UnityEngine;
-using ICSharpCode.SharpZipLib.Zip;
-using ICSharpCode.SharpZipLib.Core;
-using ICSharpCode.SharpZipLib.GZip;
 
 public class BaseSkill
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using LogicData;
 
 /// <summary>
 /// A MonoBehaviour with empty Start and Update.

@@ -614,7 +614,7 @@ public class StoreManager {
         }
         // Replaces any callback left from an earlier purchase.
         succeededBuy = succed;
-        if (store.ConsumeType == EComsumeType.ERMB)
+        if (store.ConsumeType == EComsumeType.ERmb)
         {
             // Real-money purchases finish asynchronously. A fresh order id is created for the
             // statistics, and the price is sent in cents: 6.5 becomes "6.50", then 650.
@@ -661,7 +661,7 @@ public class StoreManager {
         store.HandleGetGoods();
         store.iHadBuyTime += number;
 
-        if (store.ConsumeType == EComsumeType.ERMB)
+        if (store.ConsumeType == EComsumeType.ERmb)
         {
             RewardManager.CheckAchieveMiisionCondition(AchievementType.ERMB, store.FinalPrice);
             Statistics.OnPay(true, CurrOrderId, store.strName, store.FinalPrice, 1, "SMS");

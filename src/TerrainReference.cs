@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using UnityEditor;
 using UnityEngine;
 using LitJson;
-using UnityQuery;
 
 /// <summary>
 /// Editor record of a terrain's splat textures, alpha map and detail layers.

@@ -167,7 +167,7 @@ public class VisualManager
 
 
 
-	public void PlaySpecialEffectBundle(Transform root, string visual_asset, string sound_asset,string binding, float valid_time) {
+	public void PlaySpecialEffectBundle(Transform root, string visual_asset, string sound_asset = null, string binding = "", float valid_time = 3f) {
 		var bundle = new EffectBundle();
 
 		if (visual_asset != null && visual_asset != String.Empty) {

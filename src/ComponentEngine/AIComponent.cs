@@ -3,62 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 namespace ComponentEngine
 {
-    #region AI
-    //AI的移动方式
-    public enum AIMoveType
-    {
-        /// <summary>
-        /// These values are stored in move_type when a move starts, and FinishMove reads them back
-        /// to decide what to do when the move ends.
-        /// </summary>
-        EPurse,
-        EFlee,
-        EWender,
-        EFollow,
-        ENavigate,
-        EBackToBorn,
-        EDodge
-    }
-
-    //仇恨列表
-    public class Hatreder : IComparer<Hatreder>, System.IComparable<Hatreder>
-    {
-        public DomeUnitCore castUnit;
-        public int iHaterd;
-
-        public Hatreder(DomeUnitCore unit, int hatred)
-        {
-            castUnit = unit;
-            iHaterd = hatred;
-        }
-
-        /// <summary>
-        /// Compare sorts by ascending threat, but List.Sort() uses CompareTo, which puts the
-        /// highest threat first.
-        /// </summary>
-        public int Compare(Hatreder x, Hatreder y)
-        {
-            if (x == null || y == null)
-            {
-                return 0;
-            }
-            return x.iHaterd.CompareTo(y.iHaterd);
-        }
-
-        /// <summary>
-        /// The operands are swapped so the default sort is descending: the unit with the most
-        /// threat comes first, at index 0.
-        /// </summary>
-        public int CompareTo(Hatreder y)
-        {
-            if (y == null)
-            {
-                return 0;
-            }
-            return y.iHaterd.CompareTo(iHaterd);
-        }
-    }
-    #endregion
     /// <summary>
     /// AI组件
     /// </summary>

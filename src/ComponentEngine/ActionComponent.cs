@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using ComponentEngine;
 using UnityEngine;
-using InfoCode;
 
 namespace ComponentEngine
 {
@@ -1037,8 +1036,8 @@ namespace ComponentEngine
                 // turn all look for a new target. Other Direct actions reuse the last target
                 // without turning.
                 if (this.current_action.action_index == 0
-                    || action.triger_mode != Action.TrigerMode.Direct
-                    || (action.triger_mode == Action.TrigerMode.Direct && action.can_turn))
+                    || action.triger_mode != ActionTriggerMode.Direct
+                    || (action.triger_mode == ActionTriggerMode.Direct && action.can_turn))
                 {
                     if (this.current_action.skill_helper.enforce_target_pos)
                     {
@@ -1054,7 +1053,7 @@ namespace ComponentEngine
                         }
                     }
                 }
-                else if (action.triger_mode == Action.TrigerMode.Direct && this.current_action.skill_helper.last_target != null)
+                else if (action.triger_mode == ActionTriggerMode.Direct && this.current_action.skill_helper.last_target != null)
                 {
                     target = this.current_action.skill_helper.last_target;
                 }
@@ -1336,7 +1335,7 @@ namespace ComponentEngine
                     if (next_ap != null)
                     {
                         //直接推进
-                        if (next_ap.action.triger_mode == Action.TrigerMode.Direct)
+                        if (next_ap.action.triger_mode == ActionTriggerMode.Direct)
                         {
                             if (combatAction != null)
                             {
@@ -2032,7 +2031,7 @@ namespace ComponentEngine
                 return;
 
             // 阴影透明的过程中会刷新，导致一直透明
-            if (Entity.RoleTransparent != null && Entity.RoleTransparent.Status != RoleTransparent.StateType.Disable)
+            if (Entity.RoleTransparent != null && Entity.RoleTransparent.Status != (int)RoleTransparentComponent.StateType.Disable)
                 return;
 
             if (unit.Controller.isGrounded || !shadow.activeSelf)

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using ActionGraph;
 using UnityEngine;
-using ComponentEngine.VectorMath;
 using ComponentEngine;
 
 ///////////////////////////////////////////////////////////////////////////////
@@ -71,7 +69,7 @@ namespace ComponentEngine
 		public EmiterHelper TriggerEmiter(EmiterHelper emiter_helper, DomeUnitCore target = null, Vector3 target_pos = new Vector3())
 		{
 			emiter_helper.born_time = Time.time;
-			if (emiter_helper.emiter.origin_rule == EmitOriginRule.BaseOnSelf || emiter_helper.emiter.origin_rule == EmitOriginRule.BaseOnSelf_Static)
+			if (emiter_helper.emiter.origin_rule == EmitOriginRule.BaseOnSelf_Follow || emiter_helper.emiter.origin_rule == EmitOriginRule.BaseOnSelf_Static)
 				emiter_helper.base_node = emiter_helper.master.Transform;
 			else if (target != null)
 				emiter_helper.base_node = target.Transform;
@@ -310,7 +308,7 @@ namespace ComponentEngine
 					}
 					else
 					{
-						if (emiter_helper.emiter.shape == EmitShape.Rectangle)
+						if (emiter_helper.emiter.shape == EmitShape.Square)
 						{
 							// step_len is the number of bullets already fired, 0 to emit_count-1.
 							// For example, with length 10 and 3 bullets the offsets are z = 0, 5
@@ -338,7 +336,7 @@ namespace ComponentEngine
 					// The seed comes from unit, cast, emitter and bullet index, so every client
 					// that computes the same inputs gets the same random offsets.
 					Taus2 rng = MakeBulletRng(emiter_helper.master, (uint)emiter_helper.action_helper.skill_helper.attack_id, (uint)emiter_helper.emiter.baseid, (uint)bullet_helper.index);
-					if (emiter_helper.emiter.shape == EmitShape.Rectangle)
+					if (emiter_helper.emiter.shape == EmitShape.Square)
 					{
 						float half_width = emiter_helper.emiter.width * 0.5f;
 						emiter_helper.next_offset.x = emiter_helper.emiter.width * (float)(rng.taus2_get_double() - 0.5);

@@ -1,28 +1,12 @@
 using UnityEngine;
-using SimpleJson;
 using System.Collections.Generic;
 
 using System;
-using ICSharpCode.SharpZipLib.Zip;
-
-using com.game.vo;
-using com.game;
-using com.u3d.bases.consts;
-using MergeServerSharp_GSI_CSharpProtocol;
-using MergeServerSharp_GSI_CSharpProtocol.Tos;
-using Com.Game.Utils;
-
-using com.game.Public.Message;
-using com.game.Public.Model;
-
-using Com.Game.Module;
 
 
-using com.game.OnlinePlay.Module.Data;
-using com.game.Public.RenderPipe.communicate;
-using com.game.Public.RenderPipe;
-using com.game.Public.RenderPipe.communicate.request;
-using GVREffectWorks;
+
+
+
 namespace ComponentEngine
 {
     //剧情场景
@@ -534,7 +518,7 @@ namespace ComponentEngine
             {
                 foreach (DomeComponent comp in unitRemovedEvent)
                 {
-                    ((DomeUnitRemovedEvent)comp).UnitRemoved(unitCore, this);
+                    ((DomeSceneUnitRemovedEvent)comp).UnitRemoved(unitCore, this);
                 }
             }
             fightManager.Actors.Remove(unitCore);
@@ -721,7 +705,7 @@ namespace ComponentEngine
 
         public bool GetNearestEventPos(Vector3 curr_pos,ref Vector3 target_pos)
         {
-            if (this.sceneEventState.Count > 0)
+            if (sceneEventState.Count > 0)
             {
                 int event_id = int.MaxValue;
                 bool result = false;
@@ -1133,7 +1117,7 @@ namespace ComponentEngine
                             DomeUnitCore receiver = this.GetUnitByRefid(role_id);
                             if (receiver != null)
                             {
-                                receiver.Draw.AddPromptMsg(new CombatPromptMsg(unit, -1, hadMiss: true));
+                                receiver.Draw.AddPromptMsg(new CombatPromptMsg(unit, -1, dodge: true));
                             }
                         }
                     }
@@ -1458,7 +1442,7 @@ namespace ComponentEngine
             }
         }
 
-        public void CheckCondition(EConditionType type, double[] parm)
+        public void CheckCondition(EConditionType type, params double[] parm)
         {
             if (finishCondition != null)
             {
@@ -1501,7 +1485,7 @@ namespace ComponentEngine
                 return;
             // Only actions of the local player's skills are recorded, and only the first action of
             // a skill or a triggered one.
-            if (action_helper.action_index == 0 || action_helper.action.triger_mode != ETrigerMode.ENone)
+            if (action_helper.action_index == 0 || action_helper.action.triger_mode != ActionTriggerMode.None)
             {
                 this.localPlayerAttack = action_helper;
                 this.current_target = current_target;
@@ -1545,7 +1529,7 @@ namespace ComponentEngine
             localPlayerMove = cache;
         }
 
-        public void EventTriggerDelegate(EEventType type, object[] parms)
+        public void EventTriggerDelegate(EEventType type, params object[] parms)
         {
             if (eventTrigger != null)
                 eventTrigger(type, parms);
@@ -1593,7 +1577,7 @@ namespace ComponentEngine
                 FrameTravelSync syn_action = new FrameTravelSync(LocalPlayerId, (uint)iCurrSelfFrameNumber);
                 syn_action.goalPos = new Vector3(goal.x, 0, goal.z);
                 syn_action.isLocalPlayer = true;
-                if (this.localPlayerUnit.DoAction(syn_action, this))
+                if (localPlayerUnit.DoAction(syn_action, this))
                 {
                     InputCache cache = new InputCache();
                     cache.Type = InputType.EMove;

@@ -529,7 +529,7 @@ namespace ComponentEngine
         {
             // An entry is cached for the first action of a skill, and for any action whose trigger
             // mode is not safe.
-            if(action_helper.action_index == 0 || action_helper.action.triger_mode != ENUM_ANI_TRIGER_MODE.ENUM_ANI_TRIGER_MODE_SAFE)
+            if(action_helper.action_index == 0 || action_helper.action.triger_mode != ActionTriggerMode.None)
             {
                 AttackCache cache = new AttackCache();
                 cache.iAttackNumber = action_helper.iAttackNumber;
@@ -888,7 +888,7 @@ namespace ComponentEngine
                         {
                             foreach(DomeComponent c in comps)
                             {
-                                (c as DomeUnitDiedEvent).UnitDied(this, scene);
+                                (c as DomeSceneUnitDiedEvent).UnitDied(this, scene);
                             }
                         }
 
@@ -1201,15 +1201,14 @@ namespace ComponentEngine
                 Wing.SetModelActive(true);
             }
 
-            // Each revive listener is cast to DomeUnitReliveEvent; a listener of any other type
-            // gives null here.
+            // Each revive listener is called through the interface it was fetched by.
             List<DomeComponent> comps = DomeComponentMeta.GetListenComponent(typeof(DomeSceneUnitReliveEvent));
 
             if (comps != null)
             {
                 foreach (DomeComponent c in comps)
                 {
-                    (c as DomeUnitReliveEvent).UnitRelive(this, DomeSceneCore.Instance);
+                    (c as DomeSceneUnitReliveEvent).UnitRelive(this, DomeSceneCore.Instance);
                 }
             }
         }

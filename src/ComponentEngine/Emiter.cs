@@ -102,7 +102,7 @@ namespace ComponentEngine
         /// </summary>
         public int iLayer = 1; 
 
-        public BulletHelper(Bullet bullet, int index, EmiterHelper emiter_helper)
+        public BulletHelper(Bullet bullet, int index, EmiterHelper emiter_helper = null)
         {
             this.bullet = bullet;
             this.index = index;

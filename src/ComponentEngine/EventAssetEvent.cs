@@ -1,5 +1,4 @@
 using UnityEngine;
-using HawkNetwork;
 using ComponentEngine;
 
 namespace ComponentEngine

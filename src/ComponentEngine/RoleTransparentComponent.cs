@@ -31,6 +31,10 @@ public class RoleTransparentComponent : DomeComponent, DomeInterface, DomeSceneU
 	public const int STATE_EMERGE = 2;	//显示
 	private const int STATE_HIDING = 3;		//目前的状态是要逐渐隐藏
 	private const int STATE_EMERGING = 4;	//目前的状态是要逐渐出现
+	/// <summary>
+	/// Disable: fully shown, no fade under way.
+	/// </summary>
+	public enum StateType { Disable = STATE_EMERGE }
 
 	private int state;
 	/// <summary>

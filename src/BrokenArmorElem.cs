@@ -1,0 +1,11 @@
+using ComponentEngine;
+
+public class BrokenArmorElem : BaseElem
+{
+	public string formula;
+
+	public override ElemImplement CreateImplemention(uint begin_frameo, DomeUnitCore attacker, DomeUnitCore target, SkillHelper skill = null, Bullet bullet = null)
+	{
+		return new BrokenArmorElemImplement(this, target, attacker, skill, bullet);
+	}
+}

@@ -1,0 +1,4 @@
+namespace ComponentEngine
+{
+	public delegate void ActionStartedCallback(ActionBase action, uint now, uint begin, uint end);
+}

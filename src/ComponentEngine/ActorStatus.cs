@@ -1,0 +1,14 @@
+namespace ComponentEngine
+{
+	/// <summary>
+	/// What ActionComponent is playing; Free is 0 (PositionComponent tests the int).
+	/// </summary>
+	public enum ActorStatus
+	{
+		Free = 0,
+		PlayAction,
+		PlayHit,
+		PlayDeath,
+		PlaySpecifiedAnimation,
+	}
+}

@@ -1,0 +1,4 @@
+namespace ComponentEngine
+{
+	public delegate void BulletHitDelegate(BulletHelper bullet_helper, DomeUnitCore unit);
+}

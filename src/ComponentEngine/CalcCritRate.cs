@@ -1,0 +1,4 @@
+namespace ComponentEngine
+{
+	public delegate float CalcCritRate(int crit, CombatPartComponent target);
+}

@@ -1,0 +1,4 @@
+namespace ComponentEngine
+{
+	public delegate int CalcRecovery(int max, int recovery);
+}

@@ -1,0 +1,9 @@
+namespace ComponentEngine
+{
+	/// <summary>
+	/// An event that DomeMessageFrameBase packs into a frame.
+	/// </summary>
+	public interface DomeMessageFrameEvent
+	{
+	}
+}

@@ -1,0 +1,7 @@
+namespace ComponentEngine
+{
+	public interface DomeSceneFixedUpdateEvent : DomeInterface
+	{
+		void FixedUpdated(DomeSceneCore scene);
+	}
+}

@@ -1,0 +1,7 @@
+namespace ComponentEngine
+{
+	public interface DomeSceneRenderUIEvent : DomeInterface
+	{
+		void OnGUI(DomeSceneCore scene);
+	}
+}

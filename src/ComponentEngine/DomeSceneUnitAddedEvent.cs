@@ -1,0 +1,7 @@
+namespace ComponentEngine
+{
+	public interface DomeSceneUnitAddedEvent : DomeInterface
+	{
+		void UnitAdded(DomeUnitCore unit, DomeSceneCore unitManager);
+	}
+}

@@ -1,0 +1,7 @@
+namespace ComponentEngine
+{
+	public interface DomeSceneUnitDiedEvent : DomeInterface
+	{
+		void UnitDied(DomeUnitCore unit, DomeSceneCore unitManager);
+	}
+}

@@ -1,0 +1,7 @@
+namespace ComponentEngine
+{
+	public interface DomeSceneUnitReliveEvent : DomeInterface
+	{
+		void UnitRelive(DomeUnitCore unit, DomeSceneCore unitManager);
+	}
+}

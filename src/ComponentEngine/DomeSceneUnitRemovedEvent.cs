@@ -1,0 +1,7 @@
+namespace ComponentEngine
+{
+	public interface DomeSceneUnitRemovedEvent : DomeInterface
+	{
+		void UnitRemoved(DomeUnitCore unit, DomeSceneCore unitManager);
+	}
+}

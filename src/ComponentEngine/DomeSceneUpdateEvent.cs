@@ -1,0 +1,7 @@
+namespace ComponentEngine
+{
+	public interface DomeSceneUpdateEvent : DomeInterface
+	{
+		void Updated(DomeSceneCore scene);
+	}
+}

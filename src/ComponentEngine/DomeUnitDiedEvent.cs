@@ -1,0 +1,9 @@
+namespace ComponentEngine
+{
+	/// <summary>
+	/// Marker: the scene calls its listeners through the matching DomeScene*Event interface.
+	/// </summary>
+	public interface DomeUnitDiedEvent : DomeInterface
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace ComponentEngine
+{
+	public enum EEventStatus
+	{
+		EUnActive,
+		EActive,
+		EDel,
+	}
+}

@@ -1,0 +1,8 @@
+namespace ComponentEngine
+{
+	public enum EMsgType
+	{
+		ENormal,
+		ECombat,
+	}
+}

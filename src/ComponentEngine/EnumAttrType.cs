@@ -1,0 +1,58 @@
+namespace ComponentEngine
+{
+	/// <summary>
+	/// Combat attribute ids, in the order CombatPartComponent declares its fields. Tables store
+	/// them as numbers (ti_shuxing_xishu reads a byte), counting from 1.
+	/// </summary>
+	public enum EnumAttrType
+	{
+		iCurrHp = 1,
+		iCurEnergy,
+		iMaxHp,
+		iMaxEnergy,
+		fRecoveryHp,
+		fRecEnergy,
+		iAttack,
+		iDefense,
+		fAttackInterval,
+		fMoveSpeed,
+		iPoFang,
+		iHit,
+		iDodge,
+		iCrit,
+		fAttackRecHp,
+		fAttackRecEnergy,
+		iTenacity,
+		fCritHurtRate,
+		fReduceSkillCold,
+		fHarmAddRate,
+		fHarmRedRate,
+		fZeroSkillCold,
+		iDodgeNeed,
+		iCritNeed,
+		iDefenseNeed,
+		iZhanliBuchang,
+		iBaseHp,
+		iBaseEnergy,
+		fBaseRecoveryHp,
+		fBaseRecEnergy,
+		iBaseAttack,
+		iBaseDefense,
+		fBaseAttackInterval,
+		fBaseMoveSpeed,
+		iBasePoFang,
+		iBaseHit,
+		iBaseDodge,
+		iBaseCrit,
+		fBaseAttackRecHp,
+		fBaseAttackRecEnergy,
+		iBaseTenacity,
+		fBaseCritHurtRate,
+		fBaseReduceSkillCold,
+		fBaseHarmAddRate,
+		fBaseHarmRedRate,
+		iBaseZhanliBuchang,
+		iMaxArmor,
+		iCurrArmor,
+	}
+}

@@ -1,0 +1,4 @@
+namespace ComponentEngine
+{
+	public delegate void PlayActionDelegate(ActionHelper action_helper, DomeUnitCore target);
+}

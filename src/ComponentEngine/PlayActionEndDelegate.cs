@@ -1,0 +1,4 @@
+namespace ComponentEngine
+{
+	public delegate void PlayActionEndDelegate(ActionHelper current_action_pointer, ActionHelper next_action);
+}

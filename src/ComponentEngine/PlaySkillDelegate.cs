@@ -1,0 +1,4 @@
+namespace ComponentEngine
+{
+	public delegate void PlaySkillDelegate(SkillHelper skill_helper);
+}

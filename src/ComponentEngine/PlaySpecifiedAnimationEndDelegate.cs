@@ -1,0 +1,4 @@
+namespace ComponentEngine
+{
+	public delegate void PlaySpecifiedAnimationEndDelegate();
+}

@@ -1,0 +1,4 @@
+namespace ComponentEngine
+{
+	public delegate void UnitCombatAttrChangeDelegate(DomeUnitCore unit, EnumAttrType type, int curr, int max);
+}

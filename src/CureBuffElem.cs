@@ -1,0 +1,12 @@
+using ComponentEngine;
+
+public class CureBuffElem : BaseElem
+{
+	public float work_interval;
+	public int work_times;
+
+	public override ElemImplement CreateImplemention(uint begin_frameo, DomeUnitCore attacker, DomeUnitCore target, SkillHelper skill = null, Bullet bullet = null)
+	{
+		return new CureBuffElemImplement(this, target, begin_frameo);
+	}
+}

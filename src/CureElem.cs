@@ -1,0 +1,11 @@
+using ComponentEngine;
+
+public class CureElem : BaseElem
+{
+	public string formula;
+
+	public override ElemImplement CreateImplemention(uint begin_frameo, DomeUnitCore attacker, DomeUnitCore target, SkillHelper skill = null, Bullet bullet = null)
+	{
+		return new CureElemImplement(this, target, attacker, skill, bullet);
+	}
+}

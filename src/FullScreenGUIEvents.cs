@@ -1,0 +1,7 @@
+/// <summary>
+/// Events of FullScreenGUI.
+/// </summary>
+public enum FullScreenGUIEvents
+{
+	RETURN = 0
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Events shared by the tip windows.
+/// </summary>
+public enum GUIEventType
+{
+	guiClose = 0
+}

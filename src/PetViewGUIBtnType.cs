@@ -1,0 +1,8 @@
+/// <summary>
+/// Button events of PetViewGUI.
+/// </summary>
+public enum PetViewGUIBtnType
+{
+	Close = 0,
+	SelectSkill
+}

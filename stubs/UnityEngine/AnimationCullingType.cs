@@ -1,0 +1,5 @@
+// Engine stand-in: Unity's AnimationCullingType.
+namespace UnityEngine
+{
+	public enum AnimationCullingType { AlwaysAnimate, BasedOnRenderers }
+}

@@ -1,0 +1,8 @@
+// Engine stand-in: UnityEngine.AssetBundleCreateRequest, the result of AssetBundle.CreateFromMemory.
+namespace UnityEngine
+{
+	public class AssetBundleCreateRequest : AsyncOperation
+	{
+		public AssetBundle assetBundle;
+	}
+}

@@ -1,0 +1,11 @@
+// Engine stand-in: Unity's BoxCollider.
+namespace UnityEngine
+{
+	public class BoxCollider : Collider
+	{
+		public Vector3 center;
+		public Vector3 size = Vector3.one;
+
+		public override Bounds bounds { get { return ScaledBox(center, size); } }
+	}
+}

@@ -1,0 +1,11 @@
+// Engine stand-in: font style of a GUIStyle.
+namespace UnityEngine
+{
+	public enum FontStyle
+	{
+		Normal,
+		Bold,
+		Italic,
+		BoldAndItalic
+	}
+}

@@ -1,0 +1,7 @@
+// Engine stand-in: Unity's ParticleSystemRenderer.
+namespace UnityEngine
+{
+	public class ParticleSystemRenderer : Renderer
+	{
+	}
+}

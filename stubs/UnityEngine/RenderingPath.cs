@@ -1,0 +1,5 @@
+// Engine stand-in: Unity's RenderingPath.
+namespace UnityEngine
+{
+	public enum RenderingPath { UsePlayerSettings = -1, VertexLit = 0, Forward = 1, DeferredLighting = 2 }
+}

@@ -1,0 +1,7 @@
+// Engine stand-in: UnityEngine.ScriptableObject, a data asset (read from XML by Resources and AssetBundle).
+namespace UnityEngine
+{
+	public class ScriptableObject : Object
+	{
+	}
+}

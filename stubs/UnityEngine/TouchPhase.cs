@@ -1,0 +1,12 @@
+// Engine stand-in: the phase of a touch.
+namespace UnityEngine
+{
+	public enum TouchPhase
+	{
+		Began,
+		Moved,
+		Stationary,
+		Ended,
+		Canceled
+	}
+}
