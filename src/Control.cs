@@ -149,6 +149,7 @@ public class Control : MonoBehaviour
 		}
 		isLogin = true;
 		gameStatus = STATUS_LOADING_DATA;
+		isHadRecord = PlayerPrefs.GetInt(RecordId.IS_EXIST_RECORD) == 1;
 
 		Resource.LoadAllResNameFromDat();
 		SetupGUI.LoadSetupInfo();
@@ -164,11 +165,11 @@ public class Control : MonoBehaviour
 		FashionManagr.LoadAllFashionFromDat();
 		CameraAnimationManager.LoadCloseUpData();
 
-		isHadRecord = PlayerPrefs.GetInt(RecordId.IS_EXIST_RECORD) == 1;
 		playerManager.LoadPlayerData();
 		if (isHadRecord)
 		{
 			playerManager.LoadRecordData();
+			playerManager.InitPlayersData();
 		}
 		else
 		{

@@ -67,7 +67,12 @@ public class InstallManager : MonoBehaviour
 		}
 	}
 	
+	// Creates the client folder and the folder of every listed file.
 	private void SetupDir() {
+		Directory.CreateDirectory(Resource.R_DIR + "client/");
+		foreach (InstallManager.FileInfo info in fileInfo) {
+			Directory.CreateDirectory(Path.GetDirectoryName(Resource.R_DIR + info.name));
+		}
 	}
 
 	// 使用Asset方式安装
@@ -75,7 +80,6 @@ public class InstallManager : MonoBehaviour
 		if(IsInstalled()) {
 			return true;
 		}
-		SetupDir();
 
 		// Layout: line 0 is the file count, line 1 the total bytes, then one name, md5, size
 		// triple per file.
@@ -98,6 +102,7 @@ public class InstallManager : MonoBehaviour
 			index ++;
 		}
 		finalLines =null;
+		SetupDir();
 		Resources.UnloadAsset(finalAsset);
 		finalAsset =null;
 

@@ -32,6 +32,7 @@ public class NetManager
 		{
 			strUrl += "/";
 		}
+		InNight = false;
 		Request("night", string.Empty);
 	}
 
