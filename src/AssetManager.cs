@@ -210,6 +210,8 @@ public class AssetManager : MonoBehaviour
 	{
 		localPlayer = milBorn;
 		isFinishLoadLocalPlayer = false;
+		// A retry keeps the loaded assets but spawns the hero again: the first born waits for it.
+		isFinishLoadFirstBorn = false;
 	}
 
 	/// <summary>

@@ -572,6 +572,7 @@ public class AudioManager : MonoBehaviour
             // at 5 seconds.
             soundSources[source].loop = (remain > soundSources[source].clip.length || remain < 0);
             soundSources[source].Play();
+            Debuger.Log("audio sound : " + name + " volume " + soundSources[source].volume);
             // The start offset is set after Play so it applies to the clip now playing.
             soundSources[source].time = start;
             sourceOccupy[source] = false; // 已经可以重新使用
@@ -697,6 +698,7 @@ public class AudioManager : MonoBehaviour
             musicSource.clip = musicDictionary[name].audioClip;
             musicSource.loop = loop;
             musicSource.Play();
+            Debuger.Log("audio music : " + name + " volume " + musicVol);
             musicSource.time = start;
             // After a scene track starts, stopMusicTime is reset to the configured delay, which
             // UpdateMusic counts down as silence before choosing the next track.
@@ -891,7 +893,9 @@ public class AudioManager : MonoBehaviour
 
         // Play only after a successful load; on failure nothing plays, but the channel reservation
         // and the busy flags below are still released.
-        if (autoPlay && audioDictionarys.ContainsKey(name))
+        // Music plays only while it is still the wanted one: a scene change during the load
+        // (SetSceneMusics clears current_music) must not start the previous screen's music.
+        if (autoPlay && audioDictionarys.ContainsKey(name) && (audioType != EAUDIO_TYPE.EAUDIO_MUSIC || (current_music != null && current_music.name == name)))
         {
             AudioInfo info = audioDictionarys[name];
             if (audioType == EAUDIO_TYPE.EAUDIO_SOUND)
@@ -900,6 +904,7 @@ public class AudioManager : MonoBehaviour
                 soundSources[source].clip = info.audioClip;
                 soundSources[source].loop = (remain > soundSources[source].clip.length || remain < 0);
                 soundSources[source].Play();
+                Debuger.Log("audio sound : " + name + " volume " + volume);
                 soundSources[source].time = start;
 
                 if (remain == 0)
@@ -924,6 +929,7 @@ public class AudioManager : MonoBehaviour
                 // Here remain carries the loop flag from PlayMusic: -1 loops, 0 plays once.
                 musicSource.loop = (remain > musicSource.clip.length || remain < 0);
                 musicSource.Play();
+                Debuger.Log("audio music : " + name + " volume " + musicVol);
                 musicSource.time = start;
                 stopMusicTime = sceneMusicDelay;
             }

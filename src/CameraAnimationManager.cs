@@ -61,6 +61,7 @@ public class CameraAnimationManager : MonoBehaviour
 						// stays raised.
 						Control.inputManager.SetEnable (false);
 						Control.Pause++;
+						Debuger.Log ("camera step start : " + currCameraStep.animationName);
 						if (!currCameraStep.needPrepare) {
 								currCameraStep.animation.Play ();
 						}
@@ -509,6 +510,7 @@ public class CameraAnimationManager : MonoBehaviour
 						return;
 				}
 				currCameraStep.animation.Stop ();
+				Debuger.Log ("camera step end : " + currCameraStep.animationName);
 				DestroyImmediate (currCameraStep.animationObject);
 				currCameraStep.animationObject = null;
 				currCameraStep.animation = null;

@@ -145,6 +145,12 @@ public class Control : MonoBehaviour
 	{
 		if (isLogin)
 		{
+			// The version-check thread may have pulled the status back to UPDATEVER after the
+			// login (a late network answer after the timeout); put it back where the login is.
+			if (gameStatus == STATUS_CHECKVER || gameStatus == STATUS_UPDATEVER)
+			{
+				gameStatus = isHadBeginGame && assetManager.isFinishLoadFirstBorn ? STATUS_GAMELOOP : STATUS_LOADING_DATA;
+			}
 			return;
 		}
 		isLogin = true;

@@ -57,8 +57,8 @@ public class Fashion
 	public UpLimit starUpLimit = new UpLimit(null);
 	public bool existLevelUpData;
 	public bool existStarUpData;
-	public Dictionary<string, string> strNextLevelAttr;
-	public Dictionary<string, string> strNextStarAttr;
+	public Dictionary<string, string> strNextLevelAttr = new Dictionary<string, string>();
+	public Dictionary<string, string> strNextStarAttr = new Dictionary<string, string>();
 	public bool canGet;
 	public bool canBuy;
 	public bool canLevelUp;
@@ -91,12 +91,12 @@ public class Fashion
 		existLevelUpData = nextLevel != null;
 		levelUpNeed = nextLevel != null ? nextLevel.need : null;
 		levelUpLimit = nextLevel != null ? nextLevel.limit : new UpLimit(null);
-		strNextLevelAttr = nextLevel != null ? NextAttr(curr, Sum(nextLevel, star)) : null;
+		NextAttr(strNextLevelAttr, curr, nextLevel != null ? Sum(nextLevel, star) : null);
 
 		existStarUpData = nextStar != null;
 		starUpNeed = nextStar != null ? nextStar.need : null;
 		starUpLimit = nextStar != null ? nextStar.limit : new UpLimit(null);
-		strNextStarAttr = nextStar != null ? NextAttr(curr, Sum(level, nextStar)) : null;
+		NextAttr(strNextStarAttr, curr, nextStar != null ? Sum(level, nextStar) : null);
 	}
 
 	/// <summary>
@@ -156,11 +156,14 @@ public class Fashion
 	}
 
 	/// <summary>
-	/// Each bonus with its rise shown in orange, as the pet window shows its next level.
+	/// Each bonus with its rise shown in orange, as the pet window shows its next level; empty at the
+	/// top. The list is refilled in place, so an open window showing it follows an upgrade.
 	/// </summary>
-	private static Dictionary<string, string> NextAttr(Dictionary<EnumAttrType, int> curr, Dictionary<EnumAttrType, int> next)
+	private static void NextAttr(Dictionary<string, string> show, Dictionary<EnumAttrType, int> curr, Dictionary<EnumAttrType, int> next)
 	{
-		Dictionary<string, string> show = new Dictionary<string, string>();
+		show.Clear();
+		if (next == null)
+			return;
 		foreach (KeyValuePair<EnumAttrType, int> kv in next)
 		{
 			int now = curr.ContainsKey(kv.Key) ? curr[kv.Key] : 0;
@@ -169,7 +172,6 @@ public class Fashion
 				value += string.Format("<color=orange>+{0}</color>", AffectAttr.GetAttrValue(kv.Key, kv.Value - now));
 			show[AffectAttr.GetAttrName(kv.Key)] = value;
 		}
-		return show;
 	}
 
 	/// <summary>

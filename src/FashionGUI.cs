@@ -373,8 +373,9 @@ public class FashionGUI : IGUI, IPropModify
 				GUI.DrawTexture(rect, this.guiRes.images[24]);
 			}
 			// The click counts only when the slide reports a click rather than a drag, so
-			// scrolling does not change selection.
-			if (GUI.Button(rect, string.Empty, GUIStyle.none) && this.fashionSlide.IsClick)
+			// scrolling does not change selection. A list of five or fewer never updates its slide
+			// (see Action), so there every tap is a click.
+			if (GUI.Button(rect, string.Empty, GUIStyle.none) && (this.fashionSlide.IsClick || this.currShowFashionList.Count <= 5))
 			{
 				this.iClickIndex = i;
 				this.GUIEvent(2);

@@ -111,6 +111,7 @@ public static class FashionManagr
 				if (fashion == null)
 					continue;
 				fashion.HadGet = true;
+				UnlockSkills(fashion);
 				fashion.onStatus = worn > 0;
 				fashion.iLevel = level;
 				fashion.iStar = star;
@@ -209,6 +210,7 @@ public static class FashionManagr
 		if (fashion == null || fashion.HadGet)
 			return;
 		fashion.HadGet = true;
+		UnlockSkills(fashion);
 		fashion.CalcCurrAttr();
 		RewardManager.CheckAchieveMiisionCondition(AchievementType.EEquipmentCount, 1f);
 		RewardManager.CheckAchieveMiisionCondition(fashion.Type == EFashionType.EWeapon ? AchievementType.EWeaponCount
@@ -284,10 +286,20 @@ public static class FashionManagr
 			skill.iState = state;
 			skill.iPosition = list.Count;
 			skill.strOrigionWeapon = fashion.strName;
+			skill.strUnLockTip = fashion.strName;
 			Control.skillManager.GetStrenNeedAndPro(ref skill, true);
 			SkillGUI.AddSkill(skill, ref list);
 		}
 		fashion.equipSkills = list.ToArray();
+	}
+
+	/// <summary>
+	/// A weapon's skills can be upgraded once any weapon carrying them is owned.
+	/// </summary>
+	private static void UnlockSkills(Fashion fashion)
+	{
+		foreach (SkillItem skill in fashion.equipSkills)
+			skill.isLock = false;
 	}
 
 	private static List<AffectAttr> Merge(List<Fashion> fashions)

@@ -530,7 +530,9 @@ public class MonsterManager
 				List<Props> lstProps = ri.GetAward();
 				foreach (Props p in lstProps)
 				{
-					Control.assetManager.LoadAsset(new DropAssetEvent(p.strModel, p, pos), Resource.EFFECT_DIR);
+					// A prop without a drop model is picked up at once.
+					if (!Control.assetManager.LoadAsset(new DropAssetEvent(p.strModel, p, pos), Resource.EFFECT_DIR))
+						Control.sceneManager.AddDrop(p);
 				}
 			}
 		}

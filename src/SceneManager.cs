@@ -372,6 +372,7 @@ public class SceneManager : MonoBehaviour
     public void SetBgMusic()
     {
         Control.audioManager.SetSceneMusics(sceneCore.strBgMusic.Split('|'), sceneCore.strSpMusic.Split('|'), (EMUSIC_PLAY_MODE)sceneCore.bMusicMode, sceneCore.fMusicInterval);
+        Control.audioManager.PlayMusic(EMUSIC_TYPE.EMUSIC_SCENE);
     }
 
     public void FadeInOut(bool isin)

@@ -14,6 +14,10 @@ public class Skill : ScriptableObject
 	/// A stackable skill that another skill interrupts is kept, so its combo can resume.
 	/// </summary>
 	public bool can_stack;
+	/// <summary>
+	/// The energy a cast takes (SkillData.iCostEnergy).
+	/// </summary>
+	public int cost_energy;
 
 	/// <summary>
 	/// For skills authored without a range: the farthest point any bullet of the skill reaches,

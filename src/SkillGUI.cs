@@ -76,6 +76,8 @@ public class SkillGUI : IGUI,IPropModify
 		
 		foreach(SkillItem item in allSkills)
 		{
+			if(item.texPicture == null)
+				item.texPicture	=	Resource.GetIcon(item.strIcon);
 			if(item.levelUpNeed != null)
 			{
 				item.levelUpNeed.LoadIcon(false);
@@ -338,6 +340,8 @@ public class SkillGUI : IGUI,IPropModify
 		{
 			return;
 		}
+		// A list that does not slide never updates its slide, so every tap on it is a click.
+		bool canSlide	=	iMaxShowSkillCount > 4;
 		iMaxShowSkillCount	=	0;
 		// The offset turns positions relative to rects[2] into the slide's coordinates, shifted by
 		// the current slide position.
@@ -365,7 +369,7 @@ public class SkillGUI : IGUI,IPropModify
 				GUI.DrawTexture(Slide.OffsetRect(guiRes.rects[30],skillPos),guiRes.images[30]);
 			}
 			// Clicks count only when the slide reports a click, so a drag does not select a skill.
-			if(GUI.Button(skillBg,string.Empty,GUIStyle.none) && skillSlide.IsClick)
+			if(GUI.Button(skillBg,string.Empty,GUIStyle.none) && (skillSlide.IsClick || !canSlide))
 			{
 				iClickSkill	=	i;
 				GUIEvent(1);

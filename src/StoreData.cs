@@ -52,10 +52,6 @@ public class StoreData
 		{
 			int max = iMaxBuyTime == -1 ? 99 : iMaxBuyTime - iHadBuyTime;
 			toBuyCount = Mathf.Clamp(value, 1, Mathf.Max(1, max));
-			if (ConsumeType != EComsumeType.ERmb)
-				strFinalPrice = ((int)FinalPrice).ToString();
-			else if (strFinalPrice == null)
-				strFinalPrice = string.Format(S._("{0}元"), FinalPrice.ToString("f2"));
 			Check();
 		}
 	}
@@ -70,7 +66,7 @@ public class StoreData
 	/// </summary>
 	public string strFinalGoods
 	{
-		get { return GoodsText(goods, toBuyCount) + " " + GoodsText(extraGoods, toBuyCount); }
+		get { return (GoodsText(goods, toBuyCount) + " " + GoodsText(extraGoods, toBuyCount)).Trim(); }
 	}
 
 	public void InitGoods(string str, bool extra)
@@ -118,10 +114,15 @@ public class StoreData
 	}
 
 	/// <summary>
-	/// Whether the player has the price; an unaffordable price is drawn red (text colour 7).
+	/// Whether the player has the price; refreshes the price text (a real-money price keeps the
+	/// first text it got), drawn red (text colour 7) when unaffordable.
 	/// </summary>
 	public bool Check()
 	{
+		if (ConsumeType != EComsumeType.ERmb)
+			strFinalPrice = ((int)FinalPrice).ToString();
+		else if (strFinalPrice == null)
+			strFinalPrice = string.Format(S._("{0}元"), FinalPrice.ToString("f2"));
 		bool enough = ConsumeType == EComsumeType.ERmb || (int)ConsumeType >= 10
 			|| PropsManager.GetPropsCount((int)ConsumeType) >= (int)FinalPrice;
 		iMoneyColor = enough ? 0 : 7;

@@ -138,6 +138,7 @@ public class TenDigAwardGUI : IGUI
 		// Runs only while the screen has focus, so the reveal pauses without it.
 		if(gdata != null && gdata.isFocus == true)
 		{
+			slide.Update();
 			if(finishShow == false && iShowDigIndex != -1)
 			{
 				// Normal items advance 10 frames/s and high-quality items 5 frames/s. With 5

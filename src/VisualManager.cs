@@ -460,6 +460,7 @@ public class VisualManager
 							sound.audio_source.volume = Control.audioManager.soundVolume;
 							sound.audio_source.loop = sound.sfx.is_loop;
 							sound.audio_source.Play();
+							Debuger.Log("audio sound : " + sound.sfx.asset + " volume " + sound.audio_source.volume);
 						}
 						sound.is_playing = true;
 					}

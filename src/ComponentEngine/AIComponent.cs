@@ -391,7 +391,7 @@ namespace ComponentEngine
         /// </summary>
         public void ModifyHatred(DomeUnitCore unit, int hatre)
         {
-            if (unit == null)
+            if (unit == null || unit.IsDead)
             {
                 return;
             }
@@ -1514,10 +1514,14 @@ namespace ComponentEngine
         /// <summary>
         /// New entries start at zero threat, and units already listed are skipped. Enemies also
         /// pass the fixed target name filter. Friends include same-camp units with no range check
-        /// here.
+        /// here. A dead unit stays in the scene while it fades, but is no one's target or friend.
         /// </summary>
         public void UnitAdded(DomeUnitCore unit)
         {
+            if (unit.IsDead)
+            {
+                return;
+            }
             if (unit.bCamp != bCamp)
             {
 				foreach(Hatreder h in hatreds)

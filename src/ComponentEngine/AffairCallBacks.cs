@@ -125,7 +125,7 @@ namespace ComponentEngine
             iRefId = refid;
             affair = _action;
         }
-        public void Baked(DomeSceneCore scene, int depth)
+        public override void Baked(DomeSceneCore scene, int depth)
         {
             var player = scene.GetUnitByRefid(iRefId);
             if (player != null)
@@ -142,7 +142,7 @@ namespace ComponentEngine
             iRefId = refid;
             action = _action;
         }
-        public void Baked(DomeSceneCore scene, int depth)
+        public override void Baked(DomeSceneCore scene, int depth)
         {
             var player = scene.GetUnitByRefid(iRefId);
             if (player != null)

@@ -373,15 +373,28 @@ namespace ComponentEngine
 
         }
 
+        // Forks by id: the frame each is due and its bacon; FixedUpdate bakes the due ones.
+        Dictionary<int, KeyValuePair<long, DomeTinyBacon>> forks = new Dictionary<int, KeyValuePair<long, DomeTinyBacon>>();
+        int iForkIncr;
+
         public int ForkAfter(uint forward, DomeTinyBacon bacon)
         {
-            return 1;
+            forks.Add(++iForkIncr, new KeyValuePair<long, DomeTinyBacon>((long)iCurrSelfFrameNumber + forward, bacon));
+            return iForkIncr;
         }
 
         public void RemoveFork(int forkId)
         {
+            forks.Remove(forkId);
+        }
 
-
+        void BakeForks()
+        {
+            foreach (KeyValuePair<int, KeyValuePair<long, DomeTinyBacon>> fork in new List<KeyValuePair<int, KeyValuePair<long, DomeTinyBacon>>>(forks))
+            {
+                if (fork.Value.Key <= iCurrSelfFrameNumber && forks.Remove(fork.Key))
+                    fork.Value.Value.Baked(this, 0);
+            }
         }
         #endregion
 
@@ -739,6 +752,7 @@ namespace ComponentEngine
         
         public void FixedUpdate()
         {
+            BakeForks();
             HandleCurrInput();
             // Roles with emptied lists are removed after the loop through toRemoveFrameEvent,
             // because allFramEvents cannot change while its keys are being iterated.

@@ -4,10 +4,12 @@ using UnityEngine;
 namespace ComponentEngine
 {
     /// <summary>
-    /// Empty type with no members.
+    /// A task the scene runs at a later frame (DomeSceneCore.ForkAfter).
     /// </summary>
     public class DomeTinyBacon
     {     
-
+        public virtual void Baked(DomeSceneCore scene, int depth)
+        {
+        }
     }
 }

@@ -57,10 +57,12 @@ namespace ComponentEngine
 
 		/// <summary>
 		/// An action that arrives late, after a later action already began, is placed already
-		/// squeezed at that begin.
+		/// squeezed at that begin. None is placed while an affair that stops actions runs.
 		/// </summary>
 		public uint AttachAction(ref List<KeyValuePair<Interval<uint>, YarnData>> sqactions, uint now_actual, Interval<uint> interval, YarnMeta meta, ActionBase action)
 		{
+			if (affairs_.Stopping(now_actual))
+				return 0;
 			uint cut = actions_.NextStart(interval.Start, interval.End);
 			actions_.Take(now_actual, uint.MaxValue, sqactions);
 			YarnData data = new YarnData(action, meta);

@@ -61,6 +61,14 @@ namespace ComponentEngine
 		}
 
 		/// <summary>
+		/// Whether an open entry whose meta stops actions (stun, freeze...) runs at the frame.
+		/// </summary>
+		public bool Stopping(uint now)
+		{
+			return items.Exists(it => IsRunning(it, now, uint.MaxValue) && it.Value.meta != null && it.Value.meta.bSqueezeActions);
+		}
+
+		/// <summary>
 		/// Moves the open entries of the groups in mask (all for uint.MaxValue) that run at the frame
 		/// into taken; PutBackClosed stores them again as history.
 		/// </summary>

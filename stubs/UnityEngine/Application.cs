@@ -16,14 +16,14 @@ namespace UnityEngine
 		public static AsyncOperation LoadLevelAsync(string levelName)
 		{
 			string file = Path.Combine(AppContext.BaseDirectory, "Scenes", levelName + ".xml");
-			if (!File.Exists(file))
-			{
-				Debug.LogError("Level '" + levelName + "' couldn't be loaded: no " + file);
-				return null;
-			}
+			// The game's scenes are not written: a level without a file is a new empty scene, which
+			// holds Unity's default Main Camera and, for the level's terrain, flat ground at height 0.
+			XElement scene = File.Exists(file) ? XElement.Load(file)
+				: XElement.Parse("<Scene><GameObject name=\"Main Camera\" tag=\"MainCamera\"><Camera/></GameObject>" +
+					"<GameObject name=\"Ground\"><BoxCollider center=\"0 -50 0\" size=\"10000 100 10000\"/></GameObject></Scene>");
 			foreach (GameObject go in Host.lObjects.ToArray())
 				if (go.transform.tParent == null && !go.bDontDestroyOnLoad) Object.DestroyImmediate(go);
-			foreach (XElement e in XElement.Load(file).Elements())
+			foreach (XElement e in scene.Elements())
 				Host.Activate(Resources.ReadGameObject(e, null, true));
 			return new AsyncOperation();
 		}
