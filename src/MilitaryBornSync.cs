@@ -157,7 +157,7 @@ public class MilitaryBornSync : BornSync
 						// The local player's AI script is named after its model and replaces the
 						// one set by SetUnitData.
 						unit.strAiScript = strModelName + ".ai";
-                        unit.CombatPart.CombatAttrChangeDelegate = Control.sceneManager.UnitHpChangeDelegate;
+                        unit.CombatPart.CombatAttrChangeDelegate += Control.sceneManager.UnitHpChangeDelegate;
                         Control.inputManager.SetJoystickObject(true);
                         Control.sceneManager.SetCameraTarget(character.transform);
                         

@@ -2,6 +2,10 @@ using System;
 using System.Diagnostics;
 using System.IO;
 
+// Every run starts the game, which calls the update and game servers on 127.0.0.1; tests that start
+// those servers must not overlap with the others.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 // Runs the Player (the host stand-in) in a fresh working folder, as a new player would, with the
 // given commands, and returns what it printed.
 public class PlayerRun

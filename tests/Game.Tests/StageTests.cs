@@ -8,49 +8,44 @@ using Xunit;
 // the stage info, the stage itself, and its pause, revive, finish and fail screens.
 // Stages (ti_scene): chapter 1 = guide stage 1, 1001 "1-1", 1002 "1-2" (boss), 1003 "1-3" (guard the
 // crystal, 30 s limit); chapter 2 = 1004 "2-1" (destroy the crystal), 1005 "2-2".
+[Collection("servers on 127.0.0.1:8642 and 8643")] // no update server answers while these run
 public class StageTests
 {
 	// Centres of the stage list rows' fight buttons (ChooseFubenGUI), top to bottom.
 	static readonly string[] Row = { "940 225", "940 360", "940 495", "940 630" };
 
-	// A returning player with this stage progress ("id,stars,times|…") and ingots.
-	static PlayerRun Saved(string sceneState, int ingots = 100)
+	// A returning player's folder, with this stage progress ("id,stars,times|…") and ingots.
+	static string Saved(string sceneState, int ingots = 100)
 	{
-		PlayerRun run = new PlayerRun();
-		File.WriteAllText(Path.Combine(run.Folder, "PlayerPrefs.txt"),
+		string folder = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(folder);
+		File.WriteAllText(Path.Combine(folder, "PlayerPrefs.txt"),
 			"i\tIS_EXIST_RECORD\t1\ns\tPLAYER_ATTR_DATA\t1,1,0\ns\tSCENE_STATE\t" + sceneState +
 			"\ni\tPLAYER_CURR_INGOT\t" + ingots + "\ni\tPLAYER_CURR_COINS\t500\ns\tFASHION_STATE\t1,2,1,0|2,1,1,0\n");
-		return run;
+		return folder;
 	}
 
-	// From the start to the hub's stage list. An update offer (when an update server answers) is
-	// cancelled, which also enters the game; the cancel point is empty on every other screen.
-	static List<string> ToStageList()
+	// From the start (the version check fails: no update server) to the hub's stage list, then the
+	// commands; returns all the game printed.
+	static string Play(string folder, params string[] commands)
 	{
-		List<string> c = new List<string>();
-		for (int i = 0; i < 18; i++)
+		using (StartTests.LivePlayer game = new StartTests.LivePlayer(folder))
 		{
-			c.Add("wait 50");
-			c.Add("click 520 435");
+			game.RunUntil("RequestFile---client/android/0/version(1.0.0).txt");
+			game.WaitFor("http connect error");
+			game.RunUntil("播放音乐类型:EMUSIC_LOGIN");
+			game.Do("wait 5", "click 1150 620", "wait 20");
+			game.Do(commands);
+			return game.Output;
 		}
-		c.Add("click 1150 620");
-		c.Add("wait 20");
-		return c;
 	}
 
-	// Into the stage of the given list row: its info, then "开始".
-	static List<string> IntoStage(int row)
+	// Into the stage of the given list row: its info, then "开始"; then the commands.
+	static string[] IntoStage(int row, params string[] commands)
 	{
-		List<string> c = ToStageList();
-		c.AddRange(new[] { "click " + Row[row], "wait 20", "click 260 640" });
-		return c;
-	}
-
-	static string Play(PlayerRun run, List<string> c, params string[] more)
-	{
-		c.AddRange(more);
-		c.Add("quit");
-		return run.Play(c.ToArray());
+		List<string> c = new List<string> { "click " + Row[row], "wait 20", "click 260 640" };
+		c.AddRange(commands);
+		return c.ToArray();
 	}
 
 	// How many draws the screen lines of text have at this rect ("x y w h").
@@ -67,7 +62,7 @@ public class StageTests
 	[Fact]
 	public void ChooseStageShowsChaptersStarsAndLockedStagesWithoutButtons()
 	{
-		string o = Play(Saved("1,3,1|1001,2,1|1002,3,2|1003,1,1|1004,0,0"), ToStageList(),
+		string o = Play(Saved("1,3,1|1001,2,1|1002,3,2|1003,1,1|1004,0,0"),
 			"screen", "click 1120 380", "wait 5", "click 160 380", "wait 5", "screen");
 		int back = o.IndexOf("Label \"第一章\"");
 		Assert.True(back > 0, o);
@@ -98,7 +93,7 @@ public class StageTests
 	[Fact]
 	public void StageInfoShowsRewardsAndConditionsAndStartLoadsTheStage()
 	{
-		string o = Play(Saved("1,3,1|1001,3,1|1002,0,0"), ToStageList(),
+		string o = Play(Saved("1,3,1|1001,3,1|1002,0,0"),
 			"click " + Row[2], "wait 20", "screen", "click 260 640", "wait 1", "screen");
 		Assert.Contains("Label \"妖王洞府\"", o);
 		Assert.Contains("Label \"完成副本\"", o);
@@ -119,7 +114,7 @@ public class StageTests
 	[Fact]
 	public void LoadingSpawnsTheStageAndReturnsToTheGameLoopWithTheFightHud()
 	{
-		string o = Play(Saved("1,3,1|1001,3,1|1002,3,1|1003,0,0"), IntoStage(3), "wait 150", "screen");
+		string o = Play(Saved("1,3,1|1001,3,1|1002,3,1|1003,0,0"), IntoStage(3, "wait 150", "screen"));
 		// The stage's units come from ti_scene_guaiwu and ti_scene_fangyuta.
 		Assert.Contains("scene 1003 monster = 3", o);
 		Assert.Contains("scene 1003 sceneTower = 1", o);
@@ -135,11 +130,11 @@ public class StageTests
 	[Fact]
 	public void PauseContinuesRestartsAndLeavesToTheHub()
 	{
-		string o = Play(Saved("1,3,1|1001,0,0"), IntoStage(1),
+		string o = Play(Saved("1,3,1|1001,0,0"), IntoStage(1,
 			"wait 300", "click 1220 70", "wait 100", "screen",
 			"click 640 240", "wait 100", "screen",
 			"click 1220 70", "click 640 350", "wait 60", "screen", "wait 300", "screen",
-			"click 1220 70", "click 640 460", "wait 100", "screen");
+			"click 1220 70", "click 640 460", "wait 100", "screen"));
 		// Paused: the menu shows and the stage clock stands.
 		int paused = o.IndexOf("Button \"继续战斗\"");
 		Assert.True(paused > 0, o);
@@ -165,9 +160,9 @@ public class StageTests
 	public void ReviveCostsIngotsAndClosingTheDialogFailsTheStage()
 	{
 		// The boss of 1-2 knocks the idle hero down. Revive for 20 ingots, fall again, give up.
-		string o = Play(Saved("1,3,1|1001,3,1|1002,0,0", 100), IntoStage(2),
+		string o = Play(Saved("1,3,1|1001,3,1|1002,0,0", 100), IntoStage(2,
 			"wait 1500", "screen", "click 640 465", "wait 20", "screen", "wait 1000", "screen",
-			"click 850 220", "wait 200", "screen", "click 888 623", "wait 200", "screen");
+			"click 850 220", "wait 200", "screen", "click 888 623", "wait 200", "screen"));
 		Assert.Contains("Label \"十分遗憾，你已被击倒！\"", o);
 		Assert.Contains("花费<color=#f58003ff>20</color>元宝立即复活", o);
 		int first = o.IndexOf("剩余复活次数:<color=#f58003ff>2</color>/2");
@@ -179,7 +174,8 @@ public class StageTests
 		Assert.Contains("748 18 140 34 Label \"80\"", o.Substring(o.LastIndexOf("ExitLevel(2"))); // in the hub: 100 - 20
 
 		// With too few ingots: the tip, then the shop's ingot page.
-		o = Play(Saved("1,3,1|1001,3,1|1002,0,0", 10), IntoStage(2), "wait 1500", "click 640 465", "wait 5", "screen", "wait 200", "screen");
+		o = Play(Saved("1,3,1|1001,3,1|1002,0,0", 10), IntoStage(2,
+			"wait 1500", "click 640 465", "wait 5", "screen", "wait 200", "screen"));
 		Assert.Contains("Label \"元宝不足,跳转商城..\"", o);
 		Assert.Contains("Label \"60元宝\"", o);
 	}
@@ -187,11 +183,11 @@ public class StageTests
 	[Fact]
 	public void FinishingGivesStarsRewardsUnlocksTheNextStageAndSaves()
 	{
-		PlayerRun run = Saved("1,3,1|1001,0,0");
-		string o = Play(run, IntoStage(1),
+		string folder = Saved("1,3,1|1001,0,0");
+		string o = Play(folder, IntoStage(1,
 			"wait 400", "click 1100 70", "wait 1500", "screen",          // auto-fight clears 1-1
 			"click 888 623", "wait 200", "click 1150 620", "wait 20", "screen",
-			"key Escape", "wait 5", "click 760 435", "wait 5");          // quit the game: it saves
+			"key Escape", "wait 5", "click 760 435", "wait 5"));         // quit the game: it saves
 		int won = o.IndexOf("Label \"挑战成功\"");
 		Assert.True(won > 0, o);
 		string result = o.Substring(won);
@@ -210,14 +206,24 @@ public class StageTests
 			Assert.Equal(2, Draws(hub, (370 + 45 * s) + " 360 40 40"));    // 1-1: three stars
 		}
 		Assert.Equal(1, Draws(hub, "860 460 160 70"));                   // 1-2: a fight button
-		Assert.Contains("s\tSCENE_STATE\t1,3,1|1001,3,1|1002,0,0\n", File.ReadAllText(Path.Combine(run.Folder, "PlayerPrefs.txt")));
+		Assert.Contains("s\tSCENE_STATE\t1,3,1|1001,3,1|1002,0,0\n", File.ReadAllText(Path.Combine(folder, "PlayerPrefs.txt")));
+	}
+
+	[Fact]
+	public void ClearingTheLastStageOfAChapterOpensTheNextChaptersFirstStage()
+	{
+		string o = Play(Saved("1,3,1|1001,3,1|1002,3,1|1003,0,0"), IntoStage(3,
+			"wait 300", "click 1100 70", "wait 1500", "screen", "click 388 623", "wait 100"));
+		Assert.Contains("Label \"挑战成功\"", o);
+		Assert.Contains("Label \"下一关\"", o);
+		Assert.Contains("scene 1004 monster = 2", o);                    // "下一关" enters 2-1
 	}
 
 	[Fact]
 	public void TimeOutFailsTheStageAndForcingThroughEntersItAgain()
 	{
-		string o = Play(Saved("1,3,1|1001,3,1|1002,3,1|1003,0,0"), IntoStage(3),
-			"wait 1800", "screen", "click 388 623", "wait 5", "screen", "click 640 535", "wait 100", "screen");
+		string o = Play(Saved("1,3,1|1001,3,1|1002,3,1|1003,0,0"), IntoStage(3,
+			"wait 1800", "screen", "click 388 623", "wait 5", "screen", "click 640 535", "wait 100", "screen"));
 		Assert.Contains("Label \"挑战失败\"", o);
 		Assert.Contains("Label \"提升战力\"", o);
 		// "提升战力" offers the ways to get stronger and "强行闯关", which enters the stage again.
@@ -228,8 +234,8 @@ public class StageTests
 		Assert.Matches("Label \"00:00:2[0-9]\"", o.Substring(o.LastIndexOf("scene 1003 monster = 3")));
 
 		// Its links lead to the screens that make the hero stronger: the fifth, pets.
-		o = Play(Saved("1,3,1|1001,3,1|1002,3,1|1003,0,0"), IntoStage(3),
-			"wait 1800", "click 388 623", "wait 5", "click 939 325", "wait 10", "screen");
+		o = Play(Saved("1,3,1|1001,3,1|1002,3,1|1003,0,0"), IntoStage(3,
+			"wait 1800", "click 388 623", "wait 5", "click 939 325", "wait 10", "screen"));
 		Assert.Contains("Label \"布 阵\"", o);
 	}
 }

@@ -194,7 +194,7 @@ public class StartTests : IClassFixture<StartTests.SavedGame>
 	public void SettingsSaveTheTogglesAndSendTheGiftCodeToTheGameServer()
 	{
 		string folder = saved.Copy();
-		using (Server server = new Server(8643, Path.Combine(Repo(), "stubs", "GameServer", "server.py"), "--port", "8643"))
+		using (Server server = new Server(8643, Path.Combine(Repo(), "stubs", "GameServer", "server.py"), "--port", "8643", "--night", "0"))
 		{
 			Tuple<LivePlayer, string> hub = ToHub(folder);
 			using (LivePlayer game = hub.Item1)
