@@ -7,7 +7,7 @@ using UnityEngine;
 /// limit, stage and special warnings, auto-fight, pause, weapon and pet swap. It is not in the
 /// GUIManager stack: GUIManager draws it while a stage runs and Control calls Action every frame.
 /// The joystick is its own object (InputManager.moveJoystick).
-/// Layout "FightGUI" (1280×720, anchored by Utils.GetFightRect): rects 1-5 skill slots, 10 auto,
+/// Layout "FightGUI" (1280×720, anchored by Utils.GetFightRect): rects 1-6 skill slots, 10 auto,
 /// 11 pause, 12 weapon swap, 13-14 reserve pets, 15 time, 16 HP bar, 17 energy bar, 18 combo,
 /// 20 stage warning, 21 special warning; images 8 locked slot, 9 combo mask, 10/11 auto off/on,
 /// 12 weapon swap, 15 bar frame, 16 HP, 17 energy, 20 + CheckpointType, 30 + WarningType.

@@ -87,7 +87,9 @@ public class CostumePetSkillTests
 		Assert.Equal("1,2,1,0|2,0,1,0|5002,1,1,0|5003,1,1,0", Prefs(run)["FASHION_STATE"]);
 	}
 
-	// SkillGUI: the first upgradable skill (旋风斩) is selected; its button (1060,635).
+	// SkillGUI: the first upgradable skill (旋风斩) is selected; its button (1060,635). Four skills
+	// show (at 160,625, then 100 to the right); the right arrow (550,630) brings in the fifth, 裂空斩,
+	// carried only by 青锋刀, which is not owned.
 	[Fact]
 	public void SkillUpgradeTakesItsGoodsAndGetShowsWhereToGetThem()
 	{
@@ -96,6 +98,8 @@ public class CostumePetSkillTests
 			"click 475 655", "wait 20", "screen", "skills",
 			"click 1060 635", "wait 5", "screen", "upgraded",
 			"wait 120", "click 1060 635", "wait 10", "screen", "get",
+			"click 1250 700", "wait 10", "click 550 630", "wait 30", "click 460 625", "wait 5",
+			"click 1060 635", "wait 5", "screen", "locked",
 			"key Escape", "wait 2", "click 760 435", "wait 5");
 
 		Assert.Contains("Label \"旋风斩\"", s["skills"]);
@@ -108,7 +112,11 @@ public class CostumePetSkillTests
 		Assert.Contains("Label \"获   取\"", s["upgraded"]);
 		Assert.Contains("Label \"挖宝获得\"", s["get"]);
 		Assert.Contains("Label \"领取登录奖励获得\"", s["get"]);
+		Assert.Contains("Label \"青锋刀专属技能\"", s["locked"]);
+		Assert.Contains("Label \"尚未解锁青锋刀,暂不能升级\"", s["locked"]);
+		Assert.Contains("Label \"4500\"", s["locked"]);
 		Assert.Contains("2002,1,1", Prefs(run)["SKILL_STATE"]);
+		Assert.Contains("2006,1,0", Prefs(run)["SKILL_STATE"]);
 	}
 
 	// PetGUI: pets at (100,580) and (220,580); unlock / level up / get at (1060,635).
