@@ -29,22 +29,20 @@ public class FightTests
 		return run;
 	}
 
-	// From the start into the stage on this row of the stage list (an update offer, when an update
-	// server answers, is cancelled on the way), then the commands; the stage's opening close-up is
-	// over after "wait 200".
+	// From the start (the version check fails: no update server) into the stage on this row of the
+	// stage list, then the commands; the stage's opening close-up is over after "wait 200".
 	static string Fight(PlayerRun run, int row, params string[] commands)
 	{
 		string[] rows = { "940 225", "940 360", "940 495", "940 630" };
-		List<string> c = new List<string>();
-		for (int i = 0; i < 18; i++)
+		using (StartTests.LivePlayer game = new StartTests.LivePlayer(run.Folder))
 		{
-			c.Add("wait 50");
-			c.Add("click 520 435");
+			game.RunUntil("RequestFile---client/android/0/version(1.0.0).txt");
+			game.WaitFor("http connect error");
+			game.RunUntil("播放音乐类型:EMUSIC_LOGIN");
+			game.Do("click 1150 620", "wait 20", "click " + rows[row], "wait 20", "click 260 640", "wait 200");
+			game.Do(commands);
+			return game.Output;
 		}
-		c.AddRange(new[] { "click 1150 620", "wait 20", "click " + rows[row], "wait 20", "click 260 640", "wait 200" });
-		c.AddRange(commands);
-		c.Add("quit");
-		return run.Play(c.ToArray());
 	}
 
 	// Job 1. In 1-3 the crystal stands still, so where its name is drawn shows the camera, which
