@@ -703,8 +703,11 @@ public class SceneManager : MonoBehaviour
         if (sceneCore != null && sceneCore.eSceneType == ESceneType.ECheckpoint)
         {
             DeviceInterface.ExitLevel((int)sceneCore.eSceneType, sceneCore.strName, hadFinishFuben);
-            sceneCore.FreeData();
         }
+        // The hub's core is freed too: else its components (RegenManagerComponent...) stay
+        // registered and act on every later scene, one more each visit.
+        if (sceneCore != null)
+            sceneCore.FreeData();
 
         InitSceneCore(currSceneData);
         PlayerManager.IsInFuben = (sceneCore.eSceneType != ESceneType.EScene);

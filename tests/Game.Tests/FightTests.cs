@@ -62,32 +62,33 @@ public class FightTests
 	}
 
 	// Job 2. In 1-1, each skill button casts its skill: the energy bar counts its cost down, the
-	// button shows its cool-down. Energy does not come back in a stage (the hero's recovery, 2‰ of
-	// 100 a tick, rounds to 0). With 10 energy left, the buttons of the skills that cost more show
-	// "能量不足", and a tap on 飞刃 (20) casts nothing: no energy spent, no cool-down.
+	// button shows its cool-down. Energy comes back 5 a second (the hero's recovery, 50‰ of 100 each
+	// 1 s regen tick of 1-1): the casts a second apart each leave their cost less 5. Short of 30,
+	// 旋风斩's cooled-down button shows "能量不足" and a tap casts nothing (no energy spent, no
+	// cool-down); 5 s on, the energy is 25 more and the button is free again.
 	[Fact]
 	public void SkillButtonsCastSpendEnergyCoolDownAndRefuseWhenEnergyIsShort()
 	{
-		string o = Fight(Saved("1,3,1|1001,0,0"), 1,
-			"mark start", "screen", Whirl, "wait 50", "mark whirl", "screen", Stun, "wait 45", "mark stun", "screen",
-			Shield, "wait 30", "mark shield", "screen", Blade, "wait 30", "mark blade", "screen");
+		string o = Fight(Saved("1,3,1|1001,0,0"), 1, "wait 20", "mark start", "screen",
+			Whirl, "wait 5", "mark whirl", "screen", "wait 45", Stun, "wait 5", "mark stun", "screen", "wait 45",
+			Shield, "wait 5", "mark shield", "screen", "wait 45", Blade, "wait 5", "mark blade", "screen",
+			"wait 70", Whirl, "wait 5", "mark short", "screen", "wait 250", "mark back", "screen");
 		string[] slot = { "1130 570 130 130", "1000 600 100 100", "1010 480 100 100", "1140 440 100 100", "880 610 100 100" };
-		Func<string, int, string, bool> shows = (screen, i, text) => screen.Contains(slot[i] + " Label \"" + text + "\"");
+		Func<string, int, string, bool> shows = (mark, i, text) => Section(o, mark).Contains(slot[i] + " Label \"" + text + "\"");
+		Func<string, int> energy = mark => int.Parse(Regex.Match(Section(o, mark), "20 56 300 22 Label \"(\\d+)/100\"").Groups[1].Value);
 		const string cooling = "技能冷却中", short_ = "能量不足";
 
-		Assert.Contains("Label \"100/100\"", Section(o, "start"));
-		Assert.False(shows(Section(o, "start"), 1, cooling));
-		string whirl = Section(o, "whirl"), stun = Section(o, "stun"), shield = Section(o, "shield"), blade = Section(o, "blade");
-		Assert.Contains("Label \"70/100\"", whirl);
-		Assert.True(shows(whirl, 1, cooling) && !shows(whirl, 2, cooling));
-		Assert.Contains("Label \"30/100\"", stun);
-		Assert.True(shows(stun, 2, cooling) && !shows(stun, 3, cooling));
-		Assert.Contains("Label \"10/100\"", shield);
-		Assert.True(shows(shield, 3, cooling));
-		Assert.True(shows(shield, 4, short_) && !shows(shield, 0, short_));
+		Assert.Equal(new[] { 100, 70, 35, 20, 5 }, new[] { "start", "whirl", "stun", "shield", "blade" }.Select(energy));
+		Assert.False(shows("start", 1, cooling));
+		Assert.True(shows("whirl", 1, cooling) && !shows("whirl", 2, cooling));
+		Assert.True(shows("stun", 2, cooling) && !shows("stun", 3, cooling));
+		Assert.True(shows("shield", 3, cooling) && !shows("shield", 4, cooling));
+		Assert.True(shows("blade", 4, cooling));
 
-		Assert.Contains("Label \"10/100\"", blade);
-		Assert.True(shows(blade, 4, short_) && !shows(blade, 4, cooling));
+		Assert.Equal(15, energy("short"));
+		Assert.True(shows("short", 1, short_) && !shows("short", 1, cooling) && !shows("short", 0, short_));
+		Assert.Equal(40, energy("back"));
+		Assert.False(shows("back", 1, short_));
 	}
 
 	// Job 3. In 2-1 the hero walks up to the 妖晶 tower (10 m reach). Moved by their behaviour
@@ -146,7 +147,7 @@ public class FightTests
 	}
 
 	// Job 4. In 1-1 the imps reach the hero and keep hitting him (7 a blow; he regains 1% a tick),
-	// so with no skill his hit points dip below full every second or so. 震地 hurts the imps (49
+	// so with no skill he loses hit points every second or so. 震地 hurts the imps (49
 	// each) and stuns them for 2 s: once the swings under way have landed, the hero loses nothing
 	// until the stun ends. 护体 takes their blows for 5 s: no loss at all until it ends.
 	[Fact]
@@ -165,7 +166,7 @@ public class FightTests
 	}
 
 	// In 1-1 once the imps have come, the skill (or none) and then 40 samples 0.2 s apart: whether
-	// the hero was below full hit points.
+	// the hero had lost hit points since the sample before.
 	static List<bool> Hurt(string skill, out string o)
 	{
 		List<string> c = new List<string> { "wait 350" };
@@ -178,7 +179,8 @@ public class FightTests
 			c.AddRange(new[] { "wait 10", "mark s" + i, "screen" });
 		}
 		string output = o = Fight(Saved("1,3,1|1001,0,0"), 1, c.ToArray());
-		return Enumerable.Range(0, 40).Select(i => !Section(output, "s" + i).Contains("Label \"1200/1200\"")).ToList();
+		List<int> hp = Enumerable.Range(0, 40).Select(i => int.Parse(Regex.Match(Section(output, "s" + i), "Label \"(\\d+)/1200\"").Groups[1].Value)).ToList();
+		return Enumerable.Range(0, 40).Select(i => i > 0 && hp[i] < hp[i - 1]).ToList();
 	}
 
 	// Job 5. In 1-1 with auto-fight on (the HUD's auto button; the hero fights by zhujue.ai), each
