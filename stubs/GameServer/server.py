@@ -33,7 +33,7 @@ def load_codes(path):
 
 def main():
     ap = argparse.ArgumentParser(description=__doc__.splitlines()[0])
-    ap.add_argument("--port", type=int, default=8765)
+    ap.add_argument("--port", type=int, default=8643)
     ap.add_argument("--codes", default=os.path.join(os.path.dirname(os.path.abspath(__file__)), "codes.txt"))
     ap.add_argument("--night", choices=["auto", "0", "1"], default="auto",
                     help="the night flag; auto: 1 from 22:00 to 06:00 local time")
