@@ -1,5 +1,5 @@
 // Engine stand-in: Unity's AnimationCullingType.
 namespace UnityEngine
 {
-	public enum AnimationCullingType { AlwaysAnimate, BasedOnRenderers }
+	public enum AnimationCullingType { AlwaysAnimate }
 }

@@ -9,7 +9,6 @@ namespace UnityEngine
 		public Animation animation { get { return gameObject.GetComponent<Animation>(); } }
 		public Renderer renderer { get { return gameObject.GetComponent<Renderer>(); } }
 		public ParticleEmitter particleEmitter { get { return gameObject.GetComponent<ParticleEmitter>(); } }
-		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
 
 		public bool CompareTag(string tag) { return gameObject.tag == tag; }
 		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }

@@ -1,5 +1,5 @@
 // Engine stand-in: Unity's DetailRenderMode.
 namespace UnityEngine
 {
-	public enum DetailRenderMode { GrassBillboard, VertexLit, Grass }
+	public enum DetailRenderMode { Grass = 2 }
 }

@@ -134,11 +134,6 @@ namespace UnityEngine
 				Draw(r, Describe("Label", text, style));
 		}
 
-		public static bool Button(Rect r, string text)
-		{
-			return Button(r, text, GUIStyle.none);
-		}
-
 		public static bool Button(Rect r, string text, GUIStyle style)
 		{
 			bool clicked = Clicked(r);

@@ -8,14 +8,6 @@ namespace UnityEngine
 {
 	public static class Host
 	{
-		internal class Invocation
-		{
-			public MonoBehaviour owner;
-			public string strMethod;
-			public double dTime;
-			public float fRepeat;
-		}
-
 		public const float FRAME_TIME = 0.02f;
 		public static bool Quit;
 		internal static bool bQuitSent, bInFixed;
@@ -23,7 +15,6 @@ namespace UnityEngine
 		internal static int iFrame;
 		internal static List<GameObject> lObjects = new List<GameObject>();
 		internal static List<Coroutine> lCoroutines = new List<Coroutine>();
-		internal static List<Invocation> lInvokes = new List<Invocation>();
 		internal static List<KeyValuePair<Object, double>> lPendingDestroy = new List<KeyValuePair<Object, double>>();
 		static Dictionary<(Type, string), MethodInfo> dictMethods = new Dictionary<(Type, string), MethodInfo>();
 
@@ -51,13 +42,6 @@ namespace UnityEngine
 				if (mb.bStarted && IsLive(mb)) Call(mb, "Update");
 			StepCoroutines();
 			Animation.StepAll();
-			foreach (Invocation inv in lInvokes.ToArray())
-			{
-				if (inv.dTime > dTime + 1e-5 || !lInvokes.Contains(inv)) continue;
-				if (inv.fRepeat > 0f) inv.dTime += inv.fRepeat;
-				else lInvokes.Remove(inv);
-				if (inv.owner) Call(inv.owner, inv.strMethod);
-			}
 			Broadcast("LateUpdate", null);
 			foreach (Event e in InputDriver.FrameEvents())
 			{
@@ -246,7 +230,6 @@ namespace UnityEngine
 				if (bGoActive && mb.enabled) Call(mb, "OnDisable");
 				if (mb.bAwoken) Call(mb, "OnDestroy");
 				lCoroutines.RemoveAll(k => k.owner == mb);
-				lInvokes.RemoveAll(i => i.owner == mb);
 			}
 			c.gameObject.lComponents.Remove(c);
 			c.bDestroyed = true;

@@ -1,7 +1,5 @@
 // Engine stand-in: input state of the current frame, filled by InputDriver from the Player's queue.
 // A press is both a touch (finger 0) and the left mouse button, as on a phone.
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
 	public static class Input
@@ -11,7 +9,6 @@ namespace UnityEngine
 		internal static bool bDown;
 		internal static bool bUp;
 		internal static Touch[] arrTouches = new Touch[0];
-		internal static List<KeyCode> listKeysDown = new List<KeyCode>();
 
 		public static Vector3 mousePosition { get { return vMouse; } }
 		public static int touchCount { get { return arrTouches.Length; } }
@@ -34,11 +31,6 @@ namespace UnityEngine
 		public static bool GetMouseButtonUp(int button)
 		{
 			return button == 0 && bUp;
-		}
-
-		public static bool GetKeyDown(KeyCode key)
-		{
-			return listKeysDown.Contains(key);
 		}
 	}
 }

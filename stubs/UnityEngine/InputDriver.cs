@@ -52,7 +52,6 @@ namespace UnityEngine
 		{
 			listEvents = new List<Event>();
 			Input.bDown = Input.bUp = false;
-			Input.listKeysDown.Clear();
 			TouchPhase phase = TouchPhase.Stationary;
 			Vector2 vLast = vPointer;
 			if (queue.Count > 0)
@@ -83,7 +82,6 @@ namespace UnityEngine
 						}
 						break;
 					case Kind.Key:
-						Input.listKeysDown.Add(a.key);
 						AddEvent(EventType.KeyDown).keyCode = a.key;
 						break;
 					case Kind.Type:
@@ -126,7 +124,6 @@ namespace UnityEngine
 		public static void EndFrame()
 		{
 			Input.bDown = Input.bUp = false;
-			Input.listKeysDown.Clear();
 			if (!Input.bHeld)
 				Input.arrTouches = new Touch[0];
 		}

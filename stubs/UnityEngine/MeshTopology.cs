@@ -1,5 +1,5 @@
 // Engine stand-in: Unity's MeshTopology.
 namespace UnityEngine
 {
-	public enum MeshTopology { Triangles = 0, Quads = 2, Lines = 3, LineStrip = 4, Points = 5 }
+	public enum MeshTopology { Triangles = 0, Lines = 3 }
 }

@@ -5,7 +5,6 @@ namespace UnityEngine
 	{
 		public int depth;
 		public RenderTextureFormat format;
-		bool bCreated;
 
 		public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
 		{
@@ -15,11 +14,8 @@ namespace UnityEngine
 			this.format = format;
 		}
 
-		public bool IsCreated() { return bCreated; }
-
 		public bool Create()
 		{
-			bCreated = true;
 			return true;
 		}
 
@@ -30,7 +26,6 @@ namespace UnityEngine
 
 		public void Release()
 		{
-			bCreated = false;
 		}
 	}
 }

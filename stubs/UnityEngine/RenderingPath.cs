@@ -1,5 +1,5 @@
 // Engine stand-in: Unity's RenderingPath.
 namespace UnityEngine
 {
-	public enum RenderingPath { UsePlayerSettings = -1, VertexLit = 0, Forward = 1, DeferredLighting = 2 }
+	public enum RenderingPath { UsePlayerSettings = -1 }
 }

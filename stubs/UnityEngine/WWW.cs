@@ -33,7 +33,6 @@ namespace UnityEngine
 		}
 
 		public bool isDone { get { return task == null || task.IsCompleted; } }
-		public float progress { get { return isDone ? 1f : 0f; } }
 		void Finish()
 		{
 			if (task == null || !task.IsCompleted) return;
