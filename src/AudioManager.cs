@@ -510,6 +510,7 @@ public class AudioManager : MonoBehaviour
         }
         stopMusicTime = 0;
         StopMusic();
+        current_music = null;
         musicDirty = true;
         currentMusicMode = musicType;
         if (musicSource)
@@ -894,7 +895,7 @@ public class AudioManager : MonoBehaviour
         // Play only after a successful load; on failure nothing plays, but the channel reservation
         // and the busy flags below are still released.
         // Music plays only while it is still the wanted one: a scene change during the load
-        // (SetSceneMusics clears current_music) must not start the previous screen's music.
+        // or a mode change (both clear current_music) must not start the previous music.
         if (autoPlay && audioDictionarys.ContainsKey(name) && (audioType != EAUDIO_TYPE.EAUDIO_MUSIC || (current_music != null && current_music.name == name)))
         {
             AudioInfo info = audioDictionarys[name];

@@ -18,7 +18,9 @@ public class Control : MonoBehaviour
 	// Also written by UpdateManager's version-check thread.
 	public static volatile int gameStatus = STATUS_INIT;
 
-	public static int Pause;
+	// A counter of what holds the game; a window closed with none held can't take it below nothing.
+	static int iPause;
+	public static int Pause { get { return iPause; } set { iPause = Math.Max(0, value); } }
 	public static bool IsPause { get { return Pause > 0; } }
 	public static bool isHadRecord;
 	public static bool isHadBeginGame;

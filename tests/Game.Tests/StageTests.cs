@@ -131,17 +131,21 @@ public class StageTests
 	public void PauseContinuesRestartsAndLeavesToTheHub()
 	{
 		string o = Play(Saved("1,3,1|1001,0,0"), IntoStage(1,
-			"wait 300", "click 1220 70", "wait 100", "screen",
+			"wait 300", "click 1220 70", "wait 1", "screen", "wait 500", "screen",
 			"click 640 240", "wait 100", "screen",
 			"click 1220 70", "click 640 350", "wait 60", "screen", "wait 300", "screen",
 			"click 1220 70", "click 640 460", "wait 100", "screen"));
-		// Paused: the menu shows and the stage clock stands.
-		int paused = o.IndexOf("Button \"继续战斗\"");
-		Assert.True(paused > 0, o);
+		// Paused: the menu shows, and over 500 frames the stage clock and the hero's HP stand.
+		int first = o.IndexOf("Button \"继续战斗\"");
+		int paused = o.IndexOf("Button \"继续战斗\"", first + 1);
+		Assert.True(first > 0, o);
 		Assert.Contains("Button \"重新开始\"", o);
 		Assert.Contains("Button \"离开副本\"", o);
 		Match before = Regex.Match(o.Substring(0, paused), "Label \"00:02:(\\d\\d)\"", RegexOptions.RightToLeft);
 		int stood = int.Parse(before.Groups[1].Value);
+		Assert.Equal(Regex.Match(o.Substring(0, first), "Label \"00:02:\\d\\d\"", RegexOptions.RightToLeft).Value, before.Value);
+		Assert.Equal(Regex.Match(o.Substring(0, first), "Label \"\\d+/1200\"", RegexOptions.RightToLeft).Value,
+			Regex.Match(o.Substring(0, paused), "Label \"\\d+/1200\"", RegexOptions.RightToLeft).Value);
 		// Continue: the clock runs again.
 		Match after = Regex.Match(o.Substring(paused), "Label \"00:02:(\\d\\d)\"");
 		Assert.True(int.Parse(after.Groups[1].Value) < stood, o);
@@ -161,9 +165,16 @@ public class StageTests
 	{
 		// The boss of 1-2 knocks the idle hero down. Revive for 20 ingots, fall again, give up.
 		string o = Play(Saved("1,3,1|1001,3,1|1002,0,0", 100), IntoStage(2,
-			"wait 1500", "screen", "click 640 465", "wait 20", "screen", "wait 1000", "screen",
+			"wait 1500", "screen", "wait 500", "screen", "click 640 465", "wait 20", "screen", "wait 1000", "screen",
 			"click 850 220", "wait 200", "screen", "click 888 623", "wait 200", "screen"));
-		Assert.Contains("Label \"十分遗憾，你已被击倒！\"", o);
+		// Entering the boss area, the next track is the stage's special one (6003 = yy-boss1).
+		Assert.Equal("yy-boss1", Regex.Match(o.Substring(o.IndexOf("播放音乐类型:EMUSIC_BOSS")), "audio music : (\\S+)").Groups[1].Value);
+		// The dialog holds the fight: the stage clock stands while it asks.
+		int asked = o.IndexOf("Label \"十分遗憾，你已被击倒！\"");
+		int still = o.IndexOf("Label \"十分遗憾，你已被击倒！\"", asked + 1);
+		Assert.True(asked > 0, o);
+		Assert.Equal(Regex.Match(o.Substring(0, asked), "Label \"00:0\\d:\\d\\d\"", RegexOptions.RightToLeft).Value,
+			Regex.Match(o.Substring(0, still), "Label \"00:0\\d:\\d\\d\"", RegexOptions.RightToLeft).Value);
 		Assert.Contains("花费<color=#f58003ff>20</color>元宝立即复活", o);
 		int first = o.IndexOf("剩余复活次数:<color=#f58003ff>2</color>/2");
 		Assert.True(first > 0, o);
