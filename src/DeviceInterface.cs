@@ -1,10 +1,11 @@
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
 /// The game's bridge to the phone's SDK (the current Android activity): channel, device id, SD
 /// folder and Wi-Fi state, billing, store and level notices, the SDK exit and more-games pages.
-/// Pay hands the SDK's answer to the store: a paid order grants the goods, an unpaid one is
-/// counted as a failed purchase.
+/// Pay hands the SDK's later answer to the store and the wait pop-up: a paid order grants the
+/// goods, an unpaid one is counted as a failed purchase.
 /// </summary>
 public static class DeviceInterface
 {
@@ -42,14 +43,33 @@ public static class DeviceInterface
 	public static void Pay(int iGuid, int iPriceFen, string strName, string strDes)
 	{
 		bool bPaid = Activity().Call<bool>("Pay", iGuid, iPriceFen, strName, strDes);
+		Control.guiManager.StartCoroutine(PayAnswer(iGuid, bPaid));
+	}
+
+	/// <summary>
+	/// The SDK's answer comes back later, once the wait pop-up is up (or has given up): the store
+	/// takes it, and the pop-up is told the payment is done.
+	/// </summary>
+	private static IEnumerator PayAnswer(int iGuid, bool bPaid)
+	{
+		WaitForReqGUI wait = null;
+		for (float fTime = 0f; wait == null && fTime < 3f; fTime += Time.deltaTime)
+		{
+			yield return null;
+			wait = Control.guiManager.FindGUI(GUIDef.GUI_WaitForReqGUI) as WaitForReqGUI;
+		}
+		if (wait != null)
+		{
+			wait.CallBack(WaitForReqGUI.PROTOCOL_PAY);
+		}
 		StoreData store = StoreManager.GetStoreById(iGuid);
 		if (store == null)
 		{
-			return;
+			yield break;
 		}
 		if (bPaid)
 		{
-			StoreManager.FinishBuyStore(store);
+			StoreManager.FinishBuyStore(store, store.ToBuyCount);
 		}
 		else
 		{

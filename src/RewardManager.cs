@@ -132,7 +132,8 @@ public static class RewardManager
 	}
 
 	/// <summary>
-	/// Adds value to the unfinished daily missions of the type.
+	/// Adds value to the unfinished daily missions of the type; the hero's level-up also brings the
+	/// level achievements up to date.
 	/// </summary>
 	public static void CheckDayMiisionCondition(DayMissionType type, int value)
 	{
@@ -141,6 +142,8 @@ public static class RewardManager
 			if (info.iType == (int)type && info.iState == 0)
 				AddProgress(info, value);
 		}
+		if (type == DayMissionType.ELevelUpPlayer)
+			CheckAllAwardState();
 		RefreshMark();
 	}
 

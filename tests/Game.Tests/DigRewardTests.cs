@@ -320,6 +320,12 @@ public class DigRewardTests
 			string stats = game.Screen();
 			Assert.Equal("Lv.3", Label(stats, "515 102 200 30"));   // 600 experience: 100 + 200, 300 of 400
 			Assert.Equal("300/400", Label(stats, "470 200 300 24"));
+
+			// The level achievement follows at once: 角色等级达到3级 can be claimed.
+			game.Do("click 990 70", "wait 5", "click 1205 150", "wait 20", "click 500 180", "wait 5");
+			string achieve = game.Screen();
+			Assert.Equal("3/3", Label(achieve, "160 400 200 30"));
+			Assert.Equal("领  取", Label(achieve, "960 370 160 64"));
 		}
 	}
 

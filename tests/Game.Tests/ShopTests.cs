@@ -83,28 +83,33 @@ public class ShopTests
 	{
 		using (LivePlayer game = Hub())
 		{
-			game.Do("click 75 515", "wait 10", "click 268 113", "wait 5", "click 278 593", "wait 3");   // 60 ingots for 6.00
+			game.Do("click 75 515", "wait 10", "click 268 113", "wait 5", "click 278 593");   // 60 ingots for 6.00
 			Assert.Contains("Label \"请稍等，正在处理支付结果.\"", game.Screen());
 			Assert.Contains("Pay(3011, 600, 60元宝, 充值60元宝。)", game.Output);
-			Assert.Contains("Statistics.OnEvent 60元宝 FailedBuy=商城界面", game.Output);
-			game.Do("wait 160");                                   // the wait screen gives up after 3 s
+			game.Do("wait 3");                                     // the answer ends the wait
 			string after = game.Screen();
+			Assert.Contains("Statistics.OnEvent 60元宝 FailedBuy=商城界面", game.Output);
 			Assert.DoesNotContain("请稍等", after);
+			Assert.Contains("Label \"60元宝\"", after);            // the shop goes on
 			AssertMoney(after, 100, 5000);
 		}
 	}
 
 	// The billing stand-in answers paid only when this process sets it, and the Player runs in its
 	// own process, which reads nothing that could set it. So the paid branch runs here, in-process,
-	// through the game's own StoreManager.StartBuyStore -> DeviceInterface.Pay -> FinishBuyStore.
+	// through the game's own StoreManager.StartBuyStore -> DeviceInterface.Pay, whose answer the
+	// store and the wait pop-up take in a later frame.
 	[Fact]
 	public void RealMoneyBuyGrantsOnlyWhenBillingAnswersPaid()
 	{
 		Resource.DAT_DIR = Path.Combine(AppContext.BaseDirectory, "Resources", "AllRes", "d") + "/";
 		Control.netManager = new NetManager();
+		Control.myGuideManager = new MyGuideManager();
 		if (Control.guiManager == null)
 		{
-			Control.guiManager = new GameObject("GUI").AddComponent<GUIManager>();
+			GameObject go = new GameObject("GUI");
+			Control.inputManager = go.AddComponent<InputManager>();
+			Control.guiManager = go.AddComponent<GUIManager>();
 		}
 		PlayerManager.currRecord = new Record();
 		StoreManager.LoadAllStoreDataFromDat();
@@ -114,23 +119,40 @@ public class ShopTests
 
 		int windows = Control.guiManager.GetGUICount();
 		StoreManager.StartBuyStore(offer);
+		Frames(5);
 		Assert.Equal(0, PlayerManager.currRecord.Ingot);
 		Assert.Equal(0, offer.iHadBuyTime);
-		Assert.Equal(windows + 1, Control.guiManager.GetGUICount()); // only the wait pop-up
+		Assert.Equal(windows, Control.guiManager.GetGUICount()); // the wait pop-up came and went
 
+		StoreData ingots = StoreManager.GetStoreById(3011); // 60 ingots, two lots at once
+		ingots.ToBuyCount = 2;
 		try
 		{
 			AndroidJavaObject.bPaid = true;
 			StoreManager.StartBuyStore(offer);
+			Frames(5);
+			Assert.Equal(30, PlayerManager.currRecord.Ingot);
+			Assert.Equal(1, offer.iHadBuyTime);
+			Assert.Equal(windows + 1, Control.guiManager.GetGUICount()); // the congratulation alone
+			Assert.Null(Control.guiManager.FindGUI(GUIDef.GUI_WaitForReqGUI));
+			StoreManager.StartBuyStore(ingots);
+			Frames(5);
 		}
 		finally
 		{
 			AndroidJavaObject.bPaid = false;
 		}
-		Assert.Equal(30, PlayerManager.currRecord.Ingot);
-		Assert.Equal(1, offer.iHadBuyTime);
-		Assert.Equal(windows + 3, Control.guiManager.GetGUICount()); // a second wait pop-up and the congratulation
+		Assert.Equal(150, PlayerManager.currRecord.Ingot);
+		Assert.Equal(2, ingots.iHadBuyTime);
 		Assert.DoesNotContain(StoreManager.timeLimitBuy, g => g.storeData == offer); // sold out: no longer offered
+	}
+
+	static void Frames(int count)
+	{
+		for (int i = 0; i < count; i++)
+		{
+			Host.RunFrame();
+		}
 	}
 
 	[Fact]
@@ -206,7 +228,7 @@ public class ShopTests
 			AssertMoney(got, 50, 35000);
 			Assert.Contains("Label \"1.00元\"", got);   // the next offer: real money
 			game.Do("click 980 100", "wait 5", "click 640 625", "wait 3");
-			Assert.Contains("Label \"请稍等，正在处理支付结果.\"", game.Screen());
+			Assert.Contains("Pay(3008, 100, 限时特惠,", game.Output);
 		}
 	}
 
