@@ -39,19 +39,6 @@ namespace ComponentEngine
 			// Damage is clamped to current HP so the prompt, hatred and life-steal never exceed
 			// what the unit actually lost.
 			int finalvalue = unit.CombatPart.CalcFinalDamage(attacker.CombatPart, value);
-			// A running shield takes the damage first, as far as its points go.
-			foreach (ElemImplement e in unit.CombatPart.Elem)
-			{
-				ShieldElemImplement shield = e as ShieldElemImplement;
-				if (shield != null && !shield.IsDone && shield.iValue > 0)
-				{
-					int absorb = Mathf.Min(shield.iValue, finalvalue);
-					shield.iValue -= absorb;
-					finalvalue -= absorb;
-				}
-			}
-			if (finalvalue <= 0)
-				return;
 			if(finalvalue >= unit.CombatPart.iCurrHp)
 				finalvalue = unit.CombatPart.iCurrHp;
 			Vector3 position = attacker.Position.CurrPosition - unit.Position.CurrPosition;

@@ -33,8 +33,6 @@ namespace ComponentEngine
 		public override void start()
 		{
 			start_time = Time.time;
-			// The points left to absorb; HurtElemImplement takes damage out of them.
-			iValue = ((ShieldElem)elem_data).value;
 			PlayVisualEffect();
 		}
 		

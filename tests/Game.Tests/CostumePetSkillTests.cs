@@ -10,7 +10,7 @@ using Xunit;
 // In the same collection as the tests that answer the version check on 127.0.0.1:8642, so no
 // update offer comes up here.
 [Collection("servers on 127.0.0.1:8642 and 8643")]
-public class CostumePetSkillTests
+public class CostumePetSkillTests : PlayerTests
 {
 	// FashionGUI: list items (first at 100,555, then 120 to the right), star/level tab (950,118),
 	// equip (1100,185), upgrade/unlock (1140,645), buy now (190,665), close (1225,115).
@@ -107,6 +107,9 @@ public class CostumePetSkillTests
 		Assert.Contains("Label \"5000/500\"", s["skills"]);
 		Assert.Contains("Label \"升级成功\"", s["upgraded"]);
 		Assert.Contains("Label \"Lv.1\"", s["upgraded"]);
+		// Lv.1 and the next level say what the fight deals at every level (sk/2002.xml): 80%.
+		Assert.Contains("755 225 420 80 Label \"旋身连斩周围的敌人三次，每次造成80%攻击的伤害。\"", s["upgraded"]);
+		Assert.Contains("755 360 420 80 Label \"旋身连斩周围的敌人三次，每次造成80%攻击的伤害。\"", s["upgraded"]);
 		Assert.Contains("Label \"4500\"", s["upgraded"]);
 		Assert.Contains("Label \"0/2\"", s["upgraded"]);     // level 2: 2 x 精炼石
 		Assert.Contains("Label \"获   取\"", s["upgraded"]);
@@ -182,8 +185,7 @@ public class CostumePetSkillTests
 	// saved plain: without the masking key the game reads them as they are.
 	static string Returning(int level)
 	{
-		string folder = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(folder);
+		string folder = new PlayerRun().Folder;
 		File.WriteAllText(Path.Combine(folder, "PlayerPrefs.txt"),
 			"i\tIS_EXIST_RECORD\t1\ns\tPLAYER_ATTR_DATA\t1," + level + ",0\ns\tSCENE_STATE\t1,3,1|1001,0,0\n" +
 			"i\tPLAYER_CURR_INGOT\t100\ni\tPLAYER_CURR_COINS\t5000\ns\tFASHION_STATE\t1,2,1,0|2,1,1,0\n");

@@ -14,7 +14,7 @@ using LivePlayer = StartTests.LivePlayer;
 // (pools: 1 one dig, 2 free ten digs, neither with ingots), ti_jiangli/ti_renwu (missions
 // 4001-4203), ti_daoju (items 4004-4007), shop row 4001 (300 experience for 20 ingots).
 [Collection("servers on 127.0.0.1:8642 and 8643")]
-public class DigRewardTests
+public class DigRewardTests : PlayerTests
 {
 	static readonly Dictionary<string, string> ItemIds = new Dictionary<string, string>
 	{

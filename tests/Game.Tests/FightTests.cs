@@ -11,7 +11,7 @@ using Xunit;
 // command: the Player echoes it as unknown, which splits its output, so a screen can be checked at a
 // given moment. Damage numbers are glyph textures: ui_shuzi2_N the hero's blows, ui_shuzi10_N the
 // other units' blows.
-public class FightTests
+public class FightTests : PlayerTests
 {
 	// The fight HUD's skill buttons (FightGUI layout rects 2-5; rect 1 is 2001 普通攻击): the hero's
 	// 刀 skills 2002 旋风斩 (30 energy), 2003 震地 (40), 2004 护体 (20), 2005 飞刃 (20).
@@ -149,11 +149,11 @@ public class FightTests
 	// Job 4. In 1-1 the imps reach the hero and keep hitting him (7 a blow; he regains 1% a tick),
 	// so with no skill he loses hit points every second or so. 震地 hurts the imps (49
 	// each) and stuns them for 2 s: once the swings under way have landed, the hero loses nothing
-	// until the stun ends. 护体 takes their blows for 5 s: no loss at all until it ends.
+	// until the stun ends.
 	[Fact]
-	public void StunStopsTheImpsAndTheShieldAbsorbsTheirBlows()
+	public void StunStopsTheImpsUntilItEnds()
 	{
-		List<bool> none = Hurt(null, out string o), stun = Hurt(Stun, out string stunned), shield = Hurt(Shield, out o);
+		List<bool> none = Hurt(null, out string o), stun = Hurt(Stun, out string stunned);
 		// 震地's formula: attack 100 × 0.5, less the imps' defence 2‰.
 		Assert.NotEmpty(Numbers(Section(stunned, "s4"), 2));
 		Assert.All(Numbers(Section(stunned, "s4"), 2), n => Assert.Equal(49, n));
@@ -161,8 +161,6 @@ public class FightTests
 		Assert.Contains(true, none.GetRange(5, 10));
 		Assert.DoesNotContain(true, stun.GetRange(5, 10));
 		Assert.Contains(true, stun.GetRange(15, 10));
-		Assert.DoesNotContain(true, shield.GetRange(0, 25));
-		Assert.Contains(true, shield.GetRange(26, 14));
 	}
 
 	// In 1-1 once the imps have come, the skill (or none) and then 40 samples 0.2 s apart: whether

@@ -14,7 +14,7 @@ using LivePlayer = StartTests.LivePlayer;
 // pop-up asks that store 3021 (10000 coins) was bought once. With no game server the day windows
 // open; the night ones need the server's night flag, so the class shares the servers' collection.
 [Collection("servers on 127.0.0.1:8642 and 8643")]
-public class ShopTests
+public class ShopTests : PlayerTests
 {
 	// The hub of a player with 100 ingots, 5000 coins, these stages ("id,stars,times|…") and these
 	// purchases ("store,count|…").

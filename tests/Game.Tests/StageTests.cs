@@ -9,7 +9,7 @@ using Xunit;
 // Stages (ti_scene): chapter 1 = guide stage 1, 1001 "1-1", 1002 "1-2" (boss), 1003 "1-3" (guard the
 // crystal, 30 s limit); chapter 2 = 1004 "2-1" (destroy the crystal), 1005 "2-2".
 [Collection("servers on 127.0.0.1:8642 and 8643")] // no update server answers while these run
-public class StageTests
+public class StageTests : PlayerTests
 {
 	// Centres of the stage list rows' fight buttons (ChooseFubenGUI), top to bottom.
 	static readonly string[] Row = { "940 225", "940 360", "940 495", "940 630" };
@@ -17,8 +17,7 @@ public class StageTests
 	// A returning player's folder, with this stage progress ("id,stars,times|…") and ingots.
 	static string Saved(string sceneState, int ingots = 100)
 	{
-		string folder = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(folder);
+		string folder = new PlayerRun().Folder;
 		File.WriteAllText(Path.Combine(folder, "PlayerPrefs.txt"),
 			"i\tIS_EXIST_RECORD\t1\ns\tPLAYER_ATTR_DATA\t1,1,0\ns\tSCENE_STATE\t" + sceneState +
 			"\ni\tPLAYER_CURR_INGOT\t" + ingots + "\ni\tPLAYER_CURR_COINS\t500\ns\tFASHION_STATE\t1,2,1,0|2,1,1,0\n");

@@ -14,7 +14,7 @@ using Xunit;
 // thread; the Player runs frames far faster than a phone, so the tests send commands one at a time
 // and wait, in real time with no frame running, for the check's answer before going on.
 [Collection("servers on 127.0.0.1:8642 and 8643")]
-public class StartTests : IClassFixture<StartTests.SavedGame>
+public class StartTests : PlayerTests, IClassFixture<StartTests.SavedGame>
 {
 	readonly SavedGame saved;
 
@@ -276,7 +276,7 @@ public class StartTests : IClassFixture<StartTests.SavedGame>
 	// A player who started a new game, skipped the tutorial and quit: the saved record. The guide
 	// stage is left through the game's debug switch (more than five quick taps in the top bar's
 	// corner, FullScreenGUI rect 54), which turns the tutorial off and counts the stage cleared.
-	public class SavedGame
+	public class SavedGame : IDisposable
 	{
 		public readonly string Folder = NewFolder();
 
@@ -296,6 +296,11 @@ public class StartTests : IClassFixture<StartTests.SavedGame>
 				game.Click(game.Screen(), "Label \"确  定\"");
 				Assert.True(game.Exited, game.Output);
 			}
+		}
+
+		public void Dispose()
+		{
+			Directory.Delete(Folder, true);
 		}
 
 		public string Copy()
@@ -331,9 +336,7 @@ public class StartTests : IClassFixture<StartTests.SavedGame>
 
 	static string NewFolder()
 	{
-		string folder = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(folder);
-		return folder;
+		return new PlayerRun().Folder;
 	}
 
 	static string Repo()

@@ -9,7 +9,7 @@ using Xunit;
 // counted after it are the same on every run; no update server may run meanwhile, hence the
 // collection.
 [Collection("servers on 127.0.0.1:8642 and 8643")]
-public class TutorialCameraAudioTests
+public class TutorialCameraAudioTests : PlayerTests
 {
 	// A new player: past the version check (no update server) the opening story opens; its X skips
 	// to the guide stage, where guide 6001 (ti_yindao) starts with its talk.
@@ -61,9 +61,7 @@ public class TutorialCameraAudioTests
 
 	static string NewFolder()
 	{
-		string folder = Path.Combine(Path.GetTempPath(), "game-test-" + System.Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(folder);
-		return folder;
+		return new PlayerRun().Folder;
 	}
 
 	[Fact]
