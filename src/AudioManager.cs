@@ -268,7 +268,7 @@ public class AudioManager : MonoBehaviour
                             }
 
                             int index = 0;
-                            if (musicPlayMode == EMUSIC_PLAY_MODE.EMUSIC_PLAY_ODER)
+                            if (musicPlayMode == EMUSIC_PLAY_MODE.EMUSIC_PLAY_RANDOM)
                             {
                                 index = UnityEngine.Random.Range(0, bgMusicChoose.Count);
                             }
@@ -748,10 +748,10 @@ public class AudioManager : MonoBehaviour
         }
         if (soundDictionary.ContainsKey(name))
         {
-            soundDictionary[name].audioClip = null;
-            // Unloading with true also frees the clip, so every channel using it is stopped and
+            // Unloading the clip frees it, so every channel using it is stopped and
             // cleared first.
-            soundDictionary[name].assetBundle.Unload(true);
+            Resources.UnloadAsset(soundDictionary[name].audioClip);
+            soundDictionary[name].audioClip = null;
             soundDictionary.Remove(name);
         }
         Debuger.Log("audio unload : " + name);
@@ -771,6 +771,7 @@ public class AudioManager : MonoBehaviour
         }
         
         loadList.Clear();
+        isSwitching = false;
         foreach (AudioSource s in soundSources)
         {
             s.Stop();
@@ -798,6 +799,11 @@ public class AudioManager : MonoBehaviour
     {
         if (loadFailedList.Contains(name))
         {
+            // A music request that loads nothing lets the next one through.
+            if (audioType == EAUDIO_TYPE.EAUDIO_MUSIC)
+            {
+                isSwitching = false;
+            }
             return;
         }
         loadList.Enqueue(new LoadItem(name, audioType, autoPlay, volume, start, source, remain));
@@ -872,15 +878,23 @@ public class AudioManager : MonoBehaviour
 
                     if (abRequest != null)
                     {
-                        AssetBundle ab = abRequest.assetBundle;
-                        AudioInfo info = new AudioInfo();
-                        info.assetBundle = ab;
-                        info.audioClip = (AudioClip)ab.mainAsset;
-                        info.name = name;
-                        info.audioClip.name = info.name;
-                        audioDictionarys.Add(name, info);
+                        try
+                        {
+                            AssetBundle ab = abRequest.assetBundle;
+                            AudioInfo info = new AudioInfo();
+                            info.assetBundle = ab;
+                            info.audioClip = (AudioClip)ab.mainAsset;
+                            info.name = name;
+                            info.audioClip.name = info.name;
+                            audioDictionarys.Add(name, info);
 
-                        info.assetBundle.Unload(false);
+                            info.assetBundle.Unload(false);
+                        }
+                        catch (Exception e)
+                        {
+                            Debuger.LogError(e.Message);
+                            loadFailedList.Add(name);
+                        }
                     }
                     else
                     {
@@ -949,9 +963,12 @@ public class AudioManager : MonoBehaviour
             sourceOccupy[source] = false;//允许此音源再次播放
         }
 
-        // Clearing isSwitching here lets the next music request through after the load, whether it
+        // Clearing isSwitching here lets the next music request through after a music load, whether it
         // succeeded or failed.
-        isSwitching = false;
+        if (audioType == EAUDIO_TYPE.EAUDIO_MUSIC)
+        {
+            isSwitching = false;
+        }
         isLoading = false;
     }
 }
