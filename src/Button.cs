@@ -145,6 +145,7 @@ public class Button
             // allUp stays true unless some touch inside the circle is Began, Moved or Stationary,
             // so one frame with only Ended or Canceled touches over the button ends the press.
             bool allUp = true;
+            bool releasedOver = false;
             for (int i = 0;i< touchCount;i++ )
             {
                 Touch touch = Control.inputManager.GetTouch(i);
@@ -164,6 +165,9 @@ public class Button
                                 hadRecordTouchTime = false;
                             }
                             allUp = false;
+                            break;
+                        case TouchPhase.Ended:
+                            releasedOver = true;
                             break;
                         case TouchPhase.Canceled:
                             isEnable = true;
@@ -197,12 +201,12 @@ public class Button
                 }
             }
             // allUp is also true when no touch lands inside the circle at all, so while fingers
-            // rest elsewhere this branch runs every frame and a choice button flips status each
-            // time.
+            // rest elsewhere this branch runs every frame; a choice button flips status only when
+            // a touch ended inside the circle.
             if (allUp)
             {
                 isClick = false;
-                if (type == TYPE_CHOICE)//开关按钮
+                if (type == TYPE_CHOICE && releasedOver)//开关按钮
                 {
                     status = (status == STATUS_OPEN) ? STATUS_CLOSE : STATUS_OPEN;
                 }
