@@ -56,9 +56,9 @@ public class CameraAnimationManager : MonoBehaviour
 				if (currCameraStep == null && queue.Count > 0) {
 						currCameraStep = queue.Dequeue ();
 						isPlayingAnimaion = true;
-						// Control.Pause is incremented here and decremented only in StopCurrent,
-						// so each dequeued step must reach StopCurrent exactly once or the count
-						// stays raised.
+						// Control.Pause is incremented here and decremented only in StopCurrent
+						// or StopAll, so each dequeued step must be released exactly once or the
+						// count stays raised.
 						Control.inputManager.SetEnable (false);
 						Control.Pause++;
 						Debuger.Log ("camera step start : " + currCameraStep.animationName);
@@ -285,7 +285,7 @@ public class CameraAnimationManager : MonoBehaviour
 						} else {
 								(cameraStep.animation as CameraRoam).rotNode = new List<Quaternion> ();
 								for (int i = 0; i < (cameraStep.animation as CameraRoam).posNode.Count; i++) {
-										(cameraStep.animation as CameraRoam).rotNode.Add (Quaternion.LookRotation (eulers [0] - (cameraStep.animation as CameraRoam).posNode [i]));
+										(cameraStep.animation as CameraRoam).rotNode.Add (Quaternion.Euler (eulers [0]));
 								}
 						}
 						(cameraStep.animation as CameraRoam).autoRotation = false;
@@ -527,6 +527,10 @@ public class CameraAnimationManager : MonoBehaviour
 				// Clearing the queue discards pending steps without destroying the GameObjects
 				// that MoveCamera, CutCamera and CloseUpCamera already created.
 				StopCurrent ();
+				if (currCameraStep != null) {
+						currCameraStep = null;
+						Control.Pause--;
+				}
 				queue.Clear ();
 				isPlayingAnimaion = false;
 				Control.inputManager.SetEnable (true);
