@@ -44,12 +44,13 @@ public class CameraCut : CameraAnimationBase {
 	}
 	
 	void UpdateFade() {
-		// Alpha is 1 at each cut boundary and 0 at the middle of a slice. The end flag is not
-		// checked here; the start texture is drawn when start fade is on or after the step ends.
+		// Alpha is 1 at each cut boundary and 0 at the middle of a slice. The end texture is drawn
+		// after the step ends when end fade is on; otherwise the start texture when start fade is on.
 		float alpha = 1.0f-Mathf.Abs(Mathf.Sin(Percent*Mathf.PI*posList.Count));
-		if(bIsStartFade || isEnded){
+		bool useEnd = isEnded && bIsEndFade;
+		if(bIsStartFade || useEnd){
 			GUI.color = new Color(1.0f, 1.0f, 1.0f, alpha);
-			GUI.DrawTexture(new Rect(0,0,Screen.width,Screen.height),stColor);
+			GUI.DrawTexture(new Rect(0,0,Screen.width,Screen.height),useEnd ? etColor : stColor);
 			GUI.color = Color.white;	
 		}
 	}
