@@ -242,7 +242,7 @@ public class ChooseFubenGUI : IGUI
                             // Runs when the cleared stage is the last in its chapter. Moving to
                             // the next chapter also raises the page limit and jumps the view to
                             // that chapter.
-                            if (allChapters.Count > nextIndex && allChapters[nextIndex].checkpoints != null && allChapters[nextIndex].checkpoints[0].iApp < 0)
+                            if (allChapters.Count > nextIndex && allChapters[nextIndex].checkpoints != null && allChapters[nextIndex].checkpoints.Count > 0 && allChapters[nextIndex].checkpoints[0].iApp < 0)
                             {
                                 allChapters[nextIndex].checkpoints[0].iApp = 0;
                                 RewardManager.CheckDayMiisionCondition(DayMissionType.EOpenCheckpoint, 1);
@@ -575,6 +575,11 @@ public class ChooseFubenGUI : IGUI
                             baseCondition = new ComponentEngine.LoseTowerConditon();
                             break;
                         default:
+                            f.GetByte();
+                            f.GetByte();
+                            f.GetString();
+                            f.GetString();
+                            f.GetString();
                             continue;
                     }
                     // The star count, end-on-done flag and three parameter strings follow the type
@@ -821,9 +826,12 @@ public class ChooseFubenGUI : IGUI
                     break;
                 }
             }
-        }else if (iCurrChapterIndex == -1)//本次运行第一次进入关卡系统
+        }
+        if (iMaxChapterIndex == -1)//本次运行第一次进入关卡系统
         {
-            iCurrChapterIndex = 0;//默认显示第一章
+            bool bPickCurr = iCurrChapterIndex == -1;
+            if (bPickCurr)
+                iCurrChapterIndex = 0;//默认显示第一章
             for(int i = 0; i < allChapters.Count; i++)
             {
                 if (allChapters[i].checkpoints.Count <= 0)
@@ -834,7 +842,8 @@ public class ChooseFubenGUI : IGUI
                     {
                         break;
                     }
-                    iCurrChapterIndex = i;
+                    if (bPickCurr)
+                        iCurrChapterIndex = i;
                     iMaxChapterIndex = i;
                 }
             }
