@@ -28,19 +28,19 @@ public class CommonFont
                 commonFont = (Font)Resources.Load("Font/Font", typeof(Font));
                 
             }
-            // Each size is multiplied in place and truncated, so every Load(true) scales the
-            // current values again. For example, with scaleX 1.5, 30 becomes 45 after one call and
-            // 67 after a second. With scaleX 0.75, 22 becomes 16.
-            Size50 = (int)(Utils.scaleX * Size50);
-            Size30 = (int)(Utils.scaleX * Size30);
-            Size28 = (int)(Utils.scaleX * Size28);
-            Size26 = (int)(Utils.scaleX * Size26);
-            Size24 = (int)(Utils.scaleX * Size24);
-            Size22 = (int)(Utils.scaleX * Size22);
-            Size20 = (int)(Utils.scaleX * Size20);
-            Size18 = (int)(Utils.scaleX * Size18);
-            Size16 = (int)(Utils.scaleX * Size16);
-            Size14 = (int)(Utils.scaleX * Size14);
+            // Each size is computed from its base value and truncated, so every Load(true) gives
+            // the same result. For example, with scaleX 1.5, 30 becomes 45 on every call.
+            // With scaleX 0.75, 22 becomes 16.
+            Size50 = (int)(Utils.scaleX * 50);
+            Size30 = (int)(Utils.scaleX * 30);
+            Size28 = (int)(Utils.scaleX * 28);
+            Size26 = (int)(Utils.scaleX * 26);
+            Size24 = (int)(Utils.scaleX * 24);
+            Size22 = (int)(Utils.scaleX * 22);
+            Size20 = (int)(Utils.scaleX * 20);
+            Size18 = (int)(Utils.scaleX * 18);
+            Size16 = (int)(Utils.scaleX * 16);
+            Size14 = (int)(Utils.scaleX * 14);
         }
         else
         {
