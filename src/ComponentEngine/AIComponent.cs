@@ -688,7 +688,11 @@ namespace ComponentEngine
 		/// <returns><c>true</c>, if target armor was checked, <c>false</c> otherwise.</returns>
 		public bool CheckTargetArmor(double min, double max)
 		{
-			if(Entity.CombatPart.iCurrArmor >= min && Entity.CombatPart.iCurrArmor <= max)
+			if(currTargetUnit == null)
+			{
+				return false;
+			}
+			if(currTargetUnit.CombatPart.iCurrArmor >= min && currTargetUnit.CombatPart.iCurrArmor <= max)
 			{
 				return true;
 			}
@@ -1015,7 +1019,7 @@ namespace ComponentEngine
                 {
                     return true;
                 }
-                Vector3 target = masterScript.Position.CurrPosition - (direction.normalized * (float)radius);
+                Vector3 target = masterScript.Position.CurrPosition + (direction.normalized * (float)radius);
                 move_type = AIMoveType.EFollow;
                 bool res = TravelMove(target, speed, scale, (byte)action_flag);
                 
@@ -1054,7 +1058,7 @@ namespace ComponentEngine
             pos = pos + q * Vector3.forward * (Random.value * (float)radius);
 
             move_type = AIMoveType.EWender;
-            pos = CheckPos(currTargetUnit.Position.CurrPosition, pos, currUnitCore.RealScale);
+            pos = CheckPos(currTargetUnit != null ? currTargetUnit.Position.CurrPosition : enterBattlePos, pos, currUnitCore.RealScale);
             return TravelMove(pos, speed, scale, (byte)action_flag);
         }
 
@@ -1092,7 +1096,7 @@ namespace ComponentEngine
                 {
                     // The flee distance is stretched by min(10%, 1): radius 5 aims for 5.5, radius
                     // 20 for 21.
-                    Vector3 target = currTargetUnit.Position.CurrPosition - (direction.normalized * (radius + Mathf.Min(0.1f * radius, 1f)));
+                    Vector3 target = currTargetUnit.Position.CurrPosition + (direction.normalized * (radius + Mathf.Min(0.1f * radius, 1f)));
                     move_type = AIMoveType.EFlee;
                     target = CheckPos(currTargetUnit.Position.CurrPosition, target, currUnitCore.RealScale);
                     return TravelMove(target, speed, scale, (byte)action_flag);
@@ -1154,6 +1158,10 @@ namespace ComponentEngine
             if (currUnitCore.iRealId == DomeSceneCore.Instance.LocalPlayerId)
             {
                 DomeSceneCore.Instance.ReceiveAttackInput(selectSkill.iBaseSkillId, selectSkill.iPos, true);
+                return true;
+            }
+            if (currTargetUnit == null || currTargetUnit.Position == null)
+            {
                 return true;
             }
             FrameAttackSync frame_attack = new FrameAttackSync(currUnitCore.iRealId, (uint)DomeSceneCore.Instance.iCurrSelfFrameNumber);
@@ -1378,9 +1386,9 @@ namespace ComponentEngine
             newAction.goalPos = dis;
             dis = newAction.goalPos - Entity.Position.CurrPosition;
             dis.y = 0;
-            // The frame count is the squared horizontal distance over the squared speed, times 10,
-            // rounded up. For example, distance 4 at speed 2 gives dt 4, which is 40 frames.
-            float dt = dis.sqrMagnitude / (newAction.fSpeed * newAction.fSpeed);
+            // The frame count is the horizontal distance over the speed, times 10,
+            // rounded up. For example, distance 4 at speed 2 gives dt 2, which is 20 frames.
+            float dt = dis.magnitude / newAction.fSpeed;
             newAction.iExpectedFrameno = (uint)(newAction.iBeginFrameno + Mathf.CeilToInt(dt * 10));
             //避免出现 开始时间帧数 == 结束时间帧数 现象.
             if (newAction.iExpectedFrameno == newAction.iBeginFrameno)
