@@ -114,6 +114,7 @@ namespace ComponentEngine
             }
             if (this.animation)
             {
+                this.animation_states.Clear();
                 foreach (AnimationState state in this.animation)
                 {
                     var raw = state.name;
@@ -150,6 +151,7 @@ namespace ComponentEngine
             Utils.EnumNode(this.transform, ref bones);
             SkinnedMeshRenderer[] skinnedMesh = gameObject.GetComponentsInChildren<SkinnedMeshRenderer>();
             rimLightMaterial = new Dictionary<UnityEngine.Material, Color>();
+            this.materials.Clear();
             if (skinnedMesh != null && skinnedMesh.Length > 0)
             {
                 foreach (SkinnedMeshRenderer item in skinnedMesh)
@@ -420,9 +422,9 @@ namespace ComponentEngine
         {
             if (this.unit == null) return;
             // A weapon flag of "-1" means no suffix. Otherwise "gongji" with flag "2" becomes
-            // "gongji_2", unless the name already contains the flag.
+            // "gongji_2", unless the name already ends with that suffix.
             if (unit.strWeaponFlag == "-1") return;
-            if (name.Contains(unit.strWeaponFlag)) return;
+            if (name.EndsWith("_" + unit.strWeaponFlag)) return;
             name = string.Format("{0}_{1}", name, unit.strWeaponFlag);
         }
 
