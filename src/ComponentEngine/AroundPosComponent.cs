@@ -73,15 +73,16 @@ namespace ComponentEngine
                 {
                     // 判断最佳的一个位置
                     float angle2 = angle1 + ANGLE_PET_UNIT;
-                    while (angle1 != angle2)
+                    for (int i = 1; i * ANGLE_PET_UNIT < 360.0f; ++i)
                     {
-                        if (angle1 > 360.0f)
+                        angle2 = angle1 + i * ANGLE_PET_UNIT;
+                        if (angle2 >= 360.0f)
                         {
-                            angle1 -= 360.0f;
+                            angle2 -= 360.0f;
                         }
-                        if (this.all_angle.Contains(angle1))
+                        if (!this.all_angle.Contains(angle2))
                         {
-                            angle1 += ANGLE_PET_UNIT;
+                            break;
                         }
                     }
                     pos = this.GetPos(unitObject, angle2, radius);
