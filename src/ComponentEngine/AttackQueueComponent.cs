@@ -226,7 +226,7 @@ namespace ComponentEngine
                             {
                                 // The new click window is counted from the start of this follow-up
                                 // action.
-                                currAttackData.click_valid_time = skillData.actions[i].time + skillData.actions[j].click_valid_time;
+                                att.click_valid_time = skillData.actions[i].time + skillData.actions[j].click_valid_time;
                                 break;
                             }
                         }
