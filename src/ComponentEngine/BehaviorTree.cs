@@ -31,8 +31,8 @@ namespace ComponentEngine
 					r = obj.FarFormBorn();
 					break;
 				case 3:
-					// Unlike the other cases, parmV is not null-checked here.
-					if (node.parmV.Length > 0)
+					// A null or empty parmV uses a radius of -1.
+					if (node.parmV != null && node.parmV.Length > 0)
 					{
 						r = obj.WithinAttackRadius((float)node.parmV[0]);
 					}
