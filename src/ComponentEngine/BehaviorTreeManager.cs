@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Globalization;
 using System.Xml;
 using UnityEngine;
 
@@ -66,7 +67,7 @@ namespace ComponentEngine
 			}
 			else
 			{
-				TextAsset textAsset = (TextAsset)Resources.Load(Resource.AI_DIR + "bt_interface.ini", typeof(TextAsset));
+				TextAsset textAsset = (TextAsset)Resources.Load(Resource.AI_DIR + "bt_interface", typeof(TextAsset));
 				Stream stream = new MemoryStream(textAsset.bytes);
 				reader = new StreamReader(stream);
 			}
@@ -349,7 +350,7 @@ namespace ComponentEngine
 							}
 							else
 							{
-								node.parmV[lpos++] = Convert.ToDouble(v[1]);
+								node.parmV[lpos++] = Convert.ToDouble(v[1].Trim().TrimEnd('f', 'F'), CultureInfo.InvariantCulture);
 							}
 							v = null;
 						}
@@ -360,7 +361,7 @@ namespace ComponentEngine
 						}
 						else
 						{
-							node.parmV[lpos++] = Convert.ToDouble(parms[i]);
+							node.parmV[lpos++] = Convert.ToDouble(parms[i].Trim().TrimEnd('f', 'F'), CultureInfo.InvariantCulture);
 						}
 					}
 				}
