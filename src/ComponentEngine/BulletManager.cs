@@ -718,8 +718,9 @@ namespace ComponentEngine
 							{
 								if (Collision.Detect(bullet_helper.entity.transform, bullet.collision, unit.Controller))
 								{
-                                    if (unit.CombatPart.ShouldDodge(bullet_helper.master.CombatPart, UnityEngine.Random.value))
+                                    if (!col_state.is_in && unit.CombatPart.ShouldDodge(bullet_helper.master.CombatPart, UnityEngine.Random.value))
                                     {
+                                        col_state.is_in = true;
                                         unit.Draw.AddPromptMsg(new CombatPromptMsg(unit, 0, false, false, true, false));
                                         node = node.Next;
                                         continue;
