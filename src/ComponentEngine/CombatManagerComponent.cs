@@ -19,7 +19,7 @@ namespace ComponentEngine
         public Dictionary<long, UInt32> combatsIndex;                                       /// 快速查找战斗id的索引表
 
 
-        public CombatManagerComponent()
+        public CombatManagerComponent() : this(2048, 256)
         {
 
         }
