@@ -185,6 +185,10 @@ namespace ComponentEngine
 			List<DomeComponent> ret = new List<DomeComponent>();
 			List<DomeComponent> ListenList;
 			ListenList = DomeComponentMeta.GetListenComponent(dInterface,subtype);
+			if(ListenList == null)
+			{
+				return ret;
+			}
 			// A subtype of zero or less disables the subtype filter.
 			if(subtype <= 0){
 				foreach (DomeComponent current in ListenList)
