@@ -602,7 +602,7 @@ namespace ComponentEngine
             
             foreach (int refid in list)
             {
-                if (!hadUnits.ContainsKey(refid))
+                if (!hadUnits.ContainsKey(refid) && notFoundRoleDelegate != null)
                 {
                     notFoundRoleDelegate(refid);
                 }
