@@ -370,7 +370,10 @@ namespace ComponentEngine
 			// The old guild icon is released only when the icon id changes. Reusing the same id
 			// keeps its loaded texture.
 			if (strGuildTex != null && strGuildTex != icon && guildTex != null)
+			{
 				Resource.FreeIcon(strGuildTex);
+				guildTex = null;
+			}
 
 			if (name == null || name == string.Empty)
 			{
