@@ -59,7 +59,7 @@ public class ElemDrawer
 				
 			// When a fade cycle finishes, the clock restarts so the icon pulses again instead of
 			// staying hidden.
-			if( t >= STATE_OVER_SPEED)
+			if( t >= 1)
 			{
 				start_time = Time.time;
 			}
