@@ -104,6 +104,13 @@ namespace ComponentEngine
 
         public override void Deactivated()
         {
+            for (int index = 0; index < planeTrans.Length; index++)
+            {
+                if (planeTrans[index] != null)
+                {
+                    UnityEngine.Object.Destroy(planeTrans[index].gameObject);
+                }
+            }
             Resources.UnloadAsset(bgTex);
             UnityEngine.Object.Destroy(bg_material);
             UnityEngine.Object.Destroy(flag_material);
