@@ -98,6 +98,7 @@ namespace ComponentEngine
                     else if (iActionBaseId == baseId)
                     {
                         val += l[i].time;
+                        ++baseId;
                     }
                     else
                     {
@@ -106,7 +107,7 @@ namespace ComponentEngine
                 }
                 else
                 {
-                    if (!l[i].can_skip)
+                    if (!l[i].can_skip && baseId > iActionBaseId)
                     {
                         val += l[i].time;
                     }
