@@ -71,6 +71,7 @@ namespace ComponentEngine
         public override void Deactivated()
         {
             ClearCurrent();
+            current_model_file = string.Empty;
             DomeComponentMeta.UnRegistryObject(this);
             base.Deactivated();
         }
