@@ -154,8 +154,7 @@ public sealed class PositionComponent : DomeComponent, DomeInterface, DomeSceneF
 			trans.rotation = Quaternion.LookRotation(target);
 			// Gravity is added after normalising so the horizontal step keeps the full speed while
 			// the controller still falls.
-			target.y = ActionComponent.gravity.y * Time.deltaTime;
-			controller.Move(target * distance);
+			controller.Move(new Vector3(target.x * distance, ActionComponent.gravity.y * Time.deltaTime, target.z * distance));
 			target.y = 0;
 			// A corner counts as reached once the unit has moved past it along the heading, so an
 			// overshoot in one frame never makes it turn back.
@@ -177,7 +176,7 @@ public sealed class PositionComponent : DomeComponent, DomeInterface, DomeSceneF
 		// Agile state 1 only turns toward the target and never moves or finishes; state 2 moves
 		// along the stored combat direction instead of toward the goal.
 		if (iAgileAffect == 1) {
-			trans.rotation = Quaternion.Lerp(startQuaternion, targetQuaternion, Time.deltaTime * fRotateSpeed);
+			trans.rotation = Quaternion.Lerp(trans.rotation, targetQuaternion, Time.deltaTime * fRotateSpeed);
 			return false;
 		}
 		if (iAgileAffect == 2) {
