@@ -36,7 +36,7 @@ namespace ComponentEngine
 			move_distance = attacker.Transform.TransformDirection(attacker.Action.current_action.action.offset);
 			// Only the share of the offset still left is applied, e.g. halfway through gives half
 			// the offset.
-			target_pos = unit.Transform.position + move_distance * (1 - time_line / total_time);
+			target_pos = unit.Transform.position + move_distance * (1 - Mathf.Max(time_line, 0f) / total_time);
 		}
 		
 		public ShoveShiftImplement(ShoveShift shift_data, DomeUnitCore unit, DomeUnitCore attacker, Vector3 target_pos)
