@@ -90,7 +90,8 @@ namespace ComponentEngine
         }
 
         /// <summary>
-        /// A ui_dis of -1 keeps the default label radius. A max_count of 0 turns labels off.
+        /// A ui_dis of -1 keeps the default label radius. A max_count of 0 turns labels off unless a
+        /// ui_dis is given.
         /// </summary>
         public void Init(float player_body_dis, float other_body_dis, int max_count= -1, float ui_dis=-1)
         {
@@ -98,6 +99,8 @@ namespace ComponentEngine
             fUiDisplayRange = UI_HIDE_DIS;
 
             fUiDisplayRange = UI_HIDE_DIS;
+            // The MaxBodyCount setter resets fUiDisplayRange, so it is set before any custom ui_dis.
+            MaxBodyCount = max_count;
             if (ui_dis != -1)
             {
                 fUiDisplayRange = ui_dis;
@@ -105,9 +108,6 @@ namespace ComponentEngine
 
             fPlayerBodyDisplayRange = player_body_dis;
             fUnitLeaveDisplayRange = DEL_UNIT_DIS;
-            // The MaxBodyCount setter resets fUiDisplayRange, which overrides any ui_dis that was
-            // set just above.
-            MaxBodyCount = max_count;
             currBodyHideUnits = new List<DomeUnitCore>();
             currBodyDisplayUnits = new Dictionary<int, DomeUnitCore>();   
 
@@ -230,6 +230,11 @@ namespace ComponentEngine
         {
             currBodyDisplayUnits.Clear();
             currBodyHideUnits.Clear();
+
+            if (viewerTrans == null)
+            {
+                return;
+            }
 
             var unitList = DomeSceneCore.Instance.GetAllUnitsList();
             unitList.Sort(SorUnit);
@@ -384,7 +389,10 @@ namespace ComponentEngine
                 if (iMaxBodyCount >= 0 && currBodyDisplayUnits.Count >= iMaxBodyCount)
                 {
                     unit.Hide(false, 0, 1);
-                    currBodyHideUnits.Add(unit);
+                    if (!currBodyHideUnits.Contains(unit))
+                    {
+                        currBodyHideUnits.Add(unit);
+                    }
                 }
                 else
                 {

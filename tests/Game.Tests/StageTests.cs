@@ -120,7 +120,7 @@ public class StageTests : PlayerTests
 		string stage = o.Substring(o.IndexOf("scene 1003 sceneTower = 1"));
 		Assert.Contains("Label \"守护水晶\"", stage);             // the crystal stands, named
 		Assert.Equal(1, Count(stage, "Texture ui_fyt_lang"));     // with its HP bar (the hero's side)
-		Assert.Equal(2, Count(stage, "Texture ui_xiaoxuetiao_hong")); // the first wave: two enemy HP bars
+		Assert.Equal(0, Count(stage, "Texture ui_xiaoxuetiao_hong")); // the first wave, beyond the stage's 6 m label radius: no HP bars
 		Assert.Contains("Label \"1200/1200\"", stage);            // the hero's HP on the fight HUD
 		Assert.Matches("Label \"00:00:2[0-9]\"", stage);          // the stage's 30 s limit runs
 		Assert.DoesNotContain("Label \"守住水晶，直到时间结束前击退妖物。\"", stage); // loading is over
