@@ -158,8 +158,9 @@ public class DigManager
 						DigManager.currDoubleTenDigOrigion.RemoveAt(index);
 					}
 				}
-				// The single pool is refilled on top of what remains, so after this round it holds
-				// more than one full copy of the list.
+				// The single pool is emptied and refilled, so after this round it holds exactly
+				// one full copy of the list.
+				DigManager.currSingleTenDigOrigion.Clear();
 				DigManager.InitSingleTenDigPropList();
 			}
 			else if (DigManager.strSingleTenDigWay != null)
