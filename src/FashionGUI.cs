@@ -664,7 +664,7 @@ public class FashionGUI : IGUI, IPropModify
 				// stay as they were until the item is equipped.
 				CharacterDownloader.ModifyCharacterElement(ref this.currElements, this.selectFashion.strModel, this.selectFashion.rimColor, string.Empty);
 				CharacterDownloader.ChangeCharacterElement(null, this.player, this.currElements, "all");
-				if (this.selectFashion.Type == EFashionType.EWeapon)
+				if (this.selectFashion.Type == EFashionType.EWeapon && this.player != null)
 				{
 					// A weapon also resets the idle pose, keyed by the weapon flag, when the model
 					// has that component.
