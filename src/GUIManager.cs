@@ -154,9 +154,9 @@ public class GUIManager : MonoBehaviour {
 				common_windows.Last.Value.SetFoucs(true);
 				guiResources.Clear();
 				common_windows.Last.Value.SetGUIResourceList();
-			} else {
-				// This runs even when the dequeued window was not found, so closing a window that
-				// was never opened while the list is empty lowers Pause once more.
+			} else if (fi != null) {
+				// This runs only when the dequeued window was found, so a window queued twice
+				// lowers Pause once.
 				Control.Pause--;
 			}
 			
