@@ -473,9 +473,8 @@ public class Graphics
 		Rect temp = guiRes.rects[1];
 		temp.width *= (now_value / max_value);
 		GUI.BeginGroup(temp);
-		// Unlike the loading bars, rects[1] is drawn with its own x and y inside the group, so the
-		// fill image appears offset by that position.
-		GUI.DrawTexture(guiRes.rects[1], guiRes.images[1]);
+		// Like the loading bars, the full-width fill image is drawn at the group's origin.
+		GUI.DrawTexture(new Rect(0, 0, guiRes.rects[1].width, guiRes.rects[1].height), guiRes.images[1]);
 		GUI.EndGroup();
 
 		temp.x = temp.x + temp.width - guiRes.rects[3].width * 0.5f; temp.y = guiRes.rects[3].y;
@@ -596,13 +595,13 @@ public class Graphics
 			{
 				continue;
 			}
-			// The wait only flips to moving after fWaitTime goes below zero; one that lands on
-			// exactly 0 stays waiting.
+			// The wait flips to moving once fWaitTime is no longer above zero, unless the icon has
+			// already arrived.
 			if (lFlyIcons[i].fWaitTime > 0)
 			{
 				lFlyIcons[i].fWaitTime -= Time.deltaTime;
 			}
-			else if (lFlyIcons[i].fWaitTime < 0)
+			else if (!lFlyIcons[i].isMoving && !(lFlyIcons[i].isXarrived && lFlyIcons[i].isYarrived))
 			{
 				lFlyIcons[i].fWaitTime = 0;
 				lFlyIcons[i].isMoving = true;
