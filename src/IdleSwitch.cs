@@ -169,7 +169,7 @@ public class IdleSwitch : MonoBehaviour
 
             // After the base idle has looped the chosen number of times, crossfade to a weighted
             // random other idle.
-            if (iIdleOneIndex >= IDLE_ONE_TIME)
+            if (iIdleOneIndex >= IDLE_ONE_TIME && strNormalOtherIdle != null && strNormalOtherIdle.Length > 0)
             {
                 ComputeNextIdle(iNormalMaxValue, strNormalOtherIdle, iNormalOtherIdle);
                 animation.CrossFade(strNextIdle);
