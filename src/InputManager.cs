@@ -113,7 +113,7 @@ public class InputManager : MonoBehaviour
 					
 					if (Input.touchCount == 1) {
 						// The tap length is measured from the single-finger press, and
-						// GetMouseButtonUpToMove compares it with 0.3 s.
+						// GetMouseButtonUpToMove measures it from the same press against 0.3 s.
 						timeTouchCount = Time.time - timeTouchDown;
 					}
 					
@@ -333,7 +333,7 @@ public class InputManager : MonoBehaviour
 				return true;
 			}
 		} else if (Input.touchCount == 1) {
-			if (timeTouchCount < 0.3) {
+			if (Input.GetTouch(0).phase == TouchPhase.Ended && Time.time - timeTouchDown < 0.3) {
 				return true;
 			}
 		}
