@@ -24,6 +24,7 @@ public class ModelView
 	private bool bMouseDown;
 
 	private static int InstanceCount = 0;
+	private static int NextInstanceID = 0;
 	
 	private float modelDistance = 5.5f;
 	private float modelHeight = 0.5f;
@@ -38,7 +39,8 @@ public class ModelView
 	{
 		// Each instance gets its own slot along X, spaced 200 units apart. The camera and model
 		// are placed there so separate previews do not see each other.
-		currInstaceID = InstanceCount++;
+		currInstaceID = NextInstanceID++;
+		InstanceCount++;
 		
 		this.viewMode = viewMode;
 		// RenderBufferMode falls back to ViewPortMode when the device cannot render to a
@@ -58,9 +60,8 @@ public class ModelView
 		this.fDefaultRotY = rotY;
 		SetScreenRect( screenRect );
 		LoadBackGround();
-		// The constructor passes fixed 0.5 and 5.5 here, which replace the model_y and
-		// modelDistance stored just above.
-		SetModel( gameObject, 0.5f, 5.5f, 0);
+		// The constructor passes the model_y and modelDistance stored just above.
+		SetModel( gameObject, model_y, modelDistance, 0);
 		
 		if(Control.sceneManager.mainCamera != null)
 		{
@@ -251,8 +252,8 @@ public class ModelView
 	public void Free()
 	{
 		// The main camera's layer 31 bit returns only when the instance count drops to zero. The
-		// count also sets the position slot, so freeing out of order can make new instances reuse
-		// an occupied slot.
+		// position slot comes from a separate counter, so new instances do not reuse an occupied
+		// slot.
 		InstanceCount --;
 		if (InstanceCount <= 0 && Control.sceneManager.mainCamera != null) {
 			Control.sceneManager.mainCamera.cullingMask |= int.MinValue;
