@@ -96,13 +96,15 @@ public class MyGuideManager
                     continue;
                 }
 
+                // The callback is stored before the guide starts, so it also runs if the guide
+                // exits during start; it runs once at exit and is then cleared.
+                FinishGuide prevFinish = OnFinishGuide;
+                OnFinishGuide = finish;
                 if (DoGuide(guide))
                 {
-                    // The callback is stored only after a guide starts; it runs once at exit and
-                    // is then cleared.
-                    OnFinishGuide = finish;
                     return true;
                 }
+                OnFinishGuide = prevFinish;
             }
         }
         return false;
@@ -247,8 +249,9 @@ public class MyGuideManager
         currGuide = null;
         if (OnFinishGuide != null)
         {
-            OnFinishGuide();
+            FinishGuide finish = OnFinishGuide;
             OnFinishGuide = null;
+            finish();
         }
         Debuger.Log("============完成引导");
         Control.Pause--;
