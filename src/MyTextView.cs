@@ -410,9 +410,8 @@ public class MyTextView
                             case 'E':
                             case 'e'://索引
                                 ++i;
-                                // Reads the next character without a bound check, so a tag ending
-                                // right after "E" can read past the string.
-                                if (content[i] == '>')
+                                // A tag ending right after "E", or text ending there, sets nothing.
+                                if (i >= tp || content[i] == '>')
                                 {
                                     --i;
                                     break;
@@ -456,7 +455,7 @@ public class MyTextView
                                     bool isSetted = false;
                                     ++i;
                                     // A lone "C>" sets nothing.
-                                    if (content[i] == '>')
+                                    if (i >= tp || content[i] == '>')
                                     {
                                         --i;
                                         break;
@@ -763,7 +762,7 @@ public class MyTextView
         }
 
         // 如果temp没有提交
-        if (tempPos != charData.Count - 1)
+        if (temp.Length > 0)
         {
             MyString mStr2 = new MyString();
             mStr2.txt = temp;
@@ -779,8 +778,9 @@ public class MyTextView
             if (rHeight < mStr2.height)
                 rHeight = mStr2.height;
 
-            // The last line's height is always added, even when the height is fixed.
-            fHeight += rHeight;
+            // The last line's height is added only when the height is free.
+            if (!isFixedHeight)
+                fHeight += rHeight;
             fRealHeight += rHeight;
 
             if (!isFixedWidth)
