@@ -338,8 +338,8 @@ public class PetBattleGUI : IGUI
                 outRect.y = (i / 3) * guiRes.rects[38].height + slide.CurrSlidePos;
                 // Cell rects here are group-relative, so the group origin is added to compare with
                 // the screen touch.
-                outRect.x += guiRes.rects[4].x;
-                outRect.y += guiRes.rects[4].y;
+                outRect.x += guiRes.rects[5].x;
+                outRect.y += guiRes.rects[5].y;
                 if (outRect.Contains(touchPos))
                 {
                     if (!allPets[i].isHad)
@@ -360,8 +360,8 @@ public class PetBattleGUI : IGUI
             {
                 outRect.x = (idx % 3) * guiRes.rects[38].width;
                 outRect.y = (idx / 3) * guiRes.rects[38].height + slide.CurrSlidePos;
-                outRect.x += guiRes.rects[4].x;
-                outRect.y += guiRes.rects[4].y;
+                outRect.x += guiRes.rects[5].x;
+                outRect.y += guiRes.rects[5].y;
                 if (outRect.Contains(touchPos))
                 {
                     if (!allPets[idx].isHad)
