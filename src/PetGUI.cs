@@ -293,11 +293,16 @@ public class PetGUI : IGUI, IPropModify
         currPetAttr = selectedPet.currUpAttr;
 
         // Skill index 0 is skipped on this screen; the first shown skill is index 1. With only one
-        // skill, the previous pet's selectSkill stays unchanged.
+        // skill, no skill is selected.
         if (selectedPet.hadSkillItems.Length > 1)
         {
             iSelectSkill = 1;
             selectSkill = selectedPet.hadSkillItems[iSelectSkill];
+        }
+        else
+        {
+            iSelectSkill = -1;
+            selectSkill = null;
         }
 
         // The attribute area is rects[42], one rects[43] height per row. When there are fewer than
