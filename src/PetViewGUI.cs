@@ -162,6 +162,9 @@ public class PetViewGUI : IGUI
     {
         gdata.isShow = false;
 
+        // 恢复阳光
+        RenderSettings.ambientLight = Utils.currAmbientLight;
+
         Free();
 
         gdata = null;
