@@ -42,6 +42,11 @@ public class PlayerAttrGUI : IGUI
         }
         else
             expRect.width = 0;
+        if (PlayerManager.player.UpdateExperience == -1)
+        {
+            strExp = string.Empty;
+            expRect.width = guiRes.rects[11].width;
+        }
     }
 
     /// <summary>
