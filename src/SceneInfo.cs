@@ -51,10 +51,12 @@ public class SceneInfo : MonoBehaviour
             is_last_in_batch = true;
         }
         /// <summary>
-        /// Materials and their textures can arrive in any order. A texture is bound only if its
-        /// material has already arrived, and materials go onto the renderer only once every slot
-        /// holds one.
+        /// Materials and their textures can arrive in any order. A texture that arrives before its
+        /// material is kept and bound when the material arrives, and materials go onto the renderer
+        /// only once every slot holds one.
         /// </summary>
+        internal static Dictionary<string, Texture> loaded_textures = new Dictionary<string, Texture>();
+
         public override bool OnAssetLoad(Asset asset)
         {
             var _renderer = gameobject_ref.gameObject.GetComponent<Renderer>();
@@ -67,6 +69,14 @@ public class SceneInfo : MonoBehaviour
                     gameobject_ref.sharedMaterial_refs[i].material = material;
                     _share_material = material;
                     _share_material.shader = Shader.Find(gameobject_ref.sharedMaterial_refs[i].shader);
+                    for (var k = 0; k < gameobject_ref.sharedMaterial_refs[i].textures_asset.Count; k++)
+                    {
+                        Texture pending;
+                        if (loaded_textures.TryGetValue(gameobject_ref.sharedMaterial_refs[i].textures_asset[k], out pending) && pending)
+                        {
+                            material.SetTexture(gameobject_ref.sharedMaterial_refs[i].textures_propertie[k], pending);
+                        }
+                    }
                 }
 
                 for(var j=0; j< gameobject_ref.sharedMaterial_refs[i].textures_asset.Count; j ++)
@@ -74,6 +84,7 @@ public class SceneInfo : MonoBehaviour
                     if(gameobject_ref.sharedMaterial_refs[i].textures_asset[j] == asset.asset_name)
                     {
                         var texture2d = asset.main_asset as Texture;
+                        loaded_textures[asset.asset_name] = texture2d;
                         if (gameobject_ref.sharedMaterial_refs[i].material)
                         {
                             gameobject_ref.sharedMaterial_refs[i].material.SetTexture(gameobject_ref.sharedMaterial_refs[i].textures_propertie[j], texture2d);
@@ -179,8 +190,8 @@ public class SceneInfo : MonoBehaviour
     }
 
     /// <summary>
-    /// Splat textures and normal maps are written into shared SplatPrototype objects. Only the
-    /// request that carries the whole array pushes it to the terrain.
+    /// Splat textures and normal maps are written into shared SplatPrototype objects. Every request
+    /// carries the whole array, and the one that completes the set pushes it to the terrain.
     /// </summary>
     class TerrainSplatsRequest : IAssetEvent
     {
@@ -192,6 +203,18 @@ public class SceneInfo : MonoBehaviour
             this.terrain_ref = terrain_ref;
             this.dest_splat = dest_splat;
             this.dest_splats = dest_splats;
+        }
+
+        private bool IsSplatsComplete()
+        {
+            for (var i = 0; i < dest_splats.Length; i++)
+            {
+                if (!string.IsNullOrEmpty(terrain_ref.textures[i].texture_asset) && dest_splats[i].texture == null)
+                    return false;
+                if (!string.IsNullOrEmpty(terrain_ref.textures[i].normalMap_asset) && dest_splats[i].normalMap == null)
+                    return false;
+            }
+            return true;
         }
 
         public override bool OnAssetLoad(Asset asset)
@@ -216,9 +239,9 @@ public class SceneInfo : MonoBehaviour
                 rt = true;
             }
 
-            // This runs only for the last texture request of a terrain. The placeholder prototypes
-            // are swapped for the real ones, and the splat weights are rebuilt from the alpha map.
-            if (dest_splats != null)
+            // This runs once every texture and normal map of a terrain has arrived. The placeholder
+            // prototypes are swapped for the real ones, and the splat weights are rebuilt from the alpha map.
+            if (dest_splats != null && IsSplatsComplete())
             {
                 var origin_splats = terrain_ref.terrain.terrainData.splatPrototypes;
                 terrain_ref.terrain.terrainData.splatPrototypes = dest_splats;
@@ -234,7 +257,7 @@ public class SceneInfo : MonoBehaviour
                     // With 6 textures only layers 0 to 3 get weights; with 2 textures only r and g
                     // are read.
                     var splatmap_length = Mathf.Min(terrain_ref.textures.Count, 4);
-                    float[,,] alpha_data = new float[terrain_ref.alpha_map.width, terrain_ref.alpha_map.height, splatmap_length];
+                    float[,,] alpha_data = new float[terrain_ref.alpha_map.width, terrain_ref.alpha_map.height, terrain_ref.textures.Count];
                     for (int i = 0; i < alpha_data.GetLength(0); i++)
                     {
                         for (int j = 0; j < alpha_data.GetLength(1); j++)
@@ -261,8 +284,8 @@ public class SceneInfo : MonoBehaviour
 
 
     /// <summary>
-    /// Detail textures fill their own prototype. The request that carries the whole array assigns
-    /// it to terrainData.
+    /// Detail textures fill their own prototype. Every request carries the whole array and assigns
+    /// it to terrainData, so the last arrival leaves every texture in place.
     /// </summary>
     class TerrainDetailsRequest : IAssetEvent
     {
@@ -824,7 +847,7 @@ public class SceneInfo : MonoBehaviour
 
     /// <summary>
     /// Placeholder prototypes are assigned first so the terrain already has the right layer count.
-    /// The real prototypes are collected separately and attached by the last texture request.
+    /// The real prototypes are collected separately and attached once every requested texture has arrived.
     /// </summary>
     private void LoadTerrainTexture(TerrainReference terrain_ref)
     {
@@ -849,14 +872,14 @@ public class SceneInfo : MonoBehaviour
                 
                 if (terrain_ref.textures[i].normalMap_asset != null && terrain_ref.textures[i].normalMap_asset.Length > 0)
                 {
-                    var request = new TerrainSplatsRequest(terrain_ref, terrain_ref.textures[i].normalMap_asset, new_splats[i], null);
+                    var request = new TerrainSplatsRequest(terrain_ref, terrain_ref.textures[i].normalMap_asset, new_splats[i], new_splats);
                     AssetManager.Instance.LoadAsset(request, Resource.S_DIR + "sc/");
                 }
                 if (terrain_ref.textures[i].texture_asset != null && terrain_ref.textures[i].texture_asset.Length > 0)
                 {
-                    // Only the final layer's texture request carries the whole array. Layers with
-                    // no texture asset never trigger the swap.
-                    var request = new TerrainSplatsRequest(terrain_ref, terrain_ref.textures[i].texture_asset, new_splats[i], i == terrain_ref.textures.Count - 1 ? new_splats : null);
+                    // Every request carries the whole array. Layers with no texture asset are
+                    // not waited for.
+                    var request = new TerrainSplatsRequest(terrain_ref, terrain_ref.textures[i].texture_asset, new_splats[i], new_splats);
                     AssetManager.Instance.LoadAsset(request, Resource.S_DIR + "sc/");
                 }
             }
@@ -873,9 +896,9 @@ public class SceneInfo : MonoBehaviour
             for (var i=0; i< terrain_ref.details.Count; i ++)
             {
                 details[i] = TerrainDetails.ToDetailPrototype(terrain_ref.details[i]);
-                // The last detail's request carries the whole array, so the detail prototypes are
-                // assigned once that texture arrives.
-                var request = new TerrainDetailsRequest(terrain_ref, terrain_ref.details[i].prototypeTexture_asset, details[i], (i == terrain_ref.details.Count - 1) ? details : null);
+                // Every detail's request carries the whole array, so the detail prototypes are
+                // assigned again as each texture arrives.
+                var request = new TerrainDetailsRequest(terrain_ref, terrain_ref.details[i].prototypeTexture_asset, details[i], details);
                 AssetManager.Instance.LoadAsset(request, Resource.S_DIR + "sc/");
             }
 
@@ -996,6 +1019,7 @@ public class SceneInfo : MonoBehaviour
         {
             for (int j = 0; j < gameobject_ref.sharedMaterial_refs[i].textures_asset.Count; j++)
             {
+                SceneAssetRequest.loaded_textures.Remove(gameobject_ref.sharedMaterial_refs[i].textures_asset[j]);
                 AssetManager.Instance.UnLoadAsset(gameobject_ref.sharedMaterial_refs[i].textures_asset[j]);
             }
             AssetManager.Instance.UnLoadAsset(gameobject_ref.sharedMaterial_refs[i].asset_name);
