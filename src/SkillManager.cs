@@ -436,7 +436,7 @@ public class SkillManager
 		if (visual != -1 && allVisuals.ContainsKey(visual))
 		{
 			LoadVisual(allVisuals[visual].visual.asset, type);
-			LoadVisual(allVisuals[visual].sound.asset, type);
+			LoadSound(allVisuals[visual].sound.asset, type);
 		}
 	}
 	
