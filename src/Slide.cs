@@ -267,8 +267,8 @@ public class Slide
 	public void DrawSlideBar(Rect pos, Texture2D sliderIcon = null)
 	{
 		// Nothing is drawn when the content fits in the view. This also keeps the division below
-		// away from a zero length. The check uses height even for left-right slides.
-		if(m_rcTouchRect.height >= m_fMaxLength)
+		// away from a zero length. The check uses the view length along the scroll axis.
+		if(((m_eSlideType == SlideType.UpDown) ? m_rcTouchRect.height : m_rcTouchRect.width) >= m_fMaxLength)
 		{
 			return;
 		}
@@ -456,9 +456,9 @@ public class Slide
 		mod	= Mathf.Abs(mod);
 		while(true)
 		{
-			value	-= mod;
 			if(value < mod)
 				return value;
+			value	-= mod;
 		}
 	}
 	
