@@ -80,7 +80,7 @@ public class StoreGUI : IGUI, IPropModify
 
         showTabs = StoreManager.ShowTabs;
         // If the requested tab is not offered, the first offered tab is used instead.
-        if (showTabs != null && !showTabs.Contains(currentAct))
+        if (showTabs != null && showTabs.Count > 0 && !showTabs.Contains(currentAct))
         {
             currentAct = showTabs[0];
         }
