@@ -147,7 +147,7 @@ public class TenDigAwardGUI : IGUI
 				iShowTexIndex = (int)fShowInter % DIG_TEX_COUNT;
 				// The slot ends when the counter reaches 5. Past the last item iShowDigIndex stays
 				// at Length, so every slot draws as revealed.
-				if((int)fShowInter == DIG_TEX_COUNT)
+				if((int)fShowInter >= DIG_TEX_COUNT)
 				{
 					iShowDigIndex ++;
 					if(iShowDigIndex < digProps.Length)
@@ -341,8 +341,8 @@ public class TenDigAwardGUI : IGUI
 					guiRes.images[(int)TENDIG_TEXS.TEX_SHOW_PROPS_BG]);
 			}
 		}
-		// This gives ceil(Length / 10) row heights, e.g. 10 items → 1 row, 11 items → 2 rows.
-		slide.MaxLength = (digProps.Length / MIN_COUNT + (digProps.Length % MIN_COUNT > 0 ? 1 : 0))
+		// This gives ceil(Length / 5) row heights, e.g. 10 items → 2 rows, 11 items → 3 rows.
+		slide.MaxLength = (digProps.Length / COUNT_PET_LINE + (digProps.Length % COUNT_PET_LINE > 0 ? 1 : 0))
 			* guiRes.rects[(int)TENDIG_RECTS.REC_HIDE_PROPS_BG].height;
 		GUI.EndGroup();
 	}
@@ -441,7 +441,7 @@ public class TenDigAwardGUI : IGUI
 		}
 		finishShow = false;
 		fShowInter = 0f;
-		iShowDigIndex = 0;
+		iShowDigIndex = digProps != null ? 0 : -1;
 		if(digMaterials != null)
 		{
 			for(int i = 0; i < digMaterials.Length; i ++)
