@@ -70,12 +70,13 @@ public class TipsInfoGUI : IGUI
 
     /// <summary>
     /// Time -1 is the marker Action checks to skip the countdown, so this tip never closes on its
-    /// own. descColor keeps its default value here.
+    /// own. descColor uses the same text colour as the default constructor.
     /// </summary>
     public TipsInfoGUI(string content)
     {
         this.isShowLeftTime = false;
         this.content = content;
+        this.descColor = CommonText.textColors[10];
         this.time = -1f;
     }
 
