@@ -559,6 +559,10 @@ public class UpdateManager : MonoBehaviour
         }
         bool over=len>0?false:true;
         UpdateFile(fileBuffer, len, over);
+        if (this.status == UpdateManager.STATUS_COMPLETE)
+        {
+            return;
+        }
         if (!over)
         {
             this.status = UpdateManager.STATUS_WAIT_DATA;
@@ -663,10 +667,12 @@ public class UpdateManager : MonoBehaviour
             catch (Exception e)
             {
                 Debuger.Log(e.StackTrace);
-                this.fileStream.Flush();
-                this.fileStream.Close();
+                try { this.fileStream.Flush(); } catch (Exception) { }
+                try { this.fileStream.Close(); } catch (Exception) { }
+                this.fileStream = null;
                 this.statusCode = UpdateManager.STATUSCODE_FILE_ERROR;
                 this.status = UpdateManager.STATUS_COMPLETE;
+                return;
             }
         }
         if (this.isUpdateClient && this.currentSendSize > this.sendMaxSize)//下载大小大于文件文件直接判断异常
@@ -784,6 +790,8 @@ public class UpdateManager : MonoBehaviour
         ioStream = RequestFile(resname,0,0);
         if (ioStream != null)
         {
+            try
+            {
             JsonData jsonData = JsonMapper.ToObject(GetRemoteFileInfo(ioStream));
             Debuger.Log("clientVer= " + clientVer);
             this.serverClientVer = (string)jsonData["client_ver"];
@@ -831,6 +839,18 @@ public class UpdateManager : MonoBehaviour
             Debuger.Log("updateType=" + updateType);
             ioStream.Close();
             ioStream = null;
+            }
+            catch (Exception e)
+            {
+                Debuger.Log("check ver error-----" + e.StackTrace);
+                if (ioStream != null)
+                {
+                    ioStream.Close();
+                    ioStream = null;
+                }
+                statusCode = STATUSCODE_REQUIRE_ERROR;
+                status = STATUS_COMPLETE;
+            }
         }
         else
         {
@@ -1189,7 +1209,7 @@ public class UpdateManager : MonoBehaviour
         {
             if (Application.platform == RuntimePlatform.IPhonePlayer)
             {
-                this.InstallClient();
+                Application.OpenURL(UpdateManager.clientUpdateURL);
             }
             else
             {

@@ -12,6 +12,8 @@ namespace UnityEngine
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
 		public static void Quit() { Host.Quit = true; }
+		// The stand-in has no browser: the address is only logged.
+		public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
 
 		public static AsyncOperation LoadLevelAsync(string levelName)
 		{
