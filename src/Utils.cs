@@ -132,7 +132,7 @@ public class Utils
     {
         try
         {
-            FileStream file = new FileStream(fileName, FileMode.Open);
+            FileStream file = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
             MD5 md5 = new MD5CryptoServiceProvider();
             byte[] retVal = md5.ComputeHash(file);
             file.Close();
@@ -860,14 +860,14 @@ public class Utils
     /// <returns></returns>
     public static string ColorToHex(Color clr)
     {
-        // Packs the colour as RRGGBBAA with alpha fixed at FF. "x" has no zero padding, so a red
-        // channel below 0x10 gives fewer than 8 hex digits, and components outside 0..1 wrap in
+        // Packs the colour as RRGGBBAA with alpha fixed at FF. "x8" pads with zeros, so the
+        // result always has 8 hex digits, and components outside 0..1 wrap in
         // the byte cast.
         uint color_uint = ((uint)((byte)(clr.r * 0xFF)) << 24)
             | ((uint)((byte)(clr.g * 0xFF)) << 16)
             | ((uint)((byte)(clr.b * 0xFF)) << 8)
             | (uint)0xFF;
-        return '#' + color_uint.ToString("x");
+        return '#' + color_uint.ToString("x8");
     }
 
     public static Vector3[] ProcessPosList(string strPos)
