@@ -328,6 +328,8 @@ public class VisualManager
 						if (allPartical != null) {
 							for (int i = 0; i < allPartical.Length; i++) {
 								ParticleSystem m_pariticle = allPartical[i];
+								if (m_pariticle.gameObject == effect.entity)
+									continue;
 								m_pariticle.startSize *= effect.entity.transform.lossyScale.x;
 								m_pariticle.startSpeed *= effect.entity.transform.lossyScale.x;
 								m_pariticle.gravityModifier *= effect.entity.transform.lossyScale.x;
@@ -478,12 +480,15 @@ public class VisualManager
 	 */
 	public void StopSoundEffect(SoundHelper sound_helper)
 	{
-		// Unlike the expiry path, the audio object is not stopped or destroyed here.
+		// Like the expiry path, the audio object is stopped and destroyed here.
 		var node = sounds.Find(sound_helper);
 		if (node == null)
 			return;
 
+		if (node.Value.audio_source)
+			node.Value.audio_source.Stop();
 		AssetManager.Instance.UnLoadAsset(node.Value.sfx.asset);
+		UnityEngine.Object.DestroyImmediate(node.Value.audio_object);
 
 		sounds.Remove(node);
 	}
