@@ -94,6 +94,7 @@ public class PetBattleGUI : IGUI
     public void Close()
     {
         gdata.isShow = false;
+        RenderSettings.ambientLight = Utils.currAmbientLight;
         Free();
         gdata = null;
 

@@ -52,6 +52,8 @@ public class PetGUI : IGUI, IPropModify
     Slide attrSlide;
     Rect attrSlideRect;
     private Dictionary<string, string> currPetAttr;
+    // The scene light before this screen turned it white; the pop-ups over it save theirs in Utils.
+    private Color sceneAmbientLight;
 
     int iClickSkill;
     int iSelectSkill;
@@ -141,7 +143,7 @@ public class PetGUI : IGUI, IPropModify
         gdata.isShow = true;
 
         // 增加阳光
-        Utils.currAmbientLight = RenderSettings.ambientLight;
+        sceneAmbientLight = RenderSettings.ambientLight;
         RenderSettings.ambientLight = Color.white;
     }
 
@@ -151,6 +153,9 @@ public class PetGUI : IGUI, IPropModify
     public void Close()
     {
         gdata.isShow = false;
+
+        // 恢复阳光
+        RenderSettings.ambientLight = sceneAmbientLight;
 
         // Free runs before gdata and guiRes are cleared. After Close, Draw would dereference a
         // null gdata, so the manager must stop calling it.
