@@ -202,7 +202,7 @@ public class IdleSwitch : MonoBehaviour
                 IDLE_ONE_TIME = UnityEngine.Random.Range(MIN_IDLE_ONE_TIME, MAX_IDLE_ONE_TIME + 1);
             }
 
-            if (iIdleOneIndex >= IDLE_ONE_TIME)
+            if (iIdleOneIndex >= IDLE_ONE_TIME && strMountOtherIdle != null && strMountOtherIdle.Length > 0)
             {
                 ComputeNextIdle(iMountMaxValue, strMountOtherIdle, iMountOtherIdle);
                 animation.CrossFade(strNextIdle);

@@ -465,11 +465,12 @@ public class MyTextView
                                     { // 下面是预定义的颜色值
                                         switch (content[i])
                                         {
-                                            // Black and cyan need ">" right after the letter; the
-                                            // other named colours do not check what follows.
+                                            // Black and cyan need ">" right after the letter (text
+                                            // ending there sets nothing); the other named colours
+                                            // do not check what follows.
                                             case 'B':
                                             case 'b':
-                                                if (content[i + 1] == '>')
+                                                if (i + 1 < tp && content[i + 1] == '>')
                                                 {
                                                     attr.textColor = Color.black;
                                                     isTagValid = true;
@@ -478,7 +479,7 @@ public class MyTextView
                                                 break;
                                             case 'C':
                                             case 'c':
-                                                if (content[i + 1] == '>')
+                                                if (i + 1 < tp && content[i + 1] == '>')
                                                 {
                                                     attr.textColor = Color.cyan;
                                                     isTagValid = true;

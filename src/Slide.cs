@@ -368,8 +368,7 @@ public class Slide
 
 	public void SlideToBottom()
 	{
-		// These compare against height even when the slide runs left-right.
-		if(m_fMaxLength <= m_rcTouchRect.height)
+		if(m_fMaxLength <= ((m_eSlideType == SlideType.UpDown) ? m_rcTouchRect.height : m_rcTouchRect.width))
 			return;
 		
 		float lenth = (m_eSlideType == SlideType.UpDown) ? m_rcTouchRect.height : m_rcTouchRect.width;
@@ -402,7 +401,7 @@ public class Slide
 	
 	public void MoveToBottom()
 	{
-		if(m_fMaxLength <= m_rcTouchRect.height)
+		if(m_fMaxLength <= ((m_eSlideType == SlideType.UpDown) ? m_rcTouchRect.height : m_rcTouchRect.width))
 			return;
 		
 		float lenth = (m_eSlideType == SlideType.UpDown) ? m_rcTouchRect.height : m_rcTouchRect.width;
