@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
+using System.Globalization;
 
 [System.Serializable]
 public abstract class BaseGuideStep
@@ -107,7 +108,7 @@ public abstract class BaseGuideStep
 			return new Rect (0, 0, 0, 0);
 		}
 
-		var r = new Rect (float.Parse (strs [0]), float.Parse (strs [1]), float.Parse (strs [2]), float.Parse (strs [3]));
+		var r = new Rect (float.Parse (strs [0], CultureInfo.InvariantCulture), float.Parse (strs [1], CultureInfo.InvariantCulture), float.Parse (strs [2], CultureInfo.InvariantCulture), float.Parse (strs [3], CultureInfo.InvariantCulture));
 		if (!isNormalScale) {
 			r = Utils.GetFightRect (r);
 		} else {

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Text;
+using System.Globalization;
 
 /// <summary>
 /// Stage-selection window. Each stage's iApp holds its state: -1 is locked, 0 is open but not
@@ -358,15 +359,15 @@ public class ChooseFubenGUI : IGUI
 
                     //场景初始摄像机俯仰,方位,远近距离
                     string[] camera_angle = f.GetString().Split(',');
-                    sceneData.fCameraDist = float.Parse(camera_angle[0]);
-                    sceneData.fCameraAngle = float.Parse(camera_angle[1]);
-                    sceneData.fCameraHeight = float.Parse(camera_angle[2]);
+                    sceneData.fCameraDist = float.Parse(camera_angle[0], CultureInfo.InvariantCulture);
+                    sceneData.fCameraAngle = float.Parse(camera_angle[1], CultureInfo.InvariantCulture);
+                    sceneData.fCameraHeight = float.Parse(camera_angle[2], CultureInfo.InvariantCulture);
 
                     //场景Boss出生摄像机俯仰,方位,远近距离
                     camera_angle = f.GetString().Split(',');
-                    sceneData.fBossCameraDist = float.Parse(camera_angle[0]);
-                    sceneData.fBossCameraAngle = float.Parse(camera_angle[1]);
-                    sceneData.fBossCameraHeight = float.Parse(camera_angle[2]);
+                    sceneData.fBossCameraDist = float.Parse(camera_angle[0], CultureInfo.InvariantCulture);
+                    sceneData.fBossCameraAngle = float.Parse(camera_angle[1], CultureInfo.InvariantCulture);
+                    sceneData.fBossCameraHeight = float.Parse(camera_angle[2], CultureInfo.InvariantCulture);
 
                     //场景跟随近点远点特效
                     sceneData.SetCameraEffect(f.GetString());

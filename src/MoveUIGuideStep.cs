@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using UnityEngine;
+using System.Globalization;
 
 /// <summary>
 /// Drag guide from startRect to endRect while a marker slides along the path. parms: 0 scale mode,
@@ -223,7 +224,7 @@ public class MoveUIGuideStep : BaseGuideStep
 	public override void InitRects ()
 	{
 		if (parms.Length > 1) {
-			fSpeed = float.Parse (parms [1]);
+			fSpeed = float.Parse (parms [1], CultureInfo.InvariantCulture);
 		}
 
 		if (parms.Length > 2) {

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 
 /// <summary>
 /// 新手引导
@@ -251,11 +252,11 @@ public class MyGuide
             _step.strStepIndex = string.Format( S._("步骤:{0}"), i );
             if( _param.Length>2 )
             {
-                _step.fStartDelay = float.Parse( _param[2] );
+                _step.fStartDelay = float.Parse( _param[2], CultureInfo.InvariantCulture );
             }
             if( _param.Length>3 )
             {
-                _step.fEndDelay = float.Parse( _param[3] );
+                _step.fEndDelay = float.Parse( _param[3], CultureInfo.InvariantCulture );
             }
             // 默认情况下玩家是被锁死的
             if( _param.Length>4 )

@@ -4,6 +4,7 @@ using System.IO;
 using System.Security.Cryptography;
 using UnityEngine;
 using ComponentEngine;
+using System.Globalization;
 
 
 public class Utils
@@ -77,12 +78,12 @@ public class Utils
             {
                 if (posxz.Length > 2)
                 {
-                    Vector3 pos = new Vector3(float.Parse(posxz[0]), float.Parse(posxz[1]), float.Parse(posxz[2]));
+                    Vector3 pos = new Vector3(float.Parse(posxz[0], CultureInfo.InvariantCulture), float.Parse(posxz[1], CultureInfo.InvariantCulture), float.Parse(posxz[2], CultureInfo.InvariantCulture));
                     posList.Add(pos);
                 }
                 else if (posxz.Length > 1)
                 {
-                    Vector3 pos = new Vector3(float.Parse(posxz[0]), 0, float.Parse(posxz[1]));
+                    Vector3 pos = new Vector3(float.Parse(posxz[0], CultureInfo.InvariantCulture), 0, float.Parse(posxz[1], CultureInfo.InvariantCulture));
                     posList.Add(pos);
                 }
             }
@@ -883,7 +884,7 @@ public class Utils
             // Entries with fewer than three parts are skipped. A parse failure throws here, unlike
             // Str2Vector3.
             if (strXZ.Length > 2)//服务器数据是 x|y|z
-                posList.Add(new Vector3(float.Parse(strXZ[0]), float.Parse(strXZ[1]), float.Parse(strXZ[2])));
+                posList.Add(new Vector3(float.Parse(strXZ[0], CultureInfo.InvariantCulture), float.Parse(strXZ[1], CultureInfo.InvariantCulture), float.Parse(strXZ[2], CultureInfo.InvariantCulture)));
         }
 
         return posList.ToArray();
@@ -898,7 +899,7 @@ public class Utils
             try
             {
                 // Any failure, such as too few parts, leaves the zero vector.
-                pos = new Vector3(float.Parse(strXZ[0]), float.Parse(strXZ[1]), float.Parse(strXZ[2]));
+                pos = new Vector3(float.Parse(strXZ[0], CultureInfo.InvariantCulture), float.Parse(strXZ[1], CultureInfo.InvariantCulture), float.Parse(strXZ[2], CultureInfo.InvariantCulture));
             }
             catch (Exception)
             {
@@ -929,8 +930,8 @@ public class Utils
             if (strXZ.Length > 3)
             {
                 posList[index] =
-                    new Color(float.Parse(strXZ[0]), float.Parse(strXZ[1]), float.Parse(strXZ[2]),
-                              float.Parse(strXZ[3]));
+                    new Color(float.Parse(strXZ[0], CultureInfo.InvariantCulture), float.Parse(strXZ[1], CultureInfo.InvariantCulture), float.Parse(strXZ[2], CultureInfo.InvariantCulture),
+                              float.Parse(strXZ[3], CultureInfo.InvariantCulture));
                 index++;
             }
         }

@@ -189,7 +189,7 @@ namespace ComponentEngine
 				if (type == EBehaviorNodeType.Cooldown)
 				{
 					child.id = temp_id;
-					child.cdTime = float.Parse(E.GetAttribute("cd"));
+					child.cdTime = float.Parse(E.GetAttribute("cd"), CultureInfo.InvariantCulture);
 					temp_id = temp_id + 1;
 				}
 				else if (type == EBehaviorNodeType.Decorate)
