@@ -187,6 +187,25 @@ public class DigRewardTests : PlayerTests
 		Assert.Equal(300 - 7 * 30, Ingots(folder));
 	}
 
+	// The free ten dig, then two paid ones: the second paid one (even) empties the single pool and
+	// refills it with one copy of its 12 prizes, which the save keeps.
+	[Fact]
+	public void AnEvenPaidTenDigLeavesOneCopyOfTheSinglePool()
+	{
+		string folder = new PlayerRun().Folder;
+		using (LivePlayer game = Hub(folder, "i\tPLAYER_CURR_INGOT\t1000"))
+		{
+			game.Do("click 75 395", "wait 20", "click 820 580", "wait 10", "click 640 472", "wait 600");
+			for (int i = 0; i < 2; i++)
+			{
+				game.Do("click 860 630", "wait 10", "click 640 472", "wait 600");
+			}
+			Quit(game);
+		}
+		Assert.Equal("3", Prefs(folder)["TEN_DIG_TIME"]);
+		Assert.Equal("1|2|3|4|5|6|7|8|9|10|11|12", Prefs(folder)["SINGLE_TEN_DIG_STATE"]);
+	}
+
 	[Fact]
 	public void EachRewardIsClaimedOnceWhenItsConditionIsMet()
 	{

@@ -75,15 +75,24 @@ public class StartTests : PlayerTests, IClassFixture<StartTests.SavedGame>
 		File.WriteAllText(Path.Combine(site, "data", "android", "file_list2.txt"), string.Join("\n", list));
 
 		using (Server server = new Server(8642, "-m", "http.server", "8642", "--bind", "127.0.0.1", "--directory", site))
-		using (LivePlayer game = new LivePlayer(folder))
 		{
-			game.RunUntil("RequestFile---client/android/0/version(1.0.0).txt");
-			game.WaitFor("updateType=");
-			Assert.Contains("FileNumber=1", game.Output);
-			string screen = game.RunUntilScreen("发现新资源文件，是否进行更新?");
-			game.Click(screen, "Label \"确  定\"");
-			game.RunUntil("ti_sucai = ");
-			Assert.Contains("RequestFile---data/android/d/ti_youxi_peizhi.dat", game.Output);
+			using (LivePlayer game = new LivePlayer(folder))
+			{
+				game.RunUntil("RequestFile---client/android/0/version(1.0.0).txt");
+				game.WaitFor("updateType=");
+				Assert.Contains("FileNumber=1", game.Output);
+				string screen = game.RunUntilScreen("发现新资源文件，是否进行更新?");
+				game.Click(screen, "Label \"确  定\"");
+				game.RunUntil("ti_sucai = ");
+				Assert.Contains("RequestFile---data/android/d/ti_youxi_peizhi.dat", game.Output);
+			}
+			// A reply that lacks its fields ends the check as an error, and the game logs in.
+			File.WriteAllText(Path.Combine(site, "client", "android", "0", "version(1.0.0).txt"), "{}");
+			using (LivePlayer game = new LivePlayer(folder))
+			{
+				game.RunUntil("ti_sucai = ");
+				Assert.Contains("check ver error", game.Output);
+			}
 		}
 		Assert.Equal(changed, File.ReadAllText(Path.Combine(folder, "AllRes", "d", "ti_youxi_peizhi.dat")));
 		Assert.Equal("2", Prefs(folder)["resourceVer"]);
