@@ -4,10 +4,10 @@ using System.Net.Http;
 using System.Collections.Generic;
 
 /// <summary>
-/// The game-server client. A_IU takes the server's address from the config ("award_url"); an
+/// The game-server client. InitUrl takes the server's address from the config ("award_url"); an
 /// empty address leaves the game offline. Each call is an HTTP GET answered with a JSON object of
-/// strings; every answer may carry "night" ("1" or "0"), which sets InNight. A_SL sends a log
-/// line, A_E a gift code: the answer "ok" names the store pack the code grants, "used" and
+/// strings; every answer may carry "night" ("1" or "0"), which sets InNight. SendLog sends a log
+/// line, ExchangeGiftCode a gift code: the answer "ok" names the store pack the code grants, "used" and
 /// "invalid" refuse it.
 /// </summary>
 public class NetManager
@@ -25,7 +25,7 @@ public class NetManager
 	private string strUrl = string.Empty;
 	private static HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(3) };
 
-	public void A_IU(string aURL)
+	public void InitUrl(string aURL)
 	{
 		strUrl = aURL == null ? string.Empty : aURL.Trim();
 		if (strUrl != string.Empty && !strUrl.EndsWith("/"))
@@ -36,14 +36,14 @@ public class NetManager
 		Request("night", string.Empty);
 	}
 
-	public void A_SL(LogType type, int iCount, byte bKind, float fPrice, string strName)
+	public void SendLog(LogType type, int iCount, byte bKind, float fPrice, string strName)
 	{
-		Debuger.Log(string.Format("NetManager.A_SL {0} {1} {2} {3} {4}", type, iCount, bKind, fPrice, strName));
+		Debuger.Log(string.Format("NetManager.SendLog {0} {1} {2} {3} {4}", type, iCount, bKind, fPrice, strName));
 		Request("log", string.Format("type={0}&count={1}&kind={2}&price={3}&name={4}", type, iCount, bKind,
 			fPrice.ToString(System.Globalization.CultureInfo.InvariantCulture), Uri.EscapeDataString(strName)));
 	}
 
-	public void A_E(string strCode)
+	public void ExchangeGiftCode(string strCode)
 	{
 		if (isReq)
 		{

@@ -353,7 +353,7 @@ public class Resource : MonoBehaviour {
 		string aURL = (string)json["award_url"];//奖励界面
 		string pvpURL = (string)json["pvp_url"];//pvp界面
 		
-		Control.netManager.A_IU(aURL);
+		Control.netManager.InitUrl(aURL);
 		
 		Config.enableUpdate=(int.Parse((string)json["enable_update"]) == 1 ? true : false);//是否启动更新
 		Config.enableInstall=(int.Parse((string)json["enable_install"]) == 1 ? true : false);//是否启动安装

@@ -232,7 +232,7 @@ public class SetupGUI : IGUI
 			}
 			else
 			{
-				Control.netManager.A_E(strExchangeNum);
+				Control.netManager.ExchangeGiftCode(strExchangeNum);
 			}
 			break;
 		case 4:

@@ -696,7 +696,7 @@ public class StoreManager {
         }
 
         Statistics.OnReward(1, store.strName);
-        Control.netManager.A_SL(NetManager.LogType.EReport, 1, (byte)store.ConsumeType, store.FinalPrice, store.strName);
+        Control.netManager.SendLog(NetManager.LogType.EReport, 1, (byte)store.ConsumeType, store.FinalPrice, store.strName);
 
         // This gift shows no reward popup at night.
         if (store.iGuid == CHAOSHENG_GIFT && NetManager.InNight)
