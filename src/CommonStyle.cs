@@ -54,54 +54,54 @@ public class CommonStyle {
             // held down, so each button gets an up texture and a down texture.
             orangeSquareBtnStyle = new GUIStyle();
             orangeSquareBtnStyle.normal.textColor = CommonText.textColors[0];
-            orangeSquareBtnStyle.normal.background = Resource.LoadUI("ui_anniucheng_up", typeof(Texture2D)) as Texture2D;
+            orangeSquareBtnStyle.normal.background = Resource.LoadUI("ui_anniucheng_up", typeof(Texture2D));
             orangeSquareBtnStyle.active.textColor = CommonText.textColors[0];
-            orangeSquareBtnStyle.active.background = Resource.LoadUI("ui_anniucheng_down", typeof(Texture2D)) as Texture2D;
+            orangeSquareBtnStyle.active.background = Resource.LoadUI("ui_anniucheng_down", typeof(Texture2D));
             orangeSquareBtnStyle.alignment = TextAnchor.MiddleCenter;
             orangeSquareBtnStyle.font = CommonFont.commonFont;
             orangeSquareBtnStyle.fontSize = CommonFont.Size24;
 
             bigBlueSquareBtnStyle = new GUIStyle();
             bigBlueSquareBtnStyle.normal.textColor = CommonText.textColors[0];
-            bigBlueSquareBtnStyle.normal.background = Resource.LoadUI("ui_anniulan_up", typeof(Texture2D)) as Texture2D;
+            bigBlueSquareBtnStyle.normal.background = Resource.LoadUI("ui_anniulan_up", typeof(Texture2D));
             bigBlueSquareBtnStyle.active.textColor = CommonText.textColors[0];
-            bigBlueSquareBtnStyle.active.background = Resource.LoadUI("ui_anniulan_down", typeof(Texture2D)) as Texture2D;
+            bigBlueSquareBtnStyle.active.background = Resource.LoadUI("ui_anniulan_down", typeof(Texture2D));
             bigBlueSquareBtnStyle.alignment = TextAnchor.MiddleCenter;
             bigBlueSquareBtnStyle.font = CommonFont.commonFont;
             bigBlueSquareBtnStyle.fontSize = CommonFont.Size30;
 
             blueSquareBtnStyle = new GUIStyle();
             blueSquareBtnStyle.normal.textColor = CommonText.textColors[0];
-            blueSquareBtnStyle.normal.background = Resource.LoadUI("ui_tgjm_anniuzise_up", typeof(Texture2D)) as Texture2D;
+            blueSquareBtnStyle.normal.background = Resource.LoadUI("ui_tgjm_anniuzise_up", typeof(Texture2D));
             blueSquareBtnStyle.active.textColor = CommonText.textColors[0];
-            blueSquareBtnStyle.active.background = Resource.LoadUI("ui_tgjm_anniuzise_down", typeof(Texture2D)) as Texture2D;
+            blueSquareBtnStyle.active.background = Resource.LoadUI("ui_tgjm_anniuzise_down", typeof(Texture2D));
             blueSquareBtnStyle.alignment = TextAnchor.MiddleCenter;
             blueSquareBtnStyle.font = CommonFont.commonFont;
             blueSquareBtnStyle.fontSize = CommonFont.Size18;
 
             blueCircleBtnStyle = new GUIStyle();
             blueCircleBtnStyle.normal.textColor = CommonText.textColors[0];
-			blueCircleBtnStyle.normal.background = Resource.LoadUI("ui_tgjm_shuangpeijiangli_up", typeof(Texture2D)) as Texture2D;
+			blueCircleBtnStyle.normal.background = Resource.LoadUI("ui_tgjm_shuangpeijiangli_up", typeof(Texture2D));
             blueCircleBtnStyle.active.textColor = CommonText.textColors[0];
-			blueCircleBtnStyle.active.background = Resource.LoadUI("ui_tgjm_shuangpeijianglizhuangtai_down", typeof(Texture2D)) as Texture2D;
+			blueCircleBtnStyle.active.background = Resource.LoadUI("ui_tgjm_shuangpeijianglizhuangtai_down", typeof(Texture2D));
             blueCircleBtnStyle.alignment = TextAnchor.MiddleCenter;
             blueCircleBtnStyle.font = CommonFont.commonFont;
             blueCircleBtnStyle.fontSize = CommonFont.Size24;
 
             greenSquareBtnStyle = new GUIStyle();
             greenSquareBtnStyle.normal.textColor = CommonText.textColors[0];
-            greenSquareBtnStyle.normal.background = Resource.LoadUI("ui_anniulv_up", typeof(Texture2D)) as Texture2D;
+            greenSquareBtnStyle.normal.background = Resource.LoadUI("ui_anniulv_up", typeof(Texture2D));
             greenSquareBtnStyle.active.textColor = CommonText.textColors[0];
-            greenSquareBtnStyle.active.background = Resource.LoadUI("ui_anniulv_down", typeof(Texture2D)) as Texture2D;
+            greenSquareBtnStyle.active.background = Resource.LoadUI("ui_anniulv_down", typeof(Texture2D));
             greenSquareBtnStyle.alignment = TextAnchor.MiddleCenter;
             greenSquareBtnStyle.font = CommonFont.commonFont;
             greenSquareBtnStyle.fontSize = CommonFont.Size22;
 
             bigGreenSquareBtnStyle = new GUIStyle();
             bigGreenSquareBtnStyle.normal.textColor = CommonText.textColors[0];
-            bigGreenSquareBtnStyle.normal.background = Resource.LoadUI("ui_anniulvda_up", typeof(Texture2D)) as Texture2D;
+            bigGreenSquareBtnStyle.normal.background = Resource.LoadUI("ui_anniulvda_up", typeof(Texture2D));
             bigGreenSquareBtnStyle.active.textColor = CommonText.textColors[0];
-            bigGreenSquareBtnStyle.active.background = Resource.LoadUI("ui_anniulvda_down", typeof(Texture2D)) as Texture2D;
+            bigGreenSquareBtnStyle.active.background = Resource.LoadUI("ui_anniulvda_down", typeof(Texture2D));
             bigGreenSquareBtnStyle.alignment = TextAnchor.MiddleCenter;
             bigGreenSquareBtnStyle.font = CommonFont.commonFont;
             bigGreenSquareBtnStyle.fontSize = CommonFont.Size22;
@@ -110,9 +110,9 @@ public class CommonStyle {
             // differs only in its textures.
             loginBtnStle = new GUIStyle();
             loginBtnStle.normal.textColor = CommonText.textColors[0];
-			loginBtnStle.normal.background = Resource.LoadUI("ui_dljm_beijingtu_up", typeof(Texture2D)) as Texture2D;
+			loginBtnStle.normal.background = Resource.LoadUI("ui_dljm_beijingtu_up", typeof(Texture2D));
             loginBtnStle.active.textColor = CommonText.textColors[0];
-			loginBtnStle.active.background = Resource.LoadUI("ui_dljm_beijingtu_down", typeof(Texture2D)) as Texture2D;
+			loginBtnStle.active.background = Resource.LoadUI("ui_dljm_beijingtu_down", typeof(Texture2D));
             loginBtnStle.alignment = TextAnchor.MiddleCenter;
             loginBtnStle.font = CommonFont.commonFont;
             loginBtnStle.fontSize = CommonFont.Size22;
@@ -166,7 +166,7 @@ public class CommonStyle {
         if (isLoad)
         {
             selectFrameCircle = new GUIStyle();
-            selectFrameCircle.active.background = Resource.LoadUI("ui_zjmanniu_down", typeof(Texture2D)) as Texture2D;
+            selectFrameCircle.active.background = Resource.LoadUI("ui_zjmanniu_down", typeof(Texture2D));
         }
         else
         {
@@ -189,18 +189,18 @@ public class CommonStyle {
             buttonGrayStyle.normal.textColor = CommonText.textColors[0];
             // The same texture is loaded for idle and pressed, so pressing a disabled button shows
             // no visual change.
-            buttonGrayStyle.normal.background = Resource.LoadUI("ui_anniuhui", typeof(Texture2D)) as Texture2D;
+            buttonGrayStyle.normal.background = Resource.LoadUI("ui_anniuhui", typeof(Texture2D));
             buttonGrayStyle.active.textColor = CommonText.textColors[0];
-            buttonGrayStyle.active.background = Resource.LoadUI("ui_anniuhui", typeof(Texture2D)) as Texture2D;
+            buttonGrayStyle.active.background = Resource.LoadUI("ui_anniuhui", typeof(Texture2D));
             buttonGrayStyle.alignment = TextAnchor.MiddleCenter;
             buttonGrayStyle.font = CommonFont.commonFont;
             buttonGrayStyle.fontSize = CommonFont.Size24;
 
             bigGrayBtnStyle = new GUIStyle();
             bigGrayBtnStyle.normal.textColor = CommonText.textColors[0];
-            bigGrayBtnStyle.normal.background = Resource.LoadUI("ui_sjjm_huiseanniu_up", typeof(Texture2D)) as Texture2D;
+            bigGrayBtnStyle.normal.background = Resource.LoadUI("ui_sjjm_huiseanniu_up", typeof(Texture2D));
             bigGrayBtnStyle.active.textColor = CommonText.textColors[0];
-            bigGrayBtnStyle.active.background = Resource.LoadUI("ui_sjjm_huiseanniu_donw", typeof(Texture2D)) as Texture2D;
+            bigGrayBtnStyle.active.background = Resource.LoadUI("ui_sjjm_huiseanniu_donw", typeof(Texture2D));
             bigGrayBtnStyle.alignment = TextAnchor.MiddleCenter;
             bigGrayBtnStyle.font = CommonFont.commonFont;
             bigGrayBtnStyle.fontSize = CommonFont.Size24;
@@ -222,8 +222,8 @@ public class CommonStyle {
         if (isLoad)
         {
             leftPageBtnStyle = new GUIStyle();
-            leftPageBtnStyle.normal.background = Resource.LoadUI("ui_zuobiaofang_up", typeof(Texture2D)) as Texture2D;
-            leftPageBtnStyle.active.background = Resource.LoadUI("ui_zuobiaofang_down", typeof(Texture2D)) as Texture2D;
+            leftPageBtnStyle.normal.background = Resource.LoadUI("ui_zuobiaofang_up", typeof(Texture2D));
+            leftPageBtnStyle.active.background = Resource.LoadUI("ui_zuobiaofang_down", typeof(Texture2D));
         }
         else
         {
@@ -238,8 +238,8 @@ public class CommonStyle {
         if (isLoad)
         {
             rightPageBtnStyle = new GUIStyle();
-            rightPageBtnStyle.normal.background = Resource.LoadUI("ui_youbiaofang_up", typeof(Texture2D)) as Texture2D;
-            rightPageBtnStyle.active.background = Resource.LoadUI("ui_youbiaofang_down", typeof(Texture2D)) as Texture2D;
+            rightPageBtnStyle.normal.background = Resource.LoadUI("ui_youbiaofang_up", typeof(Texture2D));
+            rightPageBtnStyle.active.background = Resource.LoadUI("ui_youbiaofang_down", typeof(Texture2D));
         }
         else
         {
@@ -255,8 +255,8 @@ public class CommonStyle {
         if (isLoad)
         {
             returnBtnStyle = new GUIStyle();
-            returnBtnStyle.normal.background = Resource.LoadUI("ui_fanhui_up", typeof(Texture2D)) as Texture2D;
-            returnBtnStyle.active.background = Resource.LoadUI("ui_fanhui_down", typeof(Texture2D)) as Texture2D;
+            returnBtnStyle.normal.background = Resource.LoadUI("ui_fanhui_up", typeof(Texture2D));
+            returnBtnStyle.active.background = Resource.LoadUI("ui_fanhui_down", typeof(Texture2D));
         }
         else
         {
@@ -273,20 +273,20 @@ public class CommonStyle {
             // These four looks are always built and freed together. A screen that uses any one of
             // them keeps all four in memory.
             circleAddBtnStyle = new GUIStyle();
-            circleAddBtnStyle.normal.background = Resource.LoadUI("ui_zjm_jiahaoyuan_up", typeof(Texture2D)) as Texture2D;
-            circleAddBtnStyle.active.background = Resource.LoadUI("ui_zjm_jiahaoyuan_down", typeof(Texture2D)) as Texture2D;
+            circleAddBtnStyle.normal.background = Resource.LoadUI("ui_zjm_jiahaoyuan_up", typeof(Texture2D));
+            circleAddBtnStyle.active.background = Resource.LoadUI("ui_zjm_jiahaoyuan_down", typeof(Texture2D));
 
             bigSquareAddBtnStyle = new GUIStyle();
-            bigSquareAddBtnStyle.normal.background = Resource.LoadUI("ui_sjjm_zengjia_up", typeof(Texture2D)) as Texture2D;
-            bigSquareAddBtnStyle.active.background = Resource.LoadUI("ui_sjjm_zengjia_down", typeof(Texture2D)) as Texture2D;
+            bigSquareAddBtnStyle.normal.background = Resource.LoadUI("ui_sjjm_zengjia_up", typeof(Texture2D));
+            bigSquareAddBtnStyle.active.background = Resource.LoadUI("ui_sjjm_zengjia_down", typeof(Texture2D));
 
             squareAddBtnStyle = new GUIStyle();
-            squareAddBtnStyle.normal.background = Resource.LoadUI("ui_zjm_jiahao_up", typeof(Texture2D)) as Texture2D;
-            squareAddBtnStyle.active.background = Resource.LoadUI("ui_zjm_jiahao_down", typeof(Texture2D)) as Texture2D;
+            squareAddBtnStyle.normal.background = Resource.LoadUI("ui_zjm_jiahao_up", typeof(Texture2D));
+            squareAddBtnStyle.active.background = Resource.LoadUI("ui_zjm_jiahao_down", typeof(Texture2D));
 
             squareReduceBtnStyle = new GUIStyle();
-            squareReduceBtnStyle.normal.background = Resource.LoadUI("ui_sjjm_jian_up", typeof(Texture2D)) as Texture2D;
-            squareReduceBtnStyle.active.background = Resource.LoadUI("ui_sjjm_jian_down", typeof(Texture2D)) as Texture2D;
+            squareReduceBtnStyle.normal.background = Resource.LoadUI("ui_sjjm_jian_up", typeof(Texture2D));
+            squareReduceBtnStyle.active.background = Resource.LoadUI("ui_sjjm_jian_down", typeof(Texture2D));
         }
         else
         {
@@ -312,8 +312,8 @@ public class CommonStyle {
         if (isLoad)
         {
             pauseBtnStyle = new GUIStyle();
-            pauseBtnStyle.normal.background = Resource.LoadUI("ui_zhanting_up", typeof (Texture2D)) as Texture2D;
-            pauseBtnStyle.active.background = Resource.LoadUI("ui_zhanting_down", typeof (Texture2D)) as Texture2D;
+            pauseBtnStyle.normal.background = Resource.LoadUI("ui_zhanting_up", typeof (Texture2D));
+            pauseBtnStyle.active.background = Resource.LoadUI("ui_zhanting_down", typeof (Texture2D));
         }
         else
         {
@@ -327,8 +327,8 @@ public class CommonStyle {
         if (isLoad)
         {
             setBtnStyle = new GUIStyle();
-            setBtnStyle.normal.background = Resource.LoadUI("ui_zjm_shezhi", typeof (Texture2D)) as Texture2D;
-            setBtnStyle.active.background = Resource.LoadUI("ui_zjm_shezhizhuangtai", typeof (Texture2D)) as Texture2D;
+            setBtnStyle.normal.background = Resource.LoadUI("ui_zjm_shezhi", typeof (Texture2D));
+            setBtnStyle.active.background = Resource.LoadUI("ui_zjm_shezhizhuangtai", typeof (Texture2D));
         }
         else
         {
@@ -343,8 +343,8 @@ public class CommonStyle {
         if (isLoad)
         {
             closeBtnStyle = new GUIStyle();
-            closeBtnStyle.normal.background = Resource.LoadUI("ui_fbjm_guanbi", typeof(Texture2D)) as Texture2D;
-            closeBtnStyle.active.background = Resource.LoadUI("ui_fbjm_guanbizhuangtai", typeof(Texture2D)) as Texture2D;
+            closeBtnStyle.normal.background = Resource.LoadUI("ui_fbjm_guanbi", typeof(Texture2D));
+            closeBtnStyle.active.background = Resource.LoadUI("ui_fbjm_guanbizhuangtai", typeof(Texture2D));
         }
         else
         {
@@ -367,7 +367,7 @@ public class CommonStyle {
             // scales freely in width.
             int border = (int)(6 * Utils.scaleX) + 1;
             sliderBarStyle.border = new RectOffset(0, 0, border, border);
-            sliderBarStyle.normal.background = Resource.LoadUI("huandonganniu", typeof(Texture2D)) as Texture2D;
+            sliderBarStyle.normal.background = Resource.LoadUI("huandonganniu", typeof(Texture2D));
         }
         else
         {
@@ -381,12 +381,12 @@ public class CommonStyle {
         if (isLoad)
         {
             goFightBtnStyle = new GUIStyle();
-            goFightBtnStyle.normal.background = Resource.LoadUI("ui_fbjm_go", typeof(Texture2D)) as Texture2D;
-            goFightBtnStyle.active.background = Resource.LoadUI("ui_fbjm_gozhuangtai", typeof(Texture2D)) as Texture2D;
+            goFightBtnStyle.normal.background = Resource.LoadUI("ui_fbjm_go", typeof(Texture2D));
+            goFightBtnStyle.active.background = Resource.LoadUI("ui_fbjm_gozhuangtai", typeof(Texture2D));
 
             fightAgainBtnStyle = new GUIStyle();
-            fightAgainBtnStyle.normal.background = Resource.LoadUI("ui_fbjm_anniu", typeof(Texture2D)) as Texture2D;
-            fightAgainBtnStyle.active.background = Resource.LoadUI("ui_fbjm_anniuzhuangtai", typeof(Texture2D)) as Texture2D;
+            fightAgainBtnStyle.normal.background = Resource.LoadUI("ui_fbjm_anniu", typeof(Texture2D));
+            fightAgainBtnStyle.active.background = Resource.LoadUI("ui_fbjm_anniuzhuangtai", typeof(Texture2D));
             // Index 16 of CommonText.textColors is used, so that array must hold at least 17
             // entries or an IndexOutOfRangeException is thrown.
             fightAgainBtnStyle.normal.textColor = CommonText.textColors[16];
@@ -419,24 +419,24 @@ public class CommonStyle {
             // Cells that are not selected use text colour 14. Selected and pressed cells use
             // colour 0, so the array must hold at least 15 entries.
             leftSelecGridBtnStyle.normal.textColor = CommonText.textColors[14];
-            leftSelecGridBtnStyle.normal.background = Resource.LoadUI("ui_tgjm_miseanniu", typeof(Texture2D)) as Texture2D;
+            leftSelecGridBtnStyle.normal.background = Resource.LoadUI("ui_tgjm_miseanniu", typeof(Texture2D));
             // The selected texture also serves as the pressed texture, so a cell looks selected as
             // soon as it is pressed.
             leftSelecGridBtnStyle.onNormal.textColor = CommonText.textColors[0];
-            leftSelecGridBtnStyle.onNormal.background = Resource.LoadUI("ui_tgjm_miseanniuzhuangtai", typeof(Texture2D)) as Texture2D;
+            leftSelecGridBtnStyle.onNormal.background = Resource.LoadUI("ui_tgjm_miseanniuzhuangtai", typeof(Texture2D));
             leftSelecGridBtnStyle.active.textColor = CommonText.textColors[0];
-            leftSelecGridBtnStyle.active.background = Resource.LoadUI("ui_tgjm_miseanniuzhuangtai", typeof(Texture2D)) as Texture2D;
+            leftSelecGridBtnStyle.active.background = Resource.LoadUI("ui_tgjm_miseanniuzhuangtai", typeof(Texture2D));
             leftSelecGridBtnStyle.alignment = TextAnchor.MiddleCenter;
             leftSelecGridBtnStyle.font = CommonFont.commonFont;
             leftSelecGridBtnStyle.fontSize = CommonFont.Size24;
 
             rightSelecGridBtnStyle = new GUIStyle();
             rightSelecGridBtnStyle.normal.textColor = CommonText.textColors[14];
-            rightSelecGridBtnStyle.normal.background = Resource.LoadUI("ui_tgjm_denglong1", typeof(Texture2D)) as Texture2D;
+            rightSelecGridBtnStyle.normal.background = Resource.LoadUI("ui_tgjm_denglong1", typeof(Texture2D));
             rightSelecGridBtnStyle.onNormal.textColor = CommonText.textColors[0];
-            rightSelecGridBtnStyle.onNormal.background = Resource.LoadUI("ui_tgjm_denglong2", typeof(Texture2D)) as Texture2D;
+            rightSelecGridBtnStyle.onNormal.background = Resource.LoadUI("ui_tgjm_denglong2", typeof(Texture2D));
             rightSelecGridBtnStyle.active.textColor = CommonText.textColors[0];
-            rightSelecGridBtnStyle.active.background = Resource.LoadUI("ui_tgjm_denglong2", typeof(Texture2D)) as Texture2D;
+            rightSelecGridBtnStyle.active.background = Resource.LoadUI("ui_tgjm_denglong2", typeof(Texture2D));
             rightSelecGridBtnStyle.alignment = TextAnchor.MiddleCenter;
             rightSelecGridBtnStyle.font = CommonFont.commonFont;
             // The font size scales directly with the screen and is truncated toward zero. For

@@ -122,11 +122,11 @@ public class CommonTexture2
         if (load)
         {
             DigShowTexs = new Texture2D[5];
-            DigShowTexs[0] = Resource.LoadUI("ui_wbjm_hulu1", typeof(Texture2D)) as Texture2D;
-            DigShowTexs[1] = Resource.LoadUI("ui_wbjm_hulu2", typeof(Texture2D)) as Texture2D;
-            DigShowTexs[2] = Resource.LoadUI("ui_wbjm_hulu3", typeof(Texture2D)) as Texture2D;
-            DigShowTexs[3] = Resource.LoadUI("ui_wbjm_hulu4", typeof(Texture2D)) as Texture2D;
-            DigShowTexs[4] = Resource.LoadUI("ui_wbjm_hulu5", typeof(Texture2D)) as Texture2D;
+            DigShowTexs[0] = Resource.LoadUI("ui_wbjm_hulu1", typeof(Texture2D));
+            DigShowTexs[1] = Resource.LoadUI("ui_wbjm_hulu2", typeof(Texture2D));
+            DigShowTexs[2] = Resource.LoadUI("ui_wbjm_hulu3", typeof(Texture2D));
+            DigShowTexs[3] = Resource.LoadUI("ui_wbjm_hulu4", typeof(Texture2D));
+            DigShowTexs[4] = Resource.LoadUI("ui_wbjm_hulu5", typeof(Texture2D));
         }
         else
         {
@@ -146,7 +146,7 @@ public class CommonTexture2
             // count.
             if (guidArrowFrameCount == 0)
             {
-                GuidArrowFrame = Resource.LoadUI("ui_yindao_Frame", typeof(Texture2D)) as Texture2D;
+                GuidArrowFrame = Resource.LoadUI("ui_yindao_Frame", typeof(Texture2D));
             }
             guidArrowFrameCount++;
         }
@@ -171,7 +171,7 @@ public class CommonTexture2
         {
             if (guidTagBgCount == 0)
             {
-                GuideTagBgTex = Resource.LoadUI("ui_yingdaodikuang", typeof(Texture2D)) as Texture2D;
+                GuideTagBgTex = Resource.LoadUI("ui_yingdaodikuang", typeof(Texture2D));
             }
             guidTagBgCount++;
         }
@@ -199,12 +199,12 @@ public class CommonTexture2
                 EconomicIcon = new Texture2D[6];
                 // Slot 0 loads the same asset name as CampIcon slot 0; both arrays unload it on
                 // their own release.
-                EconomicIcon[0] = Resource.LoadUI("_icon", typeof(Texture2D)) as Texture2D;
-                EconomicIcon[1] = Resource.LoadUI("ui_zjm_jinyuanbao", typeof(Texture2D)) as Texture2D;
-                EconomicIcon[2] = Resource.LoadUI("ui_zjm_tongqian", typeof(Texture2D)) as Texture2D;
-                EconomicIcon[3] = Resource.LoadUI("ui_zjm_jinyan", typeof(Texture2D)) as Texture2D;
-                EconomicIcon[4] = Resource.LoadUI("ui_scjm_boss", typeof(Texture2D)) as Texture2D;
-                EconomicIcon[5] = Resource.LoadUI("ui_scjm_pvp", typeof(Texture2D)) as Texture2D;
+                EconomicIcon[0] = Resource.LoadUI("_icon", typeof(Texture2D));
+                EconomicIcon[1] = Resource.LoadUI("ui_zjm_jinyuanbao", typeof(Texture2D));
+                EconomicIcon[2] = Resource.LoadUI("ui_zjm_tongqian", typeof(Texture2D));
+                EconomicIcon[3] = Resource.LoadUI("ui_zjm_jinyan", typeof(Texture2D));
+                EconomicIcon[4] = Resource.LoadUI("ui_scjm_boss", typeof(Texture2D));
+                EconomicIcon[5] = Resource.LoadUI("ui_scjm_pvp", typeof(Texture2D));
             }
             economicIconCount++;
         } else {
@@ -231,9 +231,9 @@ public class CommonTexture2
             // number.
             if (campIconGount == 0) {
                 CampIcon = new Texture2D[3];
-                CampIcon[0] = Resource.LoadUI("_icon", typeof(Texture2D)) as Texture2D;
-                CampIcon[1] = Resource.LoadUI("yingtian", typeof(Texture2D)) as Texture2D;
-                CampIcon[2] = Resource.LoadUI("jitian", typeof(Texture2D)) as Texture2D;
+                CampIcon[0] = Resource.LoadUI("_icon", typeof(Texture2D));
+                CampIcon[1] = Resource.LoadUI("yingtian", typeof(Texture2D));
+                CampIcon[2] = Resource.LoadUI("jitian", typeof(Texture2D));
             }
             campIconGount++;
         } else {
@@ -260,7 +260,7 @@ public class CommonTexture2
                 _vipIcon_fake = new Texture2D[iVipMaxLevel + 1];
                 for (int i = 0; i < _vipIcon.Length; i++)
                 {
-                    _vipIcon[i] = Resource.LoadUI(string.Format("ui_vip{0}", i), typeof(Texture2D)) as Texture2D;
+                    _vipIcon[i] = Resource.LoadUI(string.Format("ui_vip{0}", i), typeof(Texture2D));
                     // Every slot points at the same shared clear_texture, so unloading must never
                     // go through _vipIcon_fake.
                     _vipIcon_fake[i] = clear_texture;
@@ -297,45 +297,45 @@ public class CommonTexture2
             NumberStyleDamage = new Texture2D[10];
             NumberStyle5 = new Texture2D[10];
             for (int i = 0; i < 10; i++) {
-                NumberStyleCure[i] = Resource.LoadUI("Number/", "ui_shuzi8_" + i, typeof(Texture2D)) as Texture2D;
-                NumberStyleSCritHit[i] = Resource.LoadUI("Number/", "ui_shuzi1_" + i, typeof(Texture2D)) as Texture2D;
-                NumberStyleSHit[i] = Resource.LoadUI("Number/", "ui_shuzi2_" + i, typeof(Texture2D)) as Texture2D;
-                NumberStyleFCritHit[i] = Resource.LoadUI("Number/", "ui_shuzi3_" + i, typeof(Texture2D)) as Texture2D;
-                NumberStyleFHit[i] = Resource.LoadUI("Number/", "ui_shuzi4_" + i, typeof(Texture2D)) as Texture2D;
-                NumberStyleCritDamage[i] = Resource.LoadUI("Number/", "ui_shuzi9_" + i, typeof(Texture2D)) as Texture2D;
-                NumberStyleDamage[i] = Resource.LoadUI("Number/", "ui_shuzi10_" + i, typeof(Texture2D)) as Texture2D;
+                NumberStyleCure[i] = Resource.LoadUI("Number/", "ui_shuzi8_" + i, typeof(Texture2D));
+                NumberStyleSCritHit[i] = Resource.LoadUI("Number/", "ui_shuzi1_" + i, typeof(Texture2D));
+                NumberStyleSHit[i] = Resource.LoadUI("Number/", "ui_shuzi2_" + i, typeof(Texture2D));
+                NumberStyleFCritHit[i] = Resource.LoadUI("Number/", "ui_shuzi3_" + i, typeof(Texture2D));
+                NumberStyleFHit[i] = Resource.LoadUI("Number/", "ui_shuzi4_" + i, typeof(Texture2D));
+                NumberStyleCritDamage[i] = Resource.LoadUI("Number/", "ui_shuzi9_" + i, typeof(Texture2D));
+                NumberStyleDamage[i] = Resource.LoadUI("Number/", "ui_shuzi10_" + i, typeof(Texture2D));
                 // Uses the single-path form of LoadUI with the folder in the name, unlike the
                 // other styles.
-                NumberStyle5[i] = Resource.LoadUI("Number/ui_shuzi5_" + i, typeof(Texture2D)) as Texture2D;
+                NumberStyle5[i] = Resource.LoadUI("Number/ui_shuzi5_" + i, typeof(Texture2D));
             }
-            NumberStyleCure[10] = Resource.LoadUI("Number/", "ui_shuzi8_10", typeof(Texture2D)) as Texture2D;
-            NumberStyleCure[11] = Resource.LoadUI("Number/", "ui_shuzi8_11", typeof(Texture2D)) as Texture2D;
-            NumberStyleSCritHit[10] = Resource.LoadUI("Number/", "ui_shuzi1_10", typeof(Texture2D)) as Texture2D;
-            NumberStyleFCritHit[10] = Resource.LoadUI("Number/", "ui_shuzi3_10", typeof(Texture2D)) as Texture2D;
-            NumberStyleCritDamage[10] = Resource.LoadUI("Number/", "ui_shuzi9_10", typeof(Texture2D)) as Texture2D;
+            NumberStyleCure[10] = Resource.LoadUI("Number/", "ui_shuzi8_10", typeof(Texture2D));
+            NumberStyleCure[11] = Resource.LoadUI("Number/", "ui_shuzi8_11", typeof(Texture2D));
+            NumberStyleSCritHit[10] = Resource.LoadUI("Number/", "ui_shuzi1_10", typeof(Texture2D));
+            NumberStyleFCritHit[10] = Resource.LoadUI("Number/", "ui_shuzi3_10", typeof(Texture2D));
+            NumberStyleCritDamage[10] = Resource.LoadUI("Number/", "ui_shuzi9_10", typeof(Texture2D));
 
             militaryHpTexture = new Texture2D[7];
-            militaryHpTexture[0] = Resource.LoadUI("ui_xiaoxuetiaodikuang", typeof(Texture2D)) as Texture2D;
-            militaryHpTexture[1] = Resource.LoadUI("ui_xiaoxuetiao_hong", typeof(Texture2D)) as Texture2D;
-            militaryHpTexture[2] = Resource.LoadUI("ui_xiaoxuetiao_lv", typeof(Texture2D)) as Texture2D;
+            militaryHpTexture[0] = Resource.LoadUI("ui_xiaoxuetiaodikuang", typeof(Texture2D));
+            militaryHpTexture[1] = Resource.LoadUI("ui_xiaoxuetiao_hong", typeof(Texture2D));
+            militaryHpTexture[2] = Resource.LoadUI("ui_xiaoxuetiao_lv", typeof(Texture2D));
 
             // Slot 3 loads the same asset as slot 0; indices 0-2 and 3-6 are two separate bar
             // sets.
-            militaryHpTexture[3] = Resource.LoadUI("ui_xiaoxuetiaodikuang", typeof(Texture2D)) as Texture2D;
-            militaryHpTexture[4] = Resource.LoadUI("ui_fyt_dikuang", typeof(Texture2D)) as Texture2D;
-            militaryHpTexture[5] = Resource.LoadUI("ui_fyt_hong", typeof(Texture2D)) as Texture2D;
-            militaryHpTexture[6] = Resource.LoadUI("ui_fyt_lang", typeof(Texture2D)) as Texture2D;
+            militaryHpTexture[3] = Resource.LoadUI("ui_xiaoxuetiaodikuang", typeof(Texture2D));
+            militaryHpTexture[4] = Resource.LoadUI("ui_fyt_dikuang", typeof(Texture2D));
+            militaryHpTexture[5] = Resource.LoadUI("ui_fyt_hong", typeof(Texture2D));
+            militaryHpTexture[6] = Resource.LoadUI("ui_fyt_lang", typeof(Texture2D));
 
             monsterFlagTexture = new Texture2D[3];
-            monsterFlagTexture[0] = Resource.LoadUI("ui_guaiwujiantou", typeof(Texture2D)) as Texture2D;
-            monsterFlagTexture[1] = Resource.LoadUI("ui_guaiwubaowujiantou", typeof(Texture2D)) as Texture2D;
-            monsterFlagTexture[2] = Resource.LoadUI("ui_huba", typeof(Texture2D)) as Texture2D;
+            monsterFlagTexture[0] = Resource.LoadUI("ui_guaiwujiantou", typeof(Texture2D));
+            monsterFlagTexture[1] = Resource.LoadUI("ui_guaiwubaowujiantou", typeof(Texture2D));
+            monsterFlagTexture[2] = Resource.LoadUI("ui_huba", typeof(Texture2D));
 
             // Style 11 has six images, indices 0 to 5.
             NumberStyle11 = new Texture2D[6];
             for (int i = 0; i < 6; i++)
             {
-                NumberStyle11[i] = Resource.LoadUI("Number/", "ui_shuzi11_" + i, typeof(Texture2D)) as Texture2D;
+                NumberStyle11[i] = Resource.LoadUI("Number/", "ui_shuzi11_" + i, typeof(Texture2D));
             }
         } else {
             // Unloading only clears the first two bar slots and the array; the number styles and
@@ -352,15 +352,15 @@ public class CommonTexture2
         if (load) {
             // Index is the item quality, from white at 0 to black at 8.
             PropsColorBGSquare = new Texture2D[9];
-            PropsColorBGSquare[0] = Resource.LoadUI("ui_biankuang_bai", typeof(Texture2D)) as Texture2D;
-            PropsColorBGSquare[1] = Resource.LoadUI("ui_biankuang_lv", typeof(Texture2D)) as Texture2D;
-            PropsColorBGSquare[2] = Resource.LoadUI("ui_biankuang_lan", typeof(Texture2D)) as Texture2D;
-            PropsColorBGSquare[3] = Resource.LoadUI("ui_biankuang_zi", typeof(Texture2D)) as Texture2D;
-            PropsColorBGSquare[4] = Resource.LoadUI("ui_biankuang_cheng", typeof(Texture2D)) as Texture2D;
-            PropsColorBGSquare[5] = Resource.LoadUI("ui_biankuang_jin", typeof(Texture2D)) as Texture2D;
-            PropsColorBGSquare[6] = Resource.LoadUI("ui_biankuang_fen", typeof(Texture2D)) as Texture2D;
-            PropsColorBGSquare[7] = Resource.LoadUI("ui_biankuang_hong", typeof(Texture2D)) as Texture2D;
-            PropsColorBGSquare[8] = Resource.LoadUI("ui_biankuang_hei", typeof(Texture2D)) as Texture2D;
+            PropsColorBGSquare[0] = Resource.LoadUI("ui_biankuang_bai", typeof(Texture2D));
+            PropsColorBGSquare[1] = Resource.LoadUI("ui_biankuang_lv", typeof(Texture2D));
+            PropsColorBGSquare[2] = Resource.LoadUI("ui_biankuang_lan", typeof(Texture2D));
+            PropsColorBGSquare[3] = Resource.LoadUI("ui_biankuang_zi", typeof(Texture2D));
+            PropsColorBGSquare[4] = Resource.LoadUI("ui_biankuang_cheng", typeof(Texture2D));
+            PropsColorBGSquare[5] = Resource.LoadUI("ui_biankuang_jin", typeof(Texture2D));
+            PropsColorBGSquare[6] = Resource.LoadUI("ui_biankuang_fen", typeof(Texture2D));
+            PropsColorBGSquare[7] = Resource.LoadUI("ui_biankuang_hong", typeof(Texture2D));
+            PropsColorBGSquare[8] = Resource.LoadUI("ui_biankuang_hei", typeof(Texture2D));
         } else {
             for (int i = 0; i < PropsColorBGSquare.Length; i++) {
                 Resources.UnloadAsset(PropsColorBGSquare[i]);
@@ -394,7 +394,7 @@ public class CommonTexture2
     private static void LoadTexture(bool load, string file, Texture2D tex1, out Texture2D tex2) {
         tex2 = null;
         if (load) {
-            tex1 = Resource.LoadUI(file, typeof(Texture2D)) as Texture2D;
+            tex1 = Resource.LoadUI(file, typeof(Texture2D));
         } else {
             Resources.UnloadAsset(tex1);
         }
