@@ -23,10 +23,10 @@ namespace ComponentEngine
 		public override void start()
 		{
 			// The formula result is rounded to int before the attacker's base-damage pass;
-			// CalcBaseDamage may rewrite both value and unique_id.
+			// CalcBaseDamage may rewrite both value and critFactor.
 			int value = Convert.ToInt32(FightManager.CalculatorValue(formula, attacker, unit, skill, bullet));
-			float unique_id = 0;
-			attacker.CombatPart.CalcBaseDamage(ref unique_id, ref value, unit.CombatPart, UnityEngine.Random.value);
+			float critFactor = 0;
+			attacker.CombatPart.CalcBaseDamage(ref critFactor, ref value, unit.CombatPart, UnityEngine.Random.value);
 			
 			// Checked after CalcBaseDamage, so a hit reduced to zero or below by that pass deals
 			// nothing and shows no prompt.
@@ -58,9 +58,9 @@ namespace ComponentEngine
 				DomeSceneCore.Instance.CheckCondition(EConditionType.EHurtTimeLessThan);
 			
 			// The third argument and the prompt flag are both false only when CalcBaseDamage set
-			// unique_id to 1000.
-			unit.CombatPart.ChangeAttribute(EnumAttrType.iCurrHp, -finalvalue, unique_id != 1000);
-			unit.Draw.AddPromptMsg(new CombatPromptMsg(attacker, finalvalue, true, unique_id != 1000, false, back));
+			// critFactor to 1000.
+			unit.CombatPart.ChangeAttribute(EnumAttrType.iCurrHp, -finalvalue, critFactor != 1000);
+			unit.Draw.AddPromptMsg(new CombatPromptMsg(attacker, finalvalue, true, critFactor != 1000, false, back));
 			if(unit.AI != null){unit.AI.ModifyHatred(attacker, finalvalue);}
 			
 			//单位hp不足时不恢复
