@@ -614,7 +614,7 @@ namespace ComponentEngine
         /// </summary>
         /// <param name="type">属性类型</param>
         /// <param name="value">属性值</param>
-        public void ChangeAttribute(EnumAttrType type, int value, bool crit_rate = false)
+        public void ChangeAttribute(EnumAttrType type, int value, bool isCrit = false)
         {
             // A zero change exits early, so no callback fires and no death check runs.
             if (value == 0)
@@ -643,7 +643,7 @@ namespace ComponentEngine
                                 death.iBigType = 1;
                                 // Small type 1 marks a death from a critical hit; towers always
                                 // use 1.
-                                death.iSmallType = crit_rate ? 1 : 0;
+                                death.iSmallType = isCrit ? 1 : 0;
                                 if (this.Entity.uType == EUnitType.ETower)
                                 {
                                     death.iSmallType = 1;
