@@ -144,13 +144,13 @@ public sealed class PositionComponent : DomeComponent, DomeInterface, DomeSceneF
 
 		Vector3 moveDir = nav_path_points.Peek() - trans.position;
 		Vector3 target = new Vector3(moveDir.x, 0, moveDir.z);
-		float terrainHeight = target.magnitude;
+		float cornerDist = target.magnitude;
 		float distance = fMoveSpeed * Time.deltaTime;
 
 		// The flat length doubles as the distance to the corner; zero means the unit already
 		// stands on it, so the corner is dropped without moving.
-		if (terrainHeight != 0) {
-			target /= terrainHeight;
+		if (cornerDist != 0) {
+			target /= cornerDist;
 			trans.rotation = Quaternion.LookRotation(target);
 			// Gravity is added after normalising so the horizontal step keeps the full speed while
 			// the controller still falls.
