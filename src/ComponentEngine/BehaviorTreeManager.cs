@@ -167,40 +167,40 @@ namespace ComponentEngine
 			parent.nodes = new List<BTNode>();
 			foreach (XmlNode n in nodeList)
 			{
-				XmlElement E = n as XmlElement;
-				int left = int.Parse(E.GetAttribute("id"));
-				EBehaviorNodeType type = GetType(E.GetAttribute("type"));
+				XmlElement elem = n as XmlElement;
+				int id = int.Parse(elem.GetAttribute("id"));
+				EBehaviorNodeType type = GetType(elem.GetAttribute("type"));
 				int weight = 0;
-				string pos = E.GetAttribute("weight");
-				if (pos != null && pos != string.Empty)
+				string strWeight = elem.GetAttribute("weight");
+				if (strWeight != null && strWeight != string.Empty)
 				{
-					weight = int.Parse(pos);
+					weight = int.Parse(strWeight);
 				}
 				BTNode child = new BTNode();
-				child.id = left;
+				child.id = id;
 				child.type = type;
 				child.weight = weight;
 				child.parent = parent;
 
-				child.behaviorName = E.GetAttribute("script");
+				child.behaviorName = elem.GetAttribute("script");
 
 				total += child.weight;
 
 				if (type == EBehaviorNodeType.Cooldown)
 				{
 					child.id = temp_id;
-					child.cdTime = float.Parse(E.GetAttribute("cd"), CultureInfo.InvariantCulture);
+					child.cdTime = float.Parse(elem.GetAttribute("cd"), CultureInfo.InvariantCulture);
 					temp_id = temp_id + 1;
 				}
 				else if (type == EBehaviorNodeType.Decorate)
 				{
 					child.id = temp_id;
-					child.iCounterTime = int.Parse(E.GetAttribute("count"));
+					child.iCounterTime = int.Parse(elem.GetAttribute("count"));
 					temp_id = temp_id + 1;
 				}
 				// This can overwrite child.id with the first script argument, including the
 				// temporary id given to cooldown and decorator nodes.
-				ComputeParms(ref child, E.GetAttribute("compile_script"));
+				ComputeParms(ref child, elem.GetAttribute("compile_script"));
 				parent.nodes.Add(child);
 				if (child.type == EBehaviorNodeType.SelectWeight)
 				{
