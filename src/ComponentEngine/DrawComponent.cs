@@ -651,10 +651,10 @@ namespace ComponentEngine
 		{
 			if (camera == null) return false;
 
-			Vector3 getCan = camera.WorldToViewportPoint(position);
+			Vector3 viewPos = camera.WorldToViewportPoint(position);
 			// Viewport x and y must be strictly inside 0..1. z above 0 rejects points behind the
 			// camera.
-			if (getCan.z > 0 && getCan.x > 0 && getCan.x < 1 && getCan.y> 0 && getCan.y < 1)
+			if (viewPos.z > 0 && viewPos.x > 0 && viewPos.x < 1 && viewPos.y> 0 && viewPos.y < 1)
 			{
 				return true;
 			}
@@ -675,15 +675,15 @@ namespace ComponentEngine
 			if (cam == null || name == null)
 				return new Rect();
 
-			Vector2 tar = style.CalcSize(new GUIContent(name));
+			Vector2 size = style.CalcSize(new GUIContent(name));
 
-			Vector3 can = cam.WorldToScreenPoint(position);
-			can.x = can.x / GUIManager.gui_scale.x;
+			Vector3 screenPos = cam.WorldToScreenPoint(position);
+			screenPos.x = screenPos.x / GUIManager.gui_scale.x;
 			// Screen y grows upward while GUI y grows downward. Subtracting the text height puts
 			// the label bottom at the anchor before GUI scaling is applied.
-			can.y = (Screen.height - can.y - tar.y) / GUIManager.gui_scale.y;
+			screenPos.y = (Screen.height - screenPos.y - size.y) / GUIManager.gui_scale.y;
 
-			return new Rect(can.x - tar.x / 2, can.y, tar.x, tar.y);
+			return new Rect(screenPos.x - size.x / 2, screenPos.y, size.x, size.y);
 		}
 
 		/// <summary>
@@ -697,8 +697,8 @@ namespace ComponentEngine
 			if (name == null)
 				return new Rect();
 
-            Vector2 tar = style.CalcSize(new GUIContent(name));
-			return new Rect(0, 0, tar.x ,tar.y);
+            Vector2 size = style.CalcSize(new GUIContent(name));
+			return new Rect(0, 0, size.x ,size.y);
 		}
 
 		private void IsHeadVisibleToCamera()
