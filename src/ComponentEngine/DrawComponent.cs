@@ -573,7 +573,7 @@ namespace ComponentEngine
 
 			if (headCube == null) return;
 
-			IsHeadVisibleToCamera();
+			UpdateHeadVisibleToCamera();
 
 			if (!isHeadVisibleToCamera)
 				return;
@@ -701,7 +701,7 @@ namespace ComponentEngine
 			return new Rect(0, 0, size.x ,size.y);
 		}
 
-		private void IsHeadVisibleToCamera()
+		private void UpdateHeadVisibleToCamera()
 		{
 			isHeadVisibleToCamera = false;
 			
