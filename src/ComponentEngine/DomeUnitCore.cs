@@ -622,10 +622,10 @@ namespace ComponentEngine
                 if (elements.ContainsKey("xy"))
                 {
                     //挂件 存在 且 找到挂载节点 则先 从玩家身上脱离
-                    Transform husk = BaseGameObject.transform.Find("xy");
-                    if (husk != null && husk.childCount > 0)
+                    Transform xyNode = BaseGameObject.transform.Find("xy");
+                    if (xyNode != null && xyNode.childCount > 0)
                     {
-                        Transform oTran = husk.GetChild(0);
+                        Transform oTran = xyNode.GetChild(0);
                         if (oTran != null)
                         {
                             oTran.parent = null;
@@ -634,8 +634,8 @@ namespace ComponentEngine
                             Transform lastMarkXyNode = model.transform.Find("xy");
                             if (lastMarkXyNode == null)
                             {
-                                GameObject huskNode = new GameObject("xy");
-                                lastMarkXyNode = huskNode.transform;
+                                GameObject newXyNode = new GameObject("xy");
+                                lastMarkXyNode = newXyNode.transform;
                                 lastMarkXyNode.parent = model.transform;
                                 lastMarkXyNode.localRotation = Quaternion.identity;
                                 lastMarkXyNode.localPosition = Vector3.zero;
@@ -668,17 +668,17 @@ namespace ComponentEngine
                     if (Mount.mount_node != null )
                     {
                         //存在坐骑 与 挂件的挂载
-                        Transform huskMount = Mount.GameObject.transform.Find("xy");
-                        if (huskMount != null && huskMount.childCount > 0)
+                        Transform mountXyNode = Mount.GameObject.transform.Find("xy");
+                        if (mountXyNode != null && mountXyNode.childCount > 0)
                         {
-                            Transform tran = huskMount.GetChild(0);
+                            Transform tran = mountXyNode.GetChild(0);
                             if (tran != null)
                             {
                                 tran.parent = null;
-                                GameObject huskPlayer = Utils.GetBodyBone(BaseGameObject, "xy");
-                                if (huskPlayer != null)
+                                GameObject playerXyNode = Utils.GetBodyBone(BaseGameObject, "xy");
+                                if (playerXyNode != null)
                                 {
-                                    tran.parent = huskPlayer.transform;
+                                    tran.parent = playerXyNode.transform;
                                     tran.localRotation = Quaternion.identity;
                                     tran.localPosition = Vector3.zero;
                                 }
