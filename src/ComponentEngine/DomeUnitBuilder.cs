@@ -69,8 +69,8 @@ namespace ComponentEngine
             // Only the local player gets the debug axis, and only while the debug HUD is on.
             if(FightManager.ShowDebugHUD && realid == DomeSceneCore.Instance.LocalPlayerId)
             {
-				UnityEngine.Object TestObj = Resources.Load("Model/axis");
-				GameObject axisObj = GameObject.Instantiate(TestObj) as GameObject;				
+				UnityEngine.Object axisPrefab = Resources.Load("Model/axis");
+				GameObject axisObj = GameObject.Instantiate(axisPrefab) as GameObject;				
 				DebugAsix axis = axisObj.AddComponent<DebugAsix>();
                 axis.player_pos = player.transform;
             }
