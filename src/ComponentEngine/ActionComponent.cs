@@ -69,12 +69,12 @@ namespace ComponentEngine
 
         Transform transform
         {
-            get { return (Transform)unit.Transform; }
+            get { return unit.Transform; }
         }
 
         GameObject gameObject
         {
-            get { return (GameObject)unit.BaseGameObject; }
+            get { return unit.BaseGameObject; }
         }
 
         [SerializeField]
@@ -1051,7 +1051,7 @@ namespace ComponentEngine
                         if (target != null)
                         {
                             this.current_action.skill_helper.last_target = target;
-                            unit.TurnTo(((DomeUnitCore)target).Transform.position);
+                            unit.TurnTo(target.Transform.position);
                         }
                     }
                 }
@@ -1660,7 +1660,7 @@ namespace ComponentEngine
                     uint beginFrame = (uint)DomeSceneCore.Instance.iCurrSelfFrameNumber;
                     // The shock record spans the longest shift plus the follow-up clips, at 10
                     // frames per second: 0.3 s plus 1.2 s gives 15 frames.
-                    uint endFrame = (uint)(beginFrame + (uint)Mathf.CeilToInt(total_anim_time * 10f));
+                    uint endFrame = beginFrame + (uint)Mathf.CeilToInt(total_anim_time * 10f);
                     unit.AttachAffair(this.shockAffair, beginFrame, endFrame);
                 }
 
@@ -1793,7 +1793,7 @@ namespace ComponentEngine
                         unit.FinishAffair(this.shockAffair);
                     shockAffair = new ShockAffair();
                     uint beginFrame = (uint)DomeSceneCore.Instance.iCurrSelfFrameNumber;
-                    uint endFrame = (uint)(beginFrame + (uint)Mathf.CeilToInt(total_anim_time * 10f));
+                    uint endFrame = beginFrame + (uint)Mathf.CeilToInt(total_anim_time * 10f);
                     unit.AttachAffair(this.shockAffair, beginFrame, endFrame);
                 }
             }
