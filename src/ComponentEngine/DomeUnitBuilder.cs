@@ -56,7 +56,7 @@ namespace ComponentEngine
 			unit.iRealId = realid;
 			unit.iBaseId = baseid;
 			unit.bCamp = (byte)camp;
-			unit.uType = (EUnitType)bigType;
+			unit.uType = bigType;
 			unit.iSmallType = smallType;
 			unit.AddComponent<CombatPartComponent>();
 			unit.AddComponent<ActionComponent>();
@@ -85,7 +85,7 @@ namespace ComponentEngine
         {
             DomeUnitCore unit = new DomeUnitCore(player);
             unit.iRealId = realid;
-            unit.uType = (EUnitType)bigType;
+            unit.uType = bigType;
             unit.bCamp = (byte)camp;
             unit.iSmallType = smallType;
             unit.AddComponent<CombatPartComponent>();
@@ -104,7 +104,7 @@ namespace ComponentEngine
         {
             DomeUnitCore unit = new DomeUnitCore(go);
             unit.iRealId = realid;
-            unit.uType = (EUnitType)bigType;
+            unit.uType = bigType;
             unit.iSmallType = smallType;
             unit.AddComponent<AroundPosComponent>();
             DomeSceneCore.Instance.AddUnit(unit);
