@@ -277,9 +277,9 @@ namespace ComponentEngine
 
         public void InitComponent()
         {
-            DrawComponent draw_component = AddComponent<DrawComponent>() as DrawComponent;
+            DrawComponent draw_component = AddComponent<DrawComponent>();
             draw_component.Init(this);
-            MagicWeaponComponent weapon_component = AddComponent<MagicWeaponComponent>() as MagicWeaponComponent;
+            MagicWeaponComponent weapon_component = AddComponent<MagicWeaponComponent>();
             weapon_component.SetModel(strMagicWeaponModel, sMagicWeaponLevel);
 
             //关注所有动作的播放
@@ -1151,7 +1151,7 @@ namespace ComponentEngine
                     {
                         return true;
                     }
-                    Skill skill = FightManager.Instance.GetSkill((int)cache.iBaseSkillId);
+                    Skill skill = FightManager.Instance.GetSkill(cache.iBaseSkillId);
                     if (skill == null)
                     {
                         return true;
@@ -1248,7 +1248,7 @@ namespace ComponentEngine
             }
             //以帧编号作begin_time及frame_no
 
-            uint cur_frameno = (uint)begin_frameno;
+            uint cur_frameno = begin_frameno;
             new_affair.iRefid = affairRefidIncr ++;
             new_affair.actor = this;
             new_affair.iBeginFrameno = begin_frameno;
@@ -1266,7 +1266,7 @@ namespace ComponentEngine
             {
                 return false;
             }
-            uint cur_frameno = (uint)begin_frameno;
+            uint cur_frameno = begin_frameno;
             new_action.iRefid = actionRefidIncr++;
             new_action.actor = this;
             new_action.iBeginFrameno = begin_frameno;
