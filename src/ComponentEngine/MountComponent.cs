@@ -111,7 +111,7 @@ namespace ComponentEngine
             controller.radius = Mathf.Min(controller.radius, radius); // 取小值
             model.transform.position = this.Entity.Position.CurrPosition;
 
-            GameObject zq = (GameObject)Utils.GetBodyBone(model, "zq_pos");
+            GameObject zq = Utils.GetBodyBone(model, "zq_pos");
             // A model without a "zq_pos" bone is ignored after its controller was adjusted; the
             // previous mount stays in place.
             if (zq == null)
