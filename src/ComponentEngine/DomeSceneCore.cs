@@ -214,7 +214,7 @@ namespace ComponentEngine
             DomeSceneCore.effectManager = new VisualManager();
             DomeSceneCore.bulletManager = new BulletManager();
             DomeSceneCore.behaviorTreeManager = new BehaviorTreeManager(Config.EXTERNAL_RES);
-            deathWarning = Resource.LoadUI("ui_fuben_jiaobao", typeof(Texture2D)) as Texture2D;
+            deathWarning = Resource.LoadUI("ui_fuben_jiaobao", typeof(Texture2D));
         }
 
         public static DomeSceneCore Instance

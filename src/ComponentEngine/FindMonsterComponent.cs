@@ -34,8 +34,8 @@ namespace ComponentEngine
         public override void Activated()
         {
             unitCore = (DomeUnitCore)base.Entity;
-            bgTex = Resource.LoadUI("ui_chazhaoguaiwu_ditu", typeof(Texture2D)) as Texture2D;
-            flagTex = Resource.LoadUI("ui_chazhaoguaiwu_jiantou", typeof(Texture2D)) as Texture2D;
+            bgTex = Resource.LoadUI("ui_chazhaoguaiwu_ditu", typeof(Texture2D));
+            flagTex = Resource.LoadUI("ui_chazhaoguaiwu_jiantou", typeof(Texture2D));
             scene = DomeSceneCore.Instance;
             hatreds = new List<Hatreder>();
 
