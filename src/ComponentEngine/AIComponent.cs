@@ -1021,9 +1021,7 @@ namespace ComponentEngine
                 }
                 Vector3 target = masterScript.Position.CurrPosition + (direction.normalized * (float)radius);
                 move_type = AIMoveType.EFollow;
-                bool res = TravelMove(target, speed, scale, (byte)action_flag);
-                
-                return res;
+                return TravelMove(target, speed, scale, (byte)action_flag);
             }
             return true;
         }
