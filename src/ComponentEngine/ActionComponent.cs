@@ -1309,8 +1309,7 @@ namespace ComponentEngine
             //连技，实际动作Action时间间隔判断
             if (this.current_action != null)
             {
-                float current_time = Time.time;
-                float delta_time = current_time - this.current_action.start_time;
+                float delta_time = Time.time - this.current_action.start_time;
 
                 //判断当前动作是否完毕
                 if (delta_time <= this.current_action.action.time)
