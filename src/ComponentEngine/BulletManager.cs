@@ -815,8 +815,7 @@ namespace ComponentEngine
 			// Addition wraps in uint arithmetic. The index is shifted 16 bits so neighbouring
 			// bullets differ widely from the cast and emitter terms.
 			uint seed = (unit.iBaseSeed + castid + emiter_baseid + (bullet_index << 16));
-			Taus2 rng = new Taus2((uint)(seed & uint.MaxValue));
-			return rng;
+			return new Taus2(seed);
 		}
 	}
 }
