@@ -365,9 +365,7 @@ namespace ComponentEngine
             {
                 return 0;
             }
-            var len = m1.Position.CurrPosition - viewerTrans.position;
-            var lenf = len.sqrMagnitude;
-            return lenf.CompareTo((m2.Position.CurrPosition - viewerTrans.position).sqrMagnitude);
+            return (m1.Position.CurrPosition - viewerTrans.position).sqrMagnitude.CompareTo((m2.Position.CurrPosition - viewerTrans.position).sqrMagnitude);
         }
 
         private void AddBodyDisplayUnit(DomeUnitCore unit)
