@@ -591,9 +591,9 @@ namespace ComponentEngine
 					continue;
 
 				int state = promptToShow[i].Action();
-				// Action state 2 frees the slot. State 3 asks for the start position to be
-				// recomputed.
-				if (state == 2)
+				// Action state STATE_OVER frees the slot. STATE_DELAY_END asks for the start
+				// position to be recomputed.
+				if (state == PromptMsg.STATE_OVER)
 				{
 					promptToShow[i] = null;
 					// Clearing the index stops later spacing from reading a slot that is now
@@ -601,7 +601,7 @@ namespace ComponentEngine
 					if (iLastPromptIndex == i)
 						iLastPromptIndex = -1;
 				}
-				else if (state == 3)
+				else if (state == PromptMsg.STATE_DELAY_END)
 					CalculateMsgInitPos(promptToShow[i], i);
 			}
 
@@ -633,8 +633,9 @@ namespace ComponentEngine
 				if (promptToShow[i] == null)
 				{
 					promptToShow[i] = msg;
-					// A message in state 0 gets its position later, when Action returns 3.
-					if (promptToShow[i].state != 0)
+					// A message in STATE_DELAY gets its position later, when Action returns
+					// STATE_DELAY_END.
+					if (promptToShow[i].state != PromptMsg.STATE_DELAY)
 						CalculateMsgInitPos(promptToShow[i], i);
 					break;
 				}
@@ -1000,7 +1001,7 @@ namespace ComponentEngine
 			
 			// CalculatePos can finish a message immediately. Its slot is then freed and no spacing
 			// is applied.
-			if (msg.state == 2)
+			if (msg.state == PromptMsg.STATE_OVER)
 			{
 				promptToShow[i] = null;
 				return;
