@@ -1192,9 +1192,9 @@ namespace ComponentEngine
             //切换障碍物碰撞
             if (action.ignore_collision)
             {
-                // Layer 25 stays in force until ResetLayer is called, from ResetStatus or when no
-                // collision-ignoring shift remains.
-                unit.BaseGameObject.layer = 25;//UnitCollider和Robot Layer
+                // LAYER_IGNORE_COLLISION stays in force until ResetLayer is called, from
+                // ResetStatus or when no collision-ignoring shift remains.
+                unit.BaseGameObject.layer = Layers.LAYER_IGNORE_COLLISION;//UnitCollider和Robot Layer
             }
 
             //状态初始化)
@@ -1609,7 +1609,7 @@ namespace ComponentEngine
                     //切换障碍物碰撞
                     if (hit.shifts[i].ignore_collision)
                     {
-                        unit.BaseGameObject.layer = 25;
+                        unit.BaseGameObject.layer = Layers.LAYER_IGNORE_COLLISION;
                     }
                     ShiftImplement se = hit.shifts[i].CreateImplemention(unit, attacker, dst_pos);
                     se.start();
@@ -1744,7 +1744,7 @@ namespace ComponentEngine
                     //切换障碍物碰撞
                     if (hit.shifts[i].ignore_collision)
                     {
-                        unit.BaseGameObject.layer = 25;
+                        unit.BaseGameObject.layer = Layers.LAYER_IGNORE_COLLISION;
                     }
 
                     ShiftImplement se = hit.shifts[i].CreateImplemention(unit, hit_helper.attacker);
