@@ -26,9 +26,9 @@ namespace ComponentEngine
         {
             spCollider = gameObject.AddComponent<SphereCollider>();
             spCollider.isTrigger = true;
-            // Moves the whole GameObject onto layer 15, so trigger contacts follow that layer's
-            // collision matrix.
-            gameObject.layer = 15;
+            // Moves the whole GameObject onto LAYER_DISCHECKER, so trigger contacts follow that
+            // layer's collision matrix.
+            gameObject.layer = Layers.LAYER_DISCHECKER;
         }
 
         public void SetTriggerRadius(float radius)
