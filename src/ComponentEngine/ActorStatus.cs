@@ -1,7 +1,7 @@
 namespace ComponentEngine
 {
 	/// <summary>
-	/// What ActionComponent is playing; Free is 0 (PositionComponent tests the int).
+	/// What ActionComponent is playing; Free is 0.
 	/// </summary>
 	public enum ActorStatus
 	{

@@ -344,9 +344,9 @@ public sealed class PositionComponent : DomeComponent, DomeInterface, DomeSceneF
 
 	public void FixedUpdated (DomeSceneCore scene) {
 		// Idle is played one frame after the recorded end frame, and only if the action status is
-		// still 0.
+		// still Free.
 		if (iMoveFrameEnd != -1 && iMoveFrameEnd < scene.iCurrSelfFrameNumber) {
-			if ((int)Entity.Action.current_status == 0) {
+			if (Entity.Action.current_status == ActorStatus.Free) {
 				Entity.Action.PlayIdle(false, 1f);
 			}
 			iMoveFrameEnd = -1;
