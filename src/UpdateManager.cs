@@ -392,26 +392,26 @@ public class UpdateManager : MonoBehaviour
 
             int s = this.GetStatusCode();
             string str = null;
-            bool sss = false;
+            bool isUpdateError = false;
             if (s == UpdateManager.STATUSCODE_FILE_ERROR)
             {
                 str = S._("更新失败！手机容量不足或者储存卡错误！");
-                sss = true;
+                isUpdateError = true;
             }
             else if (s == UpdateManager.STATUSCODE_DELAY_ERROR)
             {
                 str = S._("更新失败！网络连接超时！");
-                sss = true;
+                isUpdateError = true;
             }
             else if (s == UpdateManager.STATUSCODE_NETWORK_ERROR)
             {
                 str = S._("更新失败，请检测网络连接是否正常！");
-                sss = true;
+                isUpdateError = true;
             }
             else if (s == UpdateManager.STATUSCODE_REQUIRE_ERROR)
             {
                 str = S._("更新失败，请检测网络连接是否正常！");
-                sss = true;
+                isUpdateError = true;
             }
             else if (s == UpdateManager.STATUSCODE_TIPS_UPDATE_CLIENT)
             {
@@ -441,11 +441,11 @@ public class UpdateManager : MonoBehaviour
                 this.SaveResourceVer(this.serverResourceVer);
                 this.control.IntoLoginStatus();
             }
-            if (sss)
+            if (isUpdateError)
             {
-                InstallUpdateErrorQuestion editServerGE = new InstallUpdateErrorQuestion(control, s);
+                InstallUpdateErrorQuestion errorQuestion = new InstallUpdateErrorQuestion(control, s);
                 ShowInfoGUI gui = new ShowInfoGUI(false, str, S._("提示"));
-                gui.SetGUIEvent(editServerGE);
+                gui.SetGUIEvent(errorQuestion);
                 Control.guiManager.OpenGUI(gui);
             }
         }
@@ -690,7 +690,7 @@ public class UpdateManager : MonoBehaviour
             this.fileStream.Flush();
             this.fileStream.Close();
             this.fileStream = null;
-            bool isMD5 = false;
+            bool isMd5Wrong = false;
             if (this.isUpdateClient)
             {
                 try
@@ -699,7 +699,7 @@ public class UpdateManager : MonoBehaviour
                     Debuger.Log("md5=" + md5);
                     if (md5 != null)
                     {
-                        isMD5 = filemd5.Equals(md5)?false:true;
+                        isMd5Wrong = filemd5.Equals(md5)?false:true;
                     }
                 }
                 catch (System.Exception)
@@ -707,7 +707,7 @@ public class UpdateManager : MonoBehaviour
                 }
             }
 
-            if (this.serverFileInfoList[currectFileIndex].size != this.currentFileSeek || isMD5)//数据不对接
+            if (this.serverFileInfoList[currectFileIndex].size != this.currentFileSeek || isMd5Wrong)//数据不对接
             {
                 this.isNeedRestartSendFile = true;
                 this.currentSendSize -= this.currentFileSeek;
@@ -928,17 +928,17 @@ public class UpdateManager : MonoBehaviour
             this.maxFileNumberCopy = this.maxFileNumber;
             this.sendMaxSizeCopy = this.sendMaxSize;
             this.serverFileInfoList = new FileListInfo[this.maxFileNumber];
-            string name0;
-            string md50;
-            int size0;
+            string name;
+            string md5;
+            int size;
             Debuger.Log("Server maxFileNumber" + maxFileNumber);
             for (int i = 0; i < this.maxFileNumber; i++)
             {
-                name0=readRemote.ReadLine();
-                md50=readRemote.ReadLine();
-                size0=int.Parse(readRemote.ReadLine());
-                this.serverFileInfoList[i] = this.NewFileListInfo(name0,md50,size0);
-                this.serverFileListDict.Add(name0, this.serverFileInfoList[i]);
+                name=readRemote.ReadLine();
+                md5=readRemote.ReadLine();
+                size=int.Parse(readRemote.ReadLine());
+                this.serverFileInfoList[i] = this.NewFileListInfo(name,md5,size);
+                this.serverFileListDict.Add(name, this.serverFileInfoList[i]);
             }
             
 
@@ -1005,12 +1005,12 @@ public class UpdateManager : MonoBehaviour
             {
                 for (int i = 0; i < this.allDirsList.Count; i++)
                 {
-                    string[] dirs = Directory.GetFiles(this.allDirsList[i]);
-                    for (int j = 0; j < dirs.Length; j++)
+                    string[] files = Directory.GetFiles(this.allDirsList[i]);
+                    for (int j = 0; j < files.Length; j++)
                     {
-                        string files = dirs[j].Replace(Resource.R_DIR, string.Empty);
-                        files = files.Replace("\\", "/");
-                        allFilesDict[files] = files;
+                        string file = files[j].Replace(Resource.R_DIR, string.Empty);
+                        file = file.Replace("\\", "/");
+                        allFilesDict[file] = file;
                     }
                 }
             }
@@ -1197,8 +1197,8 @@ public class UpdateManager : MonoBehaviour
     {
         if (checkWifi && !DeviceInterface.GetWifiConnect())
         {
-            QuestionGUI no = new QuestionGUI(S._("检测到设备当前没有WIFI连接，推荐使用WIFI下载，是否继续更新？"), new UseWifiDownloadQuestion());
-            Control.guiManager.OpenGUI(no);
+            QuestionGUI gui = new QuestionGUI(S._("检测到设备当前没有WIFI连接，推荐使用WIFI下载，是否继续更新？"), new UseWifiDownloadQuestion());
+            Control.guiManager.OpenGUI(gui);
             return;
         }
         if (!isclient)
