@@ -10,7 +10,7 @@ public class StoreGUI : IGUI, IPropModify
     const int SMALL_TAB_COUNT = 3;
     GUIResource guiRes;
     GuiData gdata;
-    public EStoreType tempInt;
+    public EStoreType clickedTab;
     public EStoreType currentAct;
     Rect[] tagTexRect;
     Texture2D[] tagActiveTex;
@@ -199,7 +199,7 @@ public class StoreGUI : IGUI, IPropModify
             // tab's enum value.
             if (GUI.Button(tagTexRect[i], string.Empty, tagStyle[(int)showTabs[i]]))
             {
-                tempInt = showTabs[i];
+                clickedTab = showTabs[i];
                 GUIEvent(1);
             }
 
@@ -431,9 +431,9 @@ public class StoreGUI : IGUI, IPropModify
                 break;
 
             case 1:
-                if (tempInt != currentAct)
+                if (clickedTab != currentAct)
                 {
-                    currentAct = tempInt;
+                    currentAct = clickedTab;
                     SetCurrTabs();
                 }
                 break;
