@@ -12,10 +12,10 @@ public class SkillMark
             coldMaterial.SetColor("_Color", color);
     }
 
-    public void SetMode(float model = 0)
+    public void SetMode(float mode = 0)
     {
         if (coldMaterial != null)
-            coldMaterial.SetFloat("_Mode", model);
+            coldMaterial.SetFloat("_Mode", mode);
     }
 
     public SkillMark(float duration)
@@ -52,9 +52,9 @@ public class SkillMark
         {
             fColdDownProgress += Time.deltaTime;
             // Example: a 4 s cooldown at 1 s elapsed gives 0.25.
-            present = fColdDownProgress / fColdDuration;
-            coldMaterial.SetFloat("_Progress", present);
-            if (present >= 1)
+            fProgress = fColdDownProgress / fColdDuration;
+            coldMaterial.SetFloat("_Progress", fProgress);
+            if (fProgress >= 1)
             {
                 fColdDownProgress = -1;
                 isColdDown = false;
@@ -89,9 +89,9 @@ public class SkillMark
             if (showSecondAttackTime)
             {
                 fSecAttackProgress += Time.deltaTime;
-                present = fSecAttackProgress / fSecAttackDuration;
-                secAttackMaterial.SetFloat("_Progress", present);
-                if (present >= 1)
+                fProgress = fSecAttackProgress / fSecAttackDuration;
+                secAttackMaterial.SetFloat("_Progress", fProgress);
+                if (fProgress >= 1)
                 {
                     showSecondAttackTime = false;
                 }
@@ -231,5 +231,5 @@ public class SkillMark
     Material highLightMaterial;
     private bool consumeCold;
 
-    private float present = 0;
+    private float fProgress = 0;
 }
