@@ -24,7 +24,7 @@ public class StoryGUI : IGUI
 	
 	private Rect[] wordRect;
 	
-	private string[] wordAudioRect;
+	private string[] wordAudio;
 	
 	private Texture2D[] wordTex;
 	
@@ -91,18 +91,18 @@ public class StoryGUI : IGUI
 		
 		// One clip name per line, at the same index as wordRect. An empty string means that line
 		// plays no sound.
-		wordAudioRect = new string[11];
-		wordAudioRect[0] = "piantou1";
-		wordAudioRect[1] = string.Empty;
-		wordAudioRect[2] = "piantou2";
-		wordAudioRect[3] = string.Empty;
-		wordAudioRect[4] = string.Empty;
-		wordAudioRect[5] = string.Empty;
-		wordAudioRect[6] = string.Empty;
-		wordAudioRect[7] = string.Empty;
-		wordAudioRect[8] = "piantou3";
-		wordAudioRect[9] = string.Empty;
-		wordAudioRect[10] = string.Empty;
+		wordAudio = new string[11];
+		wordAudio[0] = "piantou1";
+		wordAudio[1] = string.Empty;
+		wordAudio[2] = "piantou2";
+		wordAudio[3] = string.Empty;
+		wordAudio[4] = string.Empty;
+		wordAudio[5] = string.Empty;
+		wordAudio[6] = string.Empty;
+		wordAudio[7] = string.Empty;
+		wordAudio[8] = "piantou3";
+		wordAudio[9] = string.Empty;
+		wordAudio[10] = string.Empty;
 		
 		// Zero height hides every line until its turn. Image x and y are set to 0 because drawing
 		// inside a GUI group uses the group's corner as origin.
@@ -227,10 +227,10 @@ public class StoryGUI : IGUI
 		}
 		else
 		{
-			if(wordAudioRect[iWordIndex] != string.Empty)
+			if(wordAudio[iWordIndex] != string.Empty)
 			{
 				// Only the latest clip's handle is kept, and the close event stops that one.
-				iCurrSoundIndex = Control.audioManager.PlaySound(wordAudioRect[iWordIndex], 0, 0);
+				iCurrSoundIndex = Control.audioManager.PlaySound(wordAudio[iWordIndex], 0, 0);
 			}
 		}
 	}
