@@ -13,7 +13,7 @@ public class TenDigAwardGUI : IGUI
 	
 	private const int MIN_COUNT = 10;
 	
-	private const int COUNT_PET_LINE = 5;
+	private const int COUNT_PER_LINE = 5;
 	
 	private GUIResource guiRes;
 	private GuiData gdata;
@@ -272,8 +272,8 @@ public class TenDigAwardGUI : IGUI
 			for(int i = 0; i < MIN_COUNT; i ++)
 			{
 				// Example: i = 7 gives column 7 % 5 = 2 and row 7 / 5 = 1.
-				propsRect.x = i % COUNT_PET_LINE * guiRes.rects[(int)TENDIG_RECTS.REC_HIDE_PROPS_BG].width;
-				propsRect.y = i / COUNT_PET_LINE * guiRes.rects[(int)TENDIG_RECTS.REC_HIDE_PROPS_BG].height
+				propsRect.x = i % COUNT_PER_LINE * guiRes.rects[(int)TENDIG_RECTS.REC_HIDE_PROPS_BG].width;
+				propsRect.y = i / COUNT_PER_LINE * guiRes.rects[(int)TENDIG_RECTS.REC_HIDE_PROPS_BG].height
 					+ slide.CurrSlidePos;
 				GUI.DrawTexture(propsRect,guiRes.images[(int)TENDIG_TEXS.TEX_UNKNOW_PROPS]);
 			}
@@ -292,8 +292,8 @@ public class TenDigAwardGUI : IGUI
 		Rect propsRectNew = guiRes.rects[(int)TENDIG_RECTS.REC_UNKNOW_PROPS];
 		for(int i = 0; i < digProps.Length; i ++)
 		{
-			lineOffset =  i % COUNT_PET_LINE * guiRes.rects[(int)TENDIG_RECTS.REC_HIDE_PROPS_BG].width;
-			lineYOffset = i / COUNT_PET_LINE * guiRes.rects[(int)TENDIG_RECTS.REC_HIDE_PROPS_BG].height;
+			lineOffset =  i % COUNT_PER_LINE * guiRes.rects[(int)TENDIG_RECTS.REC_HIDE_PROPS_BG].width;
+			lineYOffset = i / COUNT_PER_LINE * guiRes.rects[(int)TENDIG_RECTS.REC_HIDE_PROPS_BG].height;
 			// The current slot shows a dig frame, earlier slots show their item, and later slots
 			// show the hidden back.
 			if(i == iShowDigIndex)
@@ -342,7 +342,7 @@ public class TenDigAwardGUI : IGUI
 			}
 		}
 		// This gives ceil(Length / 5) row heights, e.g. 10 items → 2 rows, 11 items → 3 rows.
-		slide.MaxLength = (digProps.Length / COUNT_PET_LINE + (digProps.Length % COUNT_PET_LINE > 0 ? 1 : 0))
+		slide.MaxLength = (digProps.Length / COUNT_PER_LINE + (digProps.Length % COUNT_PER_LINE > 0 ? 1 : 0))
 			* guiRes.rects[(int)TENDIG_RECTS.REC_HIDE_PROPS_BG].height;
 		GUI.EndGroup();
 	}
