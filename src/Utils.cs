@@ -26,8 +26,8 @@ public class Utils
         // Parsed with the current culture and taken from local DateTime.Now, so the result is
         // local wall-clock milliseconds since 1970, not UTC epoch time; it shifts with the time
         // zone and daylight saving.
-        DateTime randomTime = DateTime.Parse("01/01/1970");
-        return (long)(DateTime.Now - randomTime).TotalMilliseconds;
+        DateTime epoch = DateTime.Parse("01/01/1970");
+        return (long)(DateTime.Now - epoch).TotalMilliseconds;
     }
 
     public static float TweenExpoEaseOut(float t)
@@ -912,26 +912,26 @@ public class Utils
     /// <summary>
     /// 根据传入的字符串返回颜色数组
     /// </summary>
-    /// <param name="strPos"></param>
+    /// <param name="strColors"></param>
     /// <returns></returns>
-    public static Color[] ProcessColor(string strPos)
+    public static Color[] ProcessColor(string strColors)
     {
-        if (strPos == null)
+        if (strColors == null)
             return null;
 
-        string[] strArrPos = strPos.Split('|');
-        Color[] posList = new Color[strArrPos.Length];
+        string[] strArrColor = strColors.Split('|');
+        Color[] colorList = new Color[strArrColor.Length];
         int index = 0;
-        for (int i = 0; i < strArrPos.Length; ++i)
+        for (int i = 0; i < strArrColor.Length; ++i)
         {
-            string[] strXZ = strArrPos[i].Split(',');
+            string[] rgba = strArrColor[i].Split(',');
             // Only entries with four components (r,g,b,a) are kept. The result is compacted to
             // just those, or null when none is valid.
-            if (strXZ.Length > 3)
+            if (rgba.Length > 3)
             {
-                posList[index] =
-                    new Color(float.Parse(strXZ[0], CultureInfo.InvariantCulture), float.Parse(strXZ[1], CultureInfo.InvariantCulture), float.Parse(strXZ[2], CultureInfo.InvariantCulture),
-                              float.Parse(strXZ[3], CultureInfo.InvariantCulture));
+                colorList[index] =
+                    new Color(float.Parse(rgba[0], CultureInfo.InvariantCulture), float.Parse(rgba[1], CultureInfo.InvariantCulture), float.Parse(rgba[2], CultureInfo.InvariantCulture),
+                              float.Parse(rgba[3], CultureInfo.InvariantCulture));
                 index++;
             }
         }
@@ -940,7 +940,7 @@ public class Utils
             Color[] colors = new Color[index];
             for (int i = 0; i < index; ++i)
             {
-                colors[i] = posList[i];
+                colors[i] = colorList[i];
             }
             return colors;
         }
@@ -1013,14 +1013,14 @@ public class Utils
         Animation ani = gb.GetComponent<Animation>();
         if (ani != null)
         {
-            foreach (AnimationState iner in ani)
+            foreach (AnimationState state in ani)
             {
-                string clips = iner.name;
+                string stateName = state.name;
                 // Plays the first clip whose name contains clipName, forced to loop.
-                if (clips.Contains(clipName))
+                if (stateName.Contains(clipName))
                 {
-                    iner.wrapMode = WrapMode.Loop;
-                    ani.Play(clips);
+                    state.wrapMode = WrapMode.Loop;
+                    ani.Play(stateName);
                     break;
                 }
             }
