@@ -403,23 +403,23 @@ public class SkillManager
 				LoadVisual(vis.asset, type);
 			}
 		}
-		foreach (BulletSuit bullet in action.bullet_suits)
+		foreach (BulletSuit suit in action.bullet_suits)
 		{
-			if (bullet == null || bullet.bullet == null)
+			if (suit == null || suit.bullet == null)
 			{
 				continue;
 			}
-			if (bullet.bullet.warn_effect != null)
+			if (suit.bullet.warn_effect != null)
 			{
-				LoadVisual(bullet.bullet.warn_effect.asset, type);	 
+				LoadVisual(suit.bullet.warn_effect.asset, type);	 
 			}			
-			if (bullet.bullet.visual_effect != null)
+			if (suit.bullet.visual_effect != null)
 			{
-				LoadVisual(bullet.bullet.visual_effect.asset, type);	 
+				LoadVisual(suit.bullet.visual_effect.asset, type);	 
 			}
-			if (bullet.bullet.sound != null)
+			if (suit.bullet.sound != null)
 			{
-				LoadSound(bullet.bullet.sound.asset, type);
+				LoadSound(suit.bullet.sound.asset, type);
 			}
 		}
 	}
@@ -454,12 +454,12 @@ public class SkillManager
 		}
 	}
 	
-	protected  void LoadSound(string visual, EAssetType type = EAssetType.ENormal)
+	protected  void LoadSound(string sound, EAssetType type = EAssetType.ENormal)
 	{
 		// Same no-asset rule as LoadVisual, but requests go to the audio directory.
-		if (visual != null && visual != string.Empty && visual != "-1")
+		if (sound != null && sound != string.Empty && sound != "-1")
 		{
-			Control.assetManager.LoadAsset(new VisualRequest(visual, type), Resource.AUDIO_DIR);
+			Control.assetManager.LoadAsset(new VisualRequest(sound, type), Resource.AUDIO_DIR);
 		}
 	}
 	public  EffectBundle GetVisualEffect(int id)
