@@ -233,7 +233,7 @@ public class CompleteFubenGUI : IGUI
 			Control.sceneManager.ResetFuben();
 			break;
 		case 3:
-			Control.sceneManager.ExistFuben();
+			Control.sceneManager.ExitFuben();
 			break;
 		case 4:
 			Control.guiManager.OpenGUI(new RaiseForceGUI(currScene));

@@ -115,7 +115,7 @@ public class PauseGUI : IGUI
         }
         else if (eventType == 4)
         {
-            Control.sceneManager.ExistFuben();
+            Control.sceneManager.ExitFuben();
         }
     }
 

@@ -565,7 +565,7 @@ public class SceneManager : MonoBehaviour
 
 
     // 退出关卡
-    public void ExistFuben()
+    public void ExitFuben()
     {
         ChooseFubenGUI.LoginMainScene();
     }
