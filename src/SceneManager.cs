@@ -343,12 +343,12 @@ public class SceneManager : MonoBehaviour
         }
     }
 
-    public void SetCamera(Transform transform, float dist, Vector3 vector3)
+    public void SetCamera(Transform transform, float dist, Vector3 dir)
     {
         // 相机
         mainCameraScript.SetTarget(transform);
         mainCameraScript.SetDist(dist);
-        mainCameraScript.SetDir(vector3);
+        mainCameraScript.SetDir(dir);
     }
 
     public void SetTargetFlag(bool ok)
