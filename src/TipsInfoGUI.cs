@@ -104,12 +104,12 @@ public class TipsInfoGUI : IGUI
         // Text between angle brackets is removed for the two outline copies, so markup does not
         // change the colour of the black outline.
         this.contentToBlack = Regex.Replace(this.content, "<[^>]+>", string.Empty);
-        Vector2 vector = this.strMiddleStyle.CalcSize(new GUIContent(this.content));
+        Vector2 textSize = this.strMiddleStyle.CalcSize(new GUIContent(this.content));
         // Rough line count from one-line width, e.g. 900 wide against a 400 box gives ceil(2.25) =
         // 3.
-        int num = (int)Mathf.Ceil(vector.x / this.fDefaultLen);
+        int lineCount = (int)Mathf.Ceil(textSize.x / this.fDefaultLen);
         // Both styles switch together so the black copies stay lined up under the coloured text.
-        if (num > 1)
+        if (lineCount > 1)
         {
             this.strMiddleStyle.alignment = TextAnchor.MiddleLeft;
             this.strMiddleBlackStyle.alignment = TextAnchor.MiddleLeft;
@@ -118,14 +118,14 @@ public class TipsInfoGUI : IGUI
         int count = Regex.Matches(this.content, "\\n").Count;
         if (count > 0)
         {
-            num += count + 1;
+            lineCount += count + 1;
         }
         // One extra line of padding, so even short text gets two lines of height.
-        num++;
+        lineCount++;
         this.gdata.width = this.fDefaultLen + 20f * Utils.scaleX;
         // Height is lines times font size plus 5 scaled units between lines, e.g. 3 lines at size
         // 22 and scale 1 gives 66 + 10 = 76.
-        this.gdata.height = (float)num * this.strMiddleStyle.fontSize + (float)((num - 1) * 5) * Utils.scaleY;
+        this.gdata.height = (float)lineCount * this.strMiddleStyle.fontSize + (float)((lineCount - 1) * 5) * Utils.scaleY;
         // The box is 20 scaled units wider than the text area and centred on screen. Labels centre
         // the text area inside it.
         this.gdata.x = ((float)Screen.width - this.gdata.width) * 0.5f;
