@@ -238,17 +238,17 @@ public class SkillGUI : IGUI,IPropModify
 		{
 			return;
 		}
-		int num	=	0;
+		int canLevelUpCount	=	0;
 		foreach(SkillItem item in allSkills)
 		{
 			if(item.levelUpNeed != null)
 			{
 				item.levelUpNeed.LoadIcon(false);
 				item.canLevelUp	=	item.levelUpNeed.Check();
-				num +=	item.canLevelUp&&!item.isLock?1:0;
+				canLevelUpCount +=	item.canLevelUp&&!item.isLock?1:0;
 			}	
 		}
-		MainGUI.ModifySystemState(55,num>0);
+		MainGUI.ModifySystemState(55,canLevelUpCount>0);
 	}
 	/// <summary>
 	/// Releases the preview and the player object, and calls LoadIcon(true) on every cost item.
