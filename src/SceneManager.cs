@@ -635,14 +635,14 @@ public class SceneManager : MonoBehaviour
         sceneCore = new DomeSceneCore(true);
 
         sceneCore.eSceneType = scene.iBigType;
-        sceneCore.bSmallType = (byte)scene.iSmallType;
+        sceneCore.bSmallType = scene.iSmallType;
         sceneCore.iBaseId = scene.iSceneID;
 
         DomeSceneCore.UI_BOSS_DIS = 7.0f;
         // 密集恐惧区域半径
         sceneCore.fCloseToDeathRatio = 0.5f;
 
-        RegenManagerComponent regenMgr = sceneCore.AddComponent<RegenManagerComponent>() as RegenManagerComponent;
+        RegenManagerComponent regenMgr = sceneCore.AddComponent<RegenManagerComponent>();
         regenMgr.Init(scene.iRegenTime);
 
         sceneCore.localPlayHitDelegate += new DomeSceneCore.LocalPlayerHitDelegate(Control.fightGUI.LocalPlayerHitDelegate);
