@@ -298,7 +298,7 @@ public class StoreGUI : IGUI, IPropModify
             for (int i = 0; i < currShowList.Count; i++)
             {
                 GUI.DrawTexture(Slide.OffsetRect(guiRes.rects[11], offset, 0f, 0f), guiRes.images[11]);
-                GUI.DrawTexture(Slide.OffsetRect(guiRes.rects[12], offset, 0f, 0f), CommonTexture2.PropsColorBGSquare[(byte)currShowList[i].bQuality]);
+                GUI.DrawTexture(Slide.OffsetRect(guiRes.rects[12], offset, 0f, 0f), CommonTexture2.PropsColorBGSquare[currShowList[i].bQuality]);
                 GUI.DrawTexture(Slide.OffsetRect(guiRes.rects[12], offset, 0f, 0f), currShowList[i].texPhoto);
                 GUI.DrawTexture(Slide.OffsetRect(guiRes.rects[4], offset, 0f, 0f), guiRes.images[25]);
                 GUI.DrawTexture(Slide.OffsetRect(guiRes.rects[57], offset, 0f, 0f), guiRes.images[57]);
@@ -337,7 +337,7 @@ public class StoreGUI : IGUI, IPropModify
             for (int i = 0; i < currShowList.Count; i++)
             {
                 GUI.DrawTexture(Slide.OffsetRect(guiRes.rects[11], offset, 0f, 0f), guiRes.images[11]);
-                GUI.DrawTexture(Slide.OffsetRect(guiRes.rects[12], offset, 0f, 0f), CommonTexture2.PropsColorBGSquare[(byte)currShowList[i].bQuality]);
+                GUI.DrawTexture(Slide.OffsetRect(guiRes.rects[12], offset, 0f, 0f), CommonTexture2.PropsColorBGSquare[currShowList[i].bQuality]);
                 GUI.DrawTexture(Slide.OffsetRect(guiRes.rects[12], offset, 0f, 0f), currShowList[i].texPhoto);
                 GUI.DrawTexture(Slide.OffsetRect(guiRes.rects[57], offset, 0f, 0f), guiRes.images[57]);
                 GUI.Label(Slide.OffsetRect(guiRes.rects[20], offset, 0f, 0f), currShowList[i].iCurrStack.ToString(), CommonText.str18middleStyles[0]);
