@@ -199,9 +199,9 @@ public class VisualManager
 		// The two marker strings mean no bone binding, so the caller's bone is kept.
 		if (vis.visual != null && vis.visual.binding != String.Empty && vis.visual.binding != S._("不绑定") && bones != null) {
 			if (bones.ContainsKey(vis.visual.binding)) {
-				bone = bones[vis.visual.binding] as Transform;
+				bone = bones[vis.visual.binding];
 			} else if (vis.visual.binding.Contains("Clone")) {
-				bone = bones["Root"] as Transform;
+				bone = bones["Root"];
 			}
 		}
 
