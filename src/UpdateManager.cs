@@ -168,7 +168,7 @@ public class UpdateManager : MonoBehaviour
     }
     private double GetLastSendSize()
     {
-        return (int)PlayerPrefs.GetInt("SendSize");
+        return PlayerPrefs.GetInt("SendSize");
     }
     private int GetLastFileNumber()
     {
