@@ -141,8 +141,7 @@ public class UpdateManager : MonoBehaviour
 
     private bool CheckDir()
     {
-        bool bl = false;
-        return bl;
+        return false;
     }
     private string ReadVer(string name)
     {
