@@ -531,14 +531,12 @@ public class UpdateManager : MonoBehaviour
         {
             this.NewFile("client/" + this.clientFileName);
             resname = "client/android/" + Config.CHANNEL_ID + "/" + this.currentSendFileName;
-            resname = "client/android/" + Config.CHANNEL_ID + "/" + this.currentSendFileName;
             this.httpStream=RequestFile(resname,start,end);
         }
         else
         {
             NewFile(currentSendFileName);
             string plat = "/android/";
-            plat = "/android/";
             resname = resourceRootDir + plat + this.currentSendFileName;
             this.httpStream = RequestFile(resname,start,end);
         }
@@ -784,7 +782,6 @@ public class UpdateManager : MonoBehaviour
         Stream ioStream = null;
         string resname=null;
         string plat = "android/";
-        plat = "android/";
         resname="client/"+plat+Config.CHANNEL_ID+"/"+name;
         ioStream = RequestFile(resname,0,0);
         if (ioStream != null)
@@ -916,7 +913,6 @@ public class UpdateManager : MonoBehaviour
     {
         string resname=null;
 			string plat="android";
-			plat = "android";
         	resname=resourceRootDir+"/"+plat+"/file_list"+this.serverResourceVer+".txt";
         Stream ioStream = RequestFile(resname,0,0);
         if (ioStream != null)
