@@ -955,8 +955,7 @@ public class Utils
         float angle = UnityEngine.Random.value * 360;
         float length = UnityEngine.Random.value * raidus;
         Quaternion roate = Quaternion.Euler(0, -angle, 0);
-        Vector3 targetPos = origion + (roate * ((Vector3.forward) * length));
-        return targetPos;
+        return origion + (roate * ((Vector3.forward) * length));
     }
 
     /// <summary>
@@ -1055,8 +1054,7 @@ public class Utils
     public static float CalcCritRate(int crit, ComponentEngine.CombatPartComponent target)
     {
         // crit is in thousandths, so 250 gives 0.25.
-        float crit_rate = crit * 0.001f;
-        return crit_rate;
+        return crit * 0.001f;
     }
 
     public static int CalcFinaDamage(int damage_point, ComponentEngine.CombatPartComponent attacker, float damage_ori, int defense)
