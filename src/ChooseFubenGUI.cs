@@ -802,7 +802,7 @@ public class ChooseFubenGUI : IGUI
     {
         gdata = new GuiData();
         gdata.isShow = false;
-        gdata.id = 51;
+        gdata.id = GUIDef.GUI_ChooseFubenGUI;
 
         this.guiRes = new GUIResource("ChooseFubenGUI");
         gdata.width = this.guiRes.width;

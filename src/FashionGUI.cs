@@ -48,13 +48,13 @@ public class FashionGUI : IGUI, IPropModify
 		switch (this.ShowType)
 		{
 		case EFashionType.ECloth:
-			this.gdata.id = 61;
+			this.gdata.id = GUIDef.GUI_FashionClothGUI;
 			break;
 		case EFashionType.EHead:
-			this.gdata.id = 63;
+			this.gdata.id = GUIDef.GUI_FashionHeadGUI;
 			break;
 		case EFashionType.EWeapon:
-			this.gdata.id = 62;
+			this.gdata.id = GUIDef.GUI_FashionWeaponGUI;
 			break;
 		}
 		this.guiRes = new GUIResource("FashionGUI", true, 0, 0, false);

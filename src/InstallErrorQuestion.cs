@@ -19,7 +19,7 @@ public class InstallErrorQuestion : IGUIEvent
 	/// </summary>
 	private void Do()
 	{
-		Control.guiManager.CloseGUI(1);
+		Control.guiManager.CloseGUI(GUIDef.GUI_QuestionGUI);
 		Control.QuitGame();
 	}
 }

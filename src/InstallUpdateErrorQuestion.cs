@@ -16,7 +16,7 @@ public class InstallUpdateErrorQuestion : IGUIEvent
 	/// Either button closes the dialog and goes on to login, whatever the error.
 	/// </summary>
 	private void Do() {
-		Control.guiManager.CloseGUI(1);
+		Control.guiManager.CloseGUI(GUIDef.GUI_QuestionGUI);
 		control.IntoLoginStatus();
 	}
 	

@@ -38,7 +38,7 @@ public class LimitNightGiftGUI : IGUI,IPropModify
     {
         gdata = new GuiData();
         gdata.isShow = false;
-        gdata.id = 83;
+        gdata.id = GUIDef.GUI_LimitNightGiftGUI;
         guiRes = new GUIResource("SGiftGUI", true, -1, -1, false);
         gdata.x = (int)this.guiRes.ox;
         gdata.y = (int)this.guiRes.oy;
@@ -294,7 +294,7 @@ public class LimitNightGiftGUI : IGUI,IPropModify
         }
 
         // 关闭其它UI
-        Control.guiManager.CloseGUI(4);
+        Control.guiManager.CloseGUI(GUIDef.GUI_TipsInfoGUI);
 
         // 播放按钮音效
         Control.audioManager.PlaySound("ui/anjian", 0f, 0f);

@@ -48,7 +48,7 @@ public class MainGUI : IGUI, IPropModify
     {
         gdata = new GuiData();
         gdata.isShow = false;
-        gdata.id = 0;
+        gdata.id = GUIDef.GUI_MainGUI;
 
         //Init common data
         guiRes = new GUIResource("MainGUI", true, 0, 0, false);

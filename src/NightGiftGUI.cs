@@ -74,7 +74,7 @@ public class NightGiftGUI : IGUI,IPropModify
     {
         gdata = new GuiData();
         gdata.isShow = false;
-        gdata.id = 82;
+        gdata.id = GUIDef.GUI_NightGiftGUI;
 
         guiRes = new GUIResource("SGiftGUI", true);
         gdata.x = (int)guiRes.ox;
@@ -471,8 +471,8 @@ public class NightGiftGUI : IGUI,IPropModify
         if (!Control.myGuideManager.CanTriggerUiEvent())
             return;
 
-        // Any handled event closes GUI 4 before it acts.
-        Control.guiManager.CloseGUI(4);
+        // Any handled event closes GUI_TipsInfoGUI before it acts.
+        Control.guiManager.CloseGUI(GUIDef.GUI_TipsInfoGUI);
 
         Control.audioManager.PlaySound("ui/anjian", 0f, 0f);
         

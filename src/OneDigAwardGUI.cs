@@ -48,7 +48,7 @@ public class OneDigAwardGUI : IGUI
         gdata = new GuiData();
         gdata.isShow = false;
 
-        gdata.id = 76;
+        gdata.id = GUIDef.GUI_OneDigAwardGUI;
 
         guiRes = new GUIResource("OneDigAwardGUI", true, 0, 0);
         gdata.width = guiRes.width;

@@ -68,7 +68,7 @@ public class OrigionGUI : IGUI, IPropModify
     {
         gdata = new GuiData();
         gdata.isShow = false;
-        gdata.id = 9;
+        gdata.id = GUIDef.GUI_OrigionGUI;
 
         guiRes = new GUIResource("OrigionGUI", true, 0, 0, false);//控制游戏中出现的图片
         gdata.width = guiRes.width;

@@ -17,7 +17,7 @@ public class PauseGUI : IGUI
     {
         gdata = new GuiData();
         gdata.isShow = false;
-        gdata.id = 3;
+        gdata.id = GUIDef.GUI_PauseGUI;
         gdata.isShowBlack = true;
 
         guiRes = new GUIResource("PauseGUI", true, -1, -1, false);//控制游戏中出现的图片

@@ -31,7 +31,7 @@ public class PetBattleGUI : IGUI
     {
         gdata = new GuiData();
         gdata.isShow = false;
-        gdata.id = 113;
+        gdata.id = GUIDef.GUI_PetBattleGUI;
 
         guiRes = new GUIResource("PetBattleGUI", true, 0, 0, false);
         gdata.width = guiRes.width;

@@ -23,7 +23,7 @@ public class PlayerAttrGUI : IGUI
     {
         gdata = new GuiData();
         gdata.isShow = false;
-        gdata.id = 60;
+        gdata.id = GUIDef.GUI_PlayerAttrGUI;
 
         guiRes = new GUIResource("PlayerAttrGUI");
         gdata.width = guiRes.width;

@@ -29,7 +29,7 @@ public class PropsInfoGUI : IGUI
     {
         gdata = new GuiData();
         gdata.isShow = false;
-        gdata.id = 7;
+        gdata.id = GUIDef.GUI_PropsInfoGUI;
 
         guiRes = new GUIResource("PropsInfoGUI");
         gdata.width = guiRes.width;

@@ -59,7 +59,7 @@ public class QuestionGUI : IGUI
     {
         gdata = new GuiData();
         gdata.isShow = false;
-        gdata.id = 1;
+        gdata.id = GUIDef.GUI_QuestionGUI;
 
         guiRes = new GUIResource("QuestionGUI");
         gdata.width = guiRes.width;

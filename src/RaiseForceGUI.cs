@@ -34,7 +34,7 @@ public class RaiseForceGUI : IGUI
     {
         gdata = new GuiData();
         gdata.isShow = false;
-        gdata.id = 12;
+        gdata.id = GUIDef.GUI_RaiseForceGUI;
 
         // The panel covers almost the whole screen, 2 pixels short in each dimension, while
         // outRect marks the visible frame used for the click-outside test.

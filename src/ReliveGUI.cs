@@ -36,7 +36,7 @@ public class ReliveGUI : IGUI
     {
         gdata = new GuiData();
         gdata.isShow = false;
-        gdata.id = 58;
+        gdata.id = GUIDef.GUI_ReliveGUI;
 
         guiRes = new GUIResource("ReliveGUI");
         gdata.width = guiRes.width;

@@ -5,7 +5,7 @@ using UnityEngine;
 /// <summary>
 /// Rewards (ti_jiangli) and what earns them (ti_renwu): daily missions, reset each day;
 /// achievements; and login days, one award per day logged in. A finished entry waits for
-/// GetMissionAward; the hub marks its reward button (GUI 56) while one waits.
+/// GetMissionAward; the hub marks its reward button (GUI_AwardGUI) while one waits.
 /// </summary>
 public static class RewardManager
 {
@@ -264,7 +264,7 @@ public static class RewardManager
 		{
 			ready |= list.Exists(info => info.iState == 1);
 		}
-		MainGUI.ModifySystemState(56, ready);
+		MainGUI.ModifySystemState(GUIDef.GUI_AwardGUI, ready);
 	}
 
 	private static string SaveState(List<RewardInfo> list)

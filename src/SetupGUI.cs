@@ -63,7 +63,7 @@ public class SetupGUI : IGUI
 	{
 		gData =	new GuiData();
 		gData.isShow	=	false;
-		gData.id	=	10;
+		gData.id	=	GUIDef.GUI_SetupGUI;
 		guiRes	=	new GUIResource("SetupGUI",true,-1,-1,false);
 		gData.x	=	(int)guiRes.ox;
 		gData.y	=	(int)guiRes.oy;
@@ -208,8 +208,8 @@ public class SetupGUI : IGUI
 		// Only event types below 101 play the click sound.
 		if(eventType<101)
 			Control.audioManager.PlaySound("ui/anjian");
-		// GUI id 4 is closed on every accepted event before the event is handled.
-		Control.guiManager.CloseGUI(4);
+		// GUI_TipsInfoGUI is closed on every accepted event before the event is handled.
+		Control.guiManager.CloseGUI(GUIDef.GUI_TipsInfoGUI);
 		switch(eventType)
 		{
 		case 0:

@@ -26,7 +26,7 @@ public class ShowDesGUI : IGUI
 	{
 		gdata	=	new GuiData();
 		gdata.isShow	=	false;
-		gdata.id	=	11;
+		gdata.id	=	GUIDef.GUI_ShowDesGUI;
 		// The position comes from the layout resource's own origin, not from centring on the
 		// screen.
 		guiRes	=	new GUIResource("ShowDesGUI",true);

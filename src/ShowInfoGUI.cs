@@ -21,7 +21,7 @@ public class ShowInfoGUI : IGUI
 	{
 		gdata	=	new GuiData();
 		gdata.isShow	=	false;
-		gdata.id	=	2;
+		gdata.id	=	GUIDef.GUI_ShowInfoGUI;
 		guiRes	=	new GUIResource("ShowInfoGUI",true);
 		gdata.width	=	guiRes.width;
 		gdata.height=	guiRes.height;

@@ -38,7 +38,7 @@ public class SkillGUI : IGUI,IPropModify
 	{
 		gdata	=	new GuiData();
 		gdata.isShow	=	false;
-		gdata.id	=	55;
+		gdata.id	=	GUIDef.GUI_SkillGUI;
 		guiRes	=	new GUIResource("SkillGUI",true);
 		
 		gdata.width	=	guiRes.width;
@@ -229,7 +229,7 @@ public class SkillGUI : IGUI,IPropModify
 	}
 	
 	/// <summary>
-	/// Refreshes canLevelUp for every skill and lights the menu badge for id 55 when at least one
+	/// Refreshes canLevelUp for every skill and lights the menu badge for GUI_SkillGUI when at least one
 	/// unlocked skill can level up.
 	/// </summary>
 	public static void CheckAllNeed()
@@ -248,7 +248,7 @@ public class SkillGUI : IGUI,IPropModify
 				canLevelUpCount +=	item.canLevelUp&&!item.isLock?1:0;
 			}	
 		}
-		MainGUI.ModifySystemState(55,canLevelUpCount>0);
+		MainGUI.ModifySystemState(GUIDef.GUI_SkillGUI,canLevelUpCount>0);
 	}
 	/// <summary>
 	/// Releases the preview and the player object, and calls LoadIcon(true) on every cost item.

@@ -40,7 +40,7 @@ public class StoreGUI : IGUI, IPropModify
     {
         gdata = new GuiData();
         gdata.isShow = false;
-        gdata.id = 57;
+        gdata.id = GUIDef.GUI_StoreGUI;
         // Every rect and image index used below refers to the "StoreGUI" layout resource. The
         // indices must stay in step with that resource.
         guiRes = new GUIResource("StoreGUI", true, -1, -1, false);
@@ -420,8 +420,8 @@ public class StoreGUI : IGUI, IPropModify
         if (!Control.myGuideManager.CanTriggerUiEvent(false))
             return;
 
-        // Every accepted event first closes GUI 4 and plays the click sound.
-        Control.guiManager.CloseGUI(4);
+        // Every accepted event first closes GUI_TipsInfoGUI and plays the click sound.
+        Control.guiManager.CloseGUI(GUIDef.GUI_TipsInfoGUI);
         Control.audioManager.PlaySound("ui/anjian", 0f, 0f);
 
         switch (eventType)

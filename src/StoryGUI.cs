@@ -54,7 +54,7 @@ public class StoryGUI : IGUI
 	{
 		gdata = new GuiData();
 		gdata.isShow = false;
-		gdata.id = 71;
+		gdata.id = GUIDef.GUI_StoryGUI;
 		guiRes = new GUIResource("StoryGUI", true, 0, 0, false);
 		gdata.width = guiRes.width;
 		gdata.height = guiRes.height;

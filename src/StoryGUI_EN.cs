@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// English variant of the story screen. It uses the same resource and timing but reveals six lines
-/// left to right by width, plays no voice clips, and uses id 72.
+/// left to right by width, plays no voice clips, and uses GUI_StoryGUI_EN.
 /// </summary>
 public class StoryGUI_EN : IGUI
 {
@@ -51,7 +51,7 @@ public class StoryGUI_EN : IGUI
 	{
 		gdata = new GuiData();
 		gdata.isShow = false;
-		gdata.id = 72;
+		gdata.id = GUIDef.GUI_StoryGUI_EN;
 		guiRes = new GUIResource("StoryGUI", true, 0, 0, false);
 		gdata.width = guiRes.width;
 		gdata.height = guiRes.height;

@@ -70,7 +70,7 @@ public class TenDigAwardGUI : IGUI
 	{
 		gdata = new GuiData();
 		gdata.isShow = false;
-		gdata.id = 77;
+		gdata.id = GUIDef.GUI_TenDigAwardGUI;
 		guiRes = new GUIResource("TenDigAwardGUI", true, 0, 0, false);
 		gdata.width = guiRes.width;
 		gdata.height = guiRes.height;

@@ -88,7 +88,7 @@ public class TipsInfoGUI : IGUI
     {
         this.gdata = new GuiData();
         this.gdata.isShow = false;
-        this.gdata.id = 4;
+        this.gdata.id = GUIDef.GUI_TipsInfoGUI;
         this.strMiddleStyle = new GUIStyle();
         this.strMiddleStyle.font = CommonFont.commonFont;
         this.strMiddleStyle.fontSize = CommonFont.Size22;
@@ -224,8 +224,8 @@ public class TipsInfoGUI : IGUI
         }
         if (eventType == 0)
         {
-            // 4 is the id Init gives this pop-up. endEvent runs only after the close.
-            Control.guiManager.CloseGUI(4);
+            // GUI_TipsInfoGUI is the id Init gives this pop-up. endEvent runs only after the close.
+            Control.guiManager.CloseGUI(GUIDef.GUI_TipsInfoGUI);
             if (this.endEvent != null)
             {
                 this.endEvent();

@@ -15,12 +15,12 @@ public class UpdateClientResourceQuestion : IGUIEvent
 	}
 	
 	public void ProcessOK () {
-		Control.guiManager.CloseGUI(1);
+		Control.guiManager.CloseGUI(GUIDef.GUI_QuestionGUI);
 		Control.updateManager.DoUpdate (isUpdateClient, true);
 	}
 	
 	public void ProcessCancel () {
-		Control.guiManager.CloseGUI(1);
+		Control.guiManager.CloseGUI(GUIDef.GUI_QuestionGUI);
 		control.IntoLoginStatus();
 	}
 }

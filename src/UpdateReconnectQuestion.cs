@@ -11,12 +11,12 @@ public class UpdateReconnectQuestion : IGUIEvent//玩家通过客户端与服务
 	}
 	public void ProcessOK()
 	{
-		Control.guiManager.CloseGUI(1);
+		Control.guiManager.CloseGUI(GUIDef.GUI_QuestionGUI);
 		Control.QuitGame();
 	}
 	public void ProcessCancel()
 	{
-		Control.guiManager.CloseGUI(1);
+		Control.guiManager.CloseGUI(GUIDef.GUI_QuestionGUI);
 		Control.QuitGame();
 	}
 }

@@ -11,12 +11,12 @@ public class UseWifiDownloadQuestion : IGUIEvent
 	}
 	public void ProcessOK()
 	{
-		Control.guiManager.CloseGUI(1);
+		Control.guiManager.CloseGUI(GUIDef.GUI_QuestionGUI);
 		Control.updateManager.DoUpdate(false, true);
 	}
 	public void ProcessCancel()
 	{
-		Control.guiManager.CloseGUI(1);
+		Control.guiManager.CloseGUI(GUIDef.GUI_QuestionGUI);
 		Control.QuitGame();
 	}
 }

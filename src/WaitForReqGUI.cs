@@ -68,7 +68,7 @@ public class WaitForReqGUI : IGUI
     {
         this.gdata = new GuiData();
         this.gdata.isShow = false;
-        this.gdata.id = 6;
+        this.gdata.id = GUIDef.GUI_WaitForReqGUI;
         this.guiRes = new GUIResource("WaitForReqGUI", true, -1, -1, false);
         this.gdata.width = (float)this.guiRes.width;
         this.gdata.height = (float)this.guiRes.height;
