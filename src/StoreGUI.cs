@@ -255,9 +255,9 @@ public class StoreGUI : IGUI, IPropModify
                 GUIEvent(6);
             }
 
-            // Consume type 0 shows a centred price with no currency icon. Other types show a
+            // Consume type ERmb shows a centred price with no currency icon. Other types show a
             // right-aligned price beside the icon for that type.
-            if ((int)currShowList[i].ConsumeType == 0)
+            if (currShowList[i].ConsumeType == EComsumeType.ERmb)
             {
                 GUI.Label(Slide.OffsetRect(guiRes.rects[48], offset, 0f, 0f), currShowList[i].strFinalPrice, CommonText.str20middleStyles[currShowList[i].iMoneyColor]);
             }
@@ -319,7 +319,7 @@ public class StoreGUI : IGUI, IPropModify
                     GUIEvent(6);
                 }
 
-                if ((int)currShowList[i].ConsumeType == 0)
+                if (currShowList[i].ConsumeType == EComsumeType.ERmb)
                 {
                     GUI.Label(Slide.OffsetRect(guiRes.rects[47], offset, 0f, 0f), currShowList[i].strFinalPrice, CommonText.str20middleStyles[currShowList[i].iMoneyColor]);
                 }
@@ -359,7 +359,7 @@ public class StoreGUI : IGUI, IPropModify
                     GUIEvent(6);
                 }
 
-                if ((int)currShowList[i].ConsumeType == 0)
+                if (currShowList[i].ConsumeType == EComsumeType.ERmb)
                 {
                     GUI.Label(Slide.OffsetRect(guiRes.rects[47], offset, 0f, 0f), currShowList[i].strFinalPrice, CommonText.str20middleStyles[currShowList[i].iMoneyColor]);
                 }
