@@ -75,7 +75,7 @@ public class WaitForReqGUI : IGUI
         this.gdata.x = ((float)Screen.width - this.gdata.width) / 2f;
         this.gdata.y = ((float)Screen.height - this.gdata.height) / 2f;
         // The 3-second timeout restarts on every Init.
-        this.fDuration = 3f;
+        this.fDuration = WAIT_REQ_TIME;
         // The pivot is the centre of image 1, so the icon spins in place.
         this.pivot = new Vector2(this.guiRes.rects[1].x + this.guiRes.rects[1].width * 0.5f, this.guiRes.rects[1].y + this.guiRes.rects[1].height * 0.5f);
         this.tip = WaitForReqGUI.tips[0];
