@@ -126,7 +126,7 @@ public class StoryGUI : IGUI
 		wordTex[9] = guiRes.images[19];
 		wordTex[10] = guiRes.images[20];
 		
-		swordTex = new Texture2D[3];
+		swordTex = new Texture2D[SWORD_TEX_COUNT];
 		swordTex[0] = guiRes.images[7];
 		swordTex[1] = guiRes.images[8];
 		swordTex[2] = guiRes.images[9];

@@ -91,7 +91,7 @@ public class StoryGUI_EN : IGUI
 		wordTex[4] = guiRes.images[14];
 		wordTex[5] = guiRes.images[15];
 		
-		swordTex = new Texture2D[3];
+		swordTex = new Texture2D[SWORD_TEX_COUNT];
 		swordTex[0] = guiRes.images[7];
 		swordTex[1] = guiRes.images[8];
 		swordTex[2] = guiRes.images[9];
