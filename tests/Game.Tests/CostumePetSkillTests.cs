@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using Xunit;
 
-// Issue 8: weapons, clothes and headwear, skills, pets, the pet formation and the new-pet view. A
+// Weapons, clothes and headwear, skills, pets, the pet formation and the new-pet view. A
 // returning player (a save in PlayerPrefs.txt, as the game writes it after the guide stage: 5000
 // coins, 100 ingots, weapon 1 and cloth 2 worn) goes from the hub to each screen. Hub buttons: pets
 // (355,655), skills (475,655), weapons (595,655), clothes (715,655), headwear (835,655).

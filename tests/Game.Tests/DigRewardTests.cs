@@ -7,7 +7,7 @@ using System.Text.RegularExpressions;
 using Xunit;
 using LivePlayer = StartTests.LivePlayer;
 
-// Issue 7: the treasure dig, the rewards, item info and tips, where an item comes from, and the
+// The treasure dig, the rewards, item info and tips, where an item comes from, and the
 // player's stats, played by a returning player (a save written into PlayerPrefs.txt: level 1, 100
 // ingots, 5000 coins, the first stage cleared) from the start. Data: ti_wabao_peizhi (1 free dig and
 // 1 free ten digs, then 30 and 270 ingots; the first ten digs' gift is 灵玉 x2), ti_wabao_wupin

@@ -6,7 +6,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// Issue 5: the fight. A returning player (a save in PlayerPrefs.txt) goes from the start through the
+// The fight. A returning player (a save in PlayerPrefs.txt) goes from the start through the
 // hub and the stage list into a stage and fights it with the HUD. A "mark X" line is no Player
 // command: the Player echoes it as unknown, which splits its output, so a screen can be checked at a
 // given moment. Damage numbers are glyph textures: ui_shuzi2_N the hero's blows, ui_shuzi10_N the
@@ -45,7 +45,7 @@ public class FightTests : PlayerTests
 		}
 	}
 
-	// Job 1. In 1-3 the crystal stands still, so where its name is drawn shows the camera, which
+	// In 1-3 the crystal stands still, so where its name is drawn shows the camera, which
 	// follows the hero: it stays put while the hero stands, slides down the screen when the joystick
 	// is held up (the hero runs away from the camera), and stays put again after the release.
 	[Fact]
@@ -61,7 +61,7 @@ public class FightTests : PlayerTests
 		Assert.True(Math.Abs(crystal("stopped")[1] - crystal("stop")[1]) < 1, crystal("stop")[1] + " -> " + crystal("stopped")[1]);
 	}
 
-	// Job 2. In 1-1, each skill button casts its skill: the energy bar counts its cost down, the
+	// In 1-1, each skill button casts its skill: the energy bar counts its cost down, the
 	// button shows its cool-down. Energy comes back 5 a second (the hero's recovery, 50‰ of 100 each
 	// 1 s regen tick of 1-1): the casts a second apart each leave their cost less 5. Short of 30,
 	// 旋风斩's cooled-down button shows "能量不足" and a tap casts nothing (no energy spent, no
@@ -91,7 +91,7 @@ public class FightTests : PlayerTests
 		Assert.False(shows("back", 1, short_));
 	}
 
-	// Job 3. In 2-1 the hero walks up to the 妖晶 tower (10 m reach). Moved by their behaviour
+	// In 2-1 the hero walks up to the 妖晶 tower (10 m reach). Moved by their behaviour
 	// trees (MonsterAi.ai, TowerAi.ai), the imp comes to hit him (attack 8 less his defence 3%: 7)
 	// and the tower shoots him (15 less 3%: 14): his hit points fall.
 	[Fact]
@@ -109,7 +109,7 @@ public class FightTests : PlayerTests
 		Assert.Contains(Enumerable.Range(0, 20), i => !Section(o, "s" + i).Contains("Label \"1200/1200\""));
 	}
 
-	// Job 3. A pet (小虎, attack 60, in slot 0) comes into 1-1 with the hero and, by PetAi.ai, goes
+	// A pet (小虎, attack 60, in slot 0) comes into 1-1 with the hero and, by PetAi.ai, goes
 	// for the monsters: its blows (60 less their defence of a few ‰: 59) land on them.
 	[Fact]
 	public void APetFightsBesideTheHero()
@@ -125,7 +125,7 @@ public class FightTests : PlayerTests
 		Assert.DoesNotContain(59, Enumerable.Range(0, 20).SelectMany(i => Numbers(Section(alone, "s" + i), 10)));
 	}
 
-	// Job 4. In 2-2 two elite 妖兵 (300 hit points, defence 5‰, an HP bar over each) come on.
+	// In 2-2 two elite 妖兵 (300 hit points, defence 5‰, an HP bar over each) come on.
 	// 飞刃's bullet flies to the nearer one and hits it for 150% attack less its defence: 149, so its
 	// bar is left at 151/300 of its width; the hit's shift knocks it 2 m back, up the screen.
 	[Fact]
@@ -146,7 +146,7 @@ public class FightTests : PlayerTests
 		Assert.True(y0 - y1 > 10, y0 + " -> " + y1);
 	}
 
-	// Job 4. In 1-1 the imps reach the hero and keep hitting him (7 a blow; he regains 1% a tick),
+	// In 1-1 the imps reach the hero and keep hitting him (7 a blow; he regains 1% a tick),
 	// so with no skill he loses hit points every second or so. 震地 hurts the imps (49
 	// each) and stuns them for 2 s: once the swings under way have landed, the hero loses nothing
 	// until the stun ends.
@@ -181,7 +181,7 @@ public class FightTests : PlayerTests
 		return Enumerable.Range(0, 40).Select(i => i > 0 && hp[i] < hp[i - 1]).ToList();
 	}
 
-	// Job 5. In 1-1 with auto-fight on (the HUD's auto button; the hero fights by zhujue.ai), each
+	// In 1-1 with auto-fight on (the HUD's auto button; the hero fights by zhujue.ai), each
 	// imp and the 妖兵 fall at 0 hit points; their drops are picked up at once (the "获得" ticker)
 	// and, the last one dead, the stage is won: the result lists what was picked up.
 	[Fact]
@@ -199,7 +199,7 @@ public class FightTests : PlayerTests
 		Assert.Contains("当前分区:2 总分区:2", o);
 	}
 
-	// Job 5. In 1-2 the boss 妖王 (attack 400) comes at a hero who does nothing: at 0 hit points he
+	// In 1-2 the boss 妖王 (attack 400) comes at a hero who does nothing: at 0 hit points he
 	// falls, and the stage offers to revive him.
 	[Fact]
 	public void TheHeroFallsAtZeroHitPointsAndIsOfferedARevive()

@@ -8,7 +8,7 @@ using UnityEngine;
 using Xunit;
 using LivePlayer = StartTests.LivePlayer;
 
-// Issue 6: the shop, real-money buying, gift packs, limited-time offers and gift pop-ups, played by
+// The shop, real-money buying, gift packs, limited-time offers and gift pop-ups, played by
 // a returning player (a save written into PlayerPrefs.txt) from the start. Shop data: stores
 // 3001-3032 (ti_shangcheng_wupin), packs (ti_xianshi_libao), pop-ups (ti_libao_tankuang); every
 // pop-up asks that store 3021 (10000 coins) was bought once. With no game server the day windows

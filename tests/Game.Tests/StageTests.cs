@@ -4,7 +4,7 @@ using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// Issue 4: stages. A returning player (a save in PlayerPrefs.txt) goes from the hub to the stage list,
+// Stages. A returning player (a save in PlayerPrefs.txt) goes from the hub to the stage list,
 // the stage info, the stage itself, and its pause, revive, finish and fail screens.
 // Stages (ti_scene): chapter 1 = guide stage 1, 1001 "1-1", 1002 "1-2" (boss), 1003 "1-3" (guard the
 // crystal, 30 s limit); chapter 2 = 1004 "2-1" (destroy the crystal), 1005 "2-2".

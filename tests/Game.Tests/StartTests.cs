@@ -9,7 +9,7 @@ using System.Text;
 using System.Threading;
 using Xunit;
 
-// Issue 3: the start. First launch, version check and update, new game, continue, the hub, settings
+// The start. First launch, version check and update, new game, continue, the hub, settings
 // and quit, each run by the Player from its start. The version check asks the update server on a
 // thread; the Player runs frames far faster than a phone, so the tests send commands one at a time
 // and wait, in real time with no frame running, for the check's answer before going on.

@@ -4,7 +4,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// Issue 9: the new player's guide, a stage's close-up, and audio, played through the Player from
+// The new player's guide, a stage's close-up, and audio, played through the Player from
 // the start. The start waits for the version check as StartTests does (LivePlayer), so the frames
 // counted after it are the same on every run; no update server may run meanwhile, hence the
 // collection.
