@@ -163,7 +163,7 @@ public class PlayerManager
         currRecord.currPlayer = allCreatePlayer[0];
         player = currRecord.currPlayer;
 
-        Control.netManager.SendLog(NetManager.LogType.CREATE_ACTOR, (int)0, (byte)1, 1f, string.Empty);
+        Control.netManager.SendLog(NetManager.LogType.CREATE_ACTOR, 0, 1, 1f, string.Empty);
 
         player.InitScene();
         player.CreateRecordProps();
