@@ -963,8 +963,8 @@ public class AudioManager : MonoBehaviour
             sourceOccupy[source] = false;//允许此音源再次播放
         }
 
-        // Clearing isSwitching here lets the next music request through after a music load, whether it
-        // succeeded or failed.
+        // Clearing isSwitching here lets the next music request through after a music load,
+        // whether it succeeded or failed.
         if (audioType == EAUDIO_TYPE.EAUDIO_MUSIC)
         {
             isSwitching = false;

@@ -50,13 +50,13 @@ public class SceneInfo : MonoBehaviour
         {
             is_last_in_batch = true;
         }
+        internal static Dictionary<string, Texture> loaded_textures = new Dictionary<string, Texture>();
+
         /// <summary>
         /// Materials and their textures can arrive in any order. A texture that arrives before its
         /// material is kept and bound when the material arrives, and materials go onto the renderer
         /// only once every slot holds one.
         /// </summary>
-        internal static Dictionary<string, Texture> loaded_textures = new Dictionary<string, Texture>();
-
         public override bool OnAssetLoad(Asset asset)
         {
             var _renderer = gameobject_ref.gameObject.GetComponent<Renderer>();
