@@ -988,13 +988,12 @@ public class GUIResource
 			width = (int)(width * scale_x);
 			height = (int)(height * scale_y);
 		}
-		// -1 for either offset centres the layout on screen; the later check then overrides it
-		// with -1 scaled, so a centred origin only stays when both are 0.
+		// -1 for either offset centres the layout on screen; other offsets are scaled.
 		if(ox == -1 || oy == -1){
 			this.ox = 	(Screen.width - width)/2;
 			this.oy = (Screen.height - height)/2;
 		}
-		if(ox != 0 || oy != 0){
+		else if(ox != 0 || oy != 0){
 			this.ox = 	ox * scale_x;
 			this.oy = 	oy * scale_y;
 		}

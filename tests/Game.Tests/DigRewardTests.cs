@@ -66,8 +66,8 @@ public class DigRewardTests : PlayerTests
 	// Ingots and coins as the top bar shows them.
 	static void AssertMoney(string screen, int ingots, int coins)
 	{
-		Assert.Contains("748 18 140 34 Label \"" + ingots + "\"", screen);
-		Assert.Contains("448 18 140 34 Label \"" + coins + "\"", screen);
+		Assert.Contains("750 20 140 34 Label \"" + ingots + "\"", screen);
+		Assert.Contains("450 20 140 34 Label \"" + coins + "\"", screen);
 	}
 
 	static string Label(string screen, string rect)
@@ -129,12 +129,12 @@ public class DigRewardTests : PlayerTests
 			Add(won, prize);
 			Assert.Contains("Label \"获得　" + prize[0] + " x" + prize[1] + "\"", one);
 			Assert.Equal("30", Label(one, "405 555 150 50"));  // the next one has a price
-			AssertMoney(one, 100, int.Parse(Label(one, "448 18 140 34")));
+			AssertMoney(one, 100, int.Parse(Label(one, "450 20 140 34")));
 
 			game.Do("click 460 580", "wait 60");              // dig once more: 30 ingots
 			one = game.Screen();
 			Add(won, OneDigPrize(one));
-			Assert.Equal("70", Label(one, "748 18 140 34"));
+			Assert.Equal("70", Label(one, "750 20 140 34"));
 
 			game.Do("click 820 580", "wait 10");              // ten digs, free, with their gift
 			string present = game.Screen();
@@ -152,7 +152,7 @@ public class DigRewardTests : PlayerTests
 			game.Do("wait 40");
 			string shop = game.Screen();
 			Assert.Contains("Label \"购买后物品立即到账\"", shop);
-			Assert.Equal("70", Label(shop, "748 18 140 34"));
+			Assert.Equal("70", Label(shop, "750 20 140 34"));
 			Quit(game);
 		}
 		Dictionary<string, string> prefs = Prefs(folder);
@@ -239,7 +239,7 @@ public class DigRewardTests : PlayerTests
 			Assert.Equal("领  取", Label(game.Screen(), "960 250 160 64"));
 			game.Do("click 1040 282", "wait 5");              // 100 ingots and a 龙魂
 			string achieve = game.Screen();
-			Assert.Equal("250", Label(achieve, "748 18 140 34"));
+			Assert.Equal("250", Label(achieve, "750 20 140 34"));
 			Assert.Equal("已领取", Label(achieve, "960 250 160 64"));
 			Quit(game);
 		}
@@ -334,7 +334,7 @@ public class DigRewardTests : PlayerTests
 			game.Do("click 890 515", "wait 5");               // buy two
 			string bought = game.Screen();
 			Assert.Contains("Label \"恭喜,获得物品\"", bought);
-			Assert.Equal("60", Label(bought, "748 18 140 34"));
+			Assert.Equal("60", Label(bought, "750 20 140 34"));
 			game.Do("click 980 100", "wait 5", "click 100 650", "wait 5");   // close it, then the sources
 			string stats = game.Screen();
 			Assert.Equal("Lv.3", Label(stats, "515 102 200 30"));   // 600 experience: 100 + 200, 300 of 400

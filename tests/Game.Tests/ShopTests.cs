@@ -35,8 +35,8 @@ public class ShopTests : PlayerTests
 	// Ingots and coins as the top bar shows them.
 	static void AssertMoney(string screen, int ingots, int coins)
 	{
-		Assert.Contains("748 18 140 34 Label \"" + ingots + "\"", screen);
-		Assert.Contains("448 18 140 34 Label \"" + coins + "\"", screen);
+		Assert.Contains("750 20 140 34 Label \"" + ingots + "\"", screen);
+		Assert.Contains("450 20 140 34 Label \"" + coins + "\"", screen);
 	}
 
 	static int Count(string text, string what)
@@ -53,10 +53,10 @@ public class ShopTests : PlayerTests
 			string shop = game.Screen();
 			Assert.Contains("Label \"VIP礼包\"", shop);
 			Assert.Contains("Label \"10.00元\"", shop);
-			game.Do("click 478 113", "wait 5");                  // the coins tab
+			game.Do("click 500 113", "wait 5");                  // the coins tab
 			shop = game.Screen();
 			Assert.Contains("Label \"一万铜钱\"", shop);
-			Assert.Contains("218 568 120 50 Label \"10\"", shop);   // its price in ingots
+			Assert.Contains("220 570 120 50 Label \"10\"", shop);   // its price in ingots
 
 			game.Do("click 278 593", "wait 10");                 // buy 10000 coins for 10 ingots
 			string got = game.Screen();
@@ -83,7 +83,7 @@ public class ShopTests : PlayerTests
 	{
 		using (LivePlayer game = Hub())
 		{
-			game.Do("click 75 515", "wait 10", "click 268 113", "wait 5", "click 278 593");   // 60 ingots for 6.00
+			game.Do("click 75 515", "wait 10", "click 290 113", "wait 5", "click 278 593");   // 60 ingots for 6.00
 			Assert.Contains("Label \"请稍等，正在处理支付结果.\"", game.Screen());
 			Assert.Contains("Pay(3011, 600, 60元宝, 充值60元宝。)", game.Output);
 			game.Do("wait 3");                                     // the answer ends the wait
@@ -237,7 +237,7 @@ public class ShopTests : PlayerTests
 	{
 		using (LivePlayer game = Hub())
 		{
-			game.Do("click 75 515", "wait 10", "click 478 113", "wait 5", "click 278 593", "wait 10");
+			game.Do("click 75 515", "wait 10", "click 500 113", "wait 5", "click 278 593", "wait 10");
 			Assert.DoesNotContain("VIP礼包 Open=", game.Output);  // not yet bought when the shop opened
 			game.Do("click 980 100", "wait 5", "click 1223 113", "wait 5", "click 75 515", "wait 10");
 			Assert.Contains("Statistics.OnEvent VIP礼包 Open=商城界面", game.Output);

@@ -181,7 +181,7 @@ public class StageTests : PlayerTests
 		int second = o.IndexOf("剩余复活次数:<color=#f58003ff>1</color>/2", first);
 		Assert.True(second > first, o);
 		Assert.Contains("Label \"挑战失败\"", o.Substring(second));                  // closing fails the stage
-		Assert.Contains("748 18 140 34 Label \"80\"", o.Substring(o.LastIndexOf("ExitLevel(2"))); // in the hub: 100 - 20
+		Assert.Contains("750 20 140 34 Label \"80\"", o.Substring(o.LastIndexOf("ExitLevel(2"))); // in the hub: 100 - 20
 
 		// With too few ingots: the tip, then the shop's ingot page.
 		o = Play(Saved("1,3,1|1001,3,1|1002,0,0", 10), IntoStage(2,
@@ -202,15 +202,15 @@ public class StageTests : PlayerTests
 		Assert.True(won > 0, o);
 		string result = o.Substring(won);
 		Assert.Contains("Label \"首通奖励：\"", result);                // 3 stars: the first-clear reward
-		Assert.Contains("498 343 70 70 Label \"20\"", result);           // 20 ingots
-		Assert.Contains("498 418 70 70 Label \"100\"", result);          // clear reward: 100 coins, 50 experience
-		Assert.Contains("568 418 70 70 Label \"50\"", result);
+		Assert.Contains("500 345 70 70 Label \"20\"", result);           // 20 ingots
+		Assert.Contains("500 420 70 70 Label \"100\"", result);          // clear reward: 100 coins, 50 experience
+		Assert.Contains("570 420 70 70 Label \"50\"", result);
 		Assert.Contains("Label \"拾取物品：\"", result);
 		Assert.Contains("Label \"下一关\"", result);                     // 1-2 is open now
 
 		string hub = o.Substring(o.IndexOf("ExitLevel(2"));
-		Assert.Contains("748 18 140 34 Label \"120\"", hub);             // ingots 100 + 20
-		Assert.Contains("448 18 140 34 Label \"650\"", hub);             // coins 500 + 100 + 5 drops of 10
+		Assert.Contains("750 20 140 34 Label \"120\"", hub);             // ingots 100 + 20
+		Assert.Contains("450 20 140 34 Label \"650\"", hub);             // coins 500 + 100 + 5 drops of 10
 		for (int s = 0; s < 3; s++)
 		{
 			Assert.Equal(2, Draws(hub, (370 + 45 * s) + " 360 40 40"));    // 1-1: three stars
