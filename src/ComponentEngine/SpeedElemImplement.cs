@@ -39,7 +39,7 @@ namespace ComponentEngine
 		
 		public override int TexId 
 		{
-			get{return ((SlowDownElem)elem_data)._tex_id;}
+			get{return elem_data._tex_id;}
 		}
 		
 		public override void start()
