@@ -65,7 +65,7 @@ public class GUIDef
     public const int GUI_NightGiftGUI = 82;      //夜间福利
 
     public const int GUI_LimitGiftGUI = 83;      //限时购买
-    public const int GUI_LimitNightGiftGUI = 83;      //限时夜间福利
+    public const int GUI_LimitNightGiftGUI = 84;      //限时夜间福利
 
     public const int GUI_AthleticsGUI = 102;//竞技界面
 
