@@ -14,6 +14,7 @@ public class VisualHelper
     public bool binding;
 
     public bool asset_loaded;
+    public bool NotExistAsset = false;
     public UnityEngine.Object prefab;
     public GameObject entity;
     public float leave_start_time;

@@ -249,8 +249,8 @@ public class VisualManager
 		helper.skill_helper = skill_helper;
 
 		// Loading may finish later; the helper waits in the list until asset_loaded and prefab are
-		// set.
-		AssetManager.Instance.LoadAsset(new VisualAssetEvent(effect.asset, helper)
+		// set. A refused load marks the asset missing, like a failed one.
+		helper.NotExistAsset = !AssetManager.Instance.LoadAsset(new VisualAssetEvent(effect.asset, helper)
 			, Resource.S_DIR + "ef/sk/");
 
 		effects.AddLast(helper);
@@ -293,6 +293,14 @@ public class VisualManager
 			} else {
 				effect.leave_start_time -= Time.deltaTime;
 				if (effect.leave_start_time < 0f) {
+					// A failed load drops the effect once its start delay has elapsed.
+					if (effect.NotExistAsset) {
+						var del_node = node;
+						node = node.Next;
+						effects.Remove(del_node);
+						continue;
+					}
+
 					// If the delay has passed but the asset is not loaded, this retries every
 					// frame until it is.
 					if (effect.asset_loaded && effect.prefab){
@@ -404,10 +412,10 @@ public class VisualManager
 		helper.is_playing = false;
 
 		// The extension-less name is tried first and the full name only if that load request is
-		// refused.
+		// refused; when both are refused the asset is missing.
 		if (!AssetManager.Instance.LoadAsset(new SoundAssetEvent(Path.GetFileNameWithoutExtension(sfx.asset), helper)
 			, Resource.S_DIR + "au/")) {
-			AssetManager.Instance.LoadAsset(new SoundAssetEvent(sfx.asset, helper)
+			helper.NotExistAsset = !AssetManager.Instance.LoadAsset(new SoundAssetEvent(sfx.asset, helper)
 				, Resource.S_DIR + "au/");
 		}
 
@@ -578,6 +586,7 @@ public class VisualManager
 
 		public override void OnAssetLoadFailed(string error)
 		{
+			effect_helper.NotExistAsset = true;
 		}
 	}
 
@@ -601,7 +610,6 @@ public class VisualManager
 
 		public override void OnAssetLoadFailed(string error)
 		{
-			// Only sounds record a failure; a failed visual load leaves the effect pending.
 			sound_helper.NotExistAsset = true;
 		}
 	}
