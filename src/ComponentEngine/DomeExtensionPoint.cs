@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 namespace ComponentEngine
@@ -20,8 +21,10 @@ namespace ComponentEngine
 		{
 			if (dComponent == null)
 				return null;
-			// Looks up by the runtime type of dInterface, so it must be set before Get is called.
-			return dComponent.Entity.GetListenComponent(dInterface.GetType(), subType);
+			// DomeComponentMeta keys its registry by the interfaces that extend DomeInterface, so
+			// the lookup takes that interface of dInterface, which must be set before Get is called.
+			Type key = Array.Find(dInterface.GetType().GetInterfaces(), it => Array.IndexOf(it.GetInterfaces(), typeof(DomeInterface)) > -1);
+			return dComponent.Entity.GetListenComponent(key ?? dInterface.GetType(), subType);
 		}
 	}
 }
