@@ -138,8 +138,9 @@ namespace ComponentEngine
 		}
 		
 		/// <summary>
-		/// Fires a single bullet outside the emitter queue. If no emitter in the skill has this
-		/// base id, bullet is null and BulletHelper receives null.
+		/// Fires a single bullet outside the emitter queue, from the found emitter on the master's
+		/// current action; a curved one ends at the skill's reach along dir. If no emitter in the
+		/// skill has this base id, bullet is null and BulletHelper receives null.
 		/// </summary>
 		public void EmitBullet(DomeUnitCore master, Skill skill, short sEmiterBaseId, short sBulletIndex, Vector3 pos, Vector3 dir)
 		{
@@ -153,7 +154,7 @@ namespace ComponentEngine
 			{
 				Bullet bullet;
 				Emiter emiter = FindEmiterFromSkill(skill, sEmiterBaseId, out bullet);
-				helper = new BulletHelper(bullet, sBulletIndex);
+				helper = new BulletHelper(bullet, sBulletIndex, new EmiterHelper(emiter, master, bullet, master.Action.current_action));
 				helper.master = master;
 
 				// With a detect interval, leave_count counts detection ticks. Otherwise it counts
@@ -170,6 +171,7 @@ namespace ComponentEngine
             helper.entity = new GameObject();
             helper.entity.transform.position = pos;
             helper.entity.transform.rotation = Quaternion.LookRotation(dir);
+            helper.target_pos = pos + dir.normalized * skill.max_attack_dis;
 
 			//
 			// 子弹的声音和视觉特效现在对子弹实体进行激活
