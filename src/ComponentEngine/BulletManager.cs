@@ -155,7 +155,6 @@ namespace ComponentEngine
 				Bullet bullet;
 				Emiter emiter = FindEmiterFromSkill(skill, sEmiterBaseId, out bullet);
 				helper = new BulletHelper(bullet, sBulletIndex, new EmiterHelper(emiter, master, bullet, master.Action.current_action));
-				helper.master = master;
 
 				// With a detect interval, leave_count counts detection ticks. Otherwise it counts
 				// hits.
